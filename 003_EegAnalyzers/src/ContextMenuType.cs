@@ -1,0 +1,16 @@
+using System.Runtime.InteropServices;
+
+namespace EegAnalyzers
+{
+    /// <summary>
+    /// Selects which context-menu actions an options node offers.
+    /// </summary>
+    [ComVisible(false)]
+    public enum ContextMenuType
+    {
+        None,
+        Add,
+        DeleteRename,
+        All
+    }
+}

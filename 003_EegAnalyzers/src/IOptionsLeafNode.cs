@@ -1,0 +1,13 @@
+using System.Runtime.InteropServices;
+
+namespace EegAnalyzers
+{
+    /// <summary>
+    /// Leaf options nodes check their own input through ValidateNode.
+    /// </summary>
+    [ComVisible(false)]
+    public interface IOptionsLeafNode
+    {
+        bool ValidateNode();
+    }
+}

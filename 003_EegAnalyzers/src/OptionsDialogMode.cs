@@ -1,0 +1,14 @@
+using System.Runtime.InteropServices;
+
+namespace EegAnalyzers
+{
+   /// <summary>
+   /// Controls whether the options dialog lets the user reselect channels.
+   /// </summary>
+   [ComVisible(false)]
+   public enum OptionsDialogMode
+   {
+        ChannelsReselectionEnabled,
+        ChannelsReselectionDisabled
+   }
+}

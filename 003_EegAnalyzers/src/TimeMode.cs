@@ -1,0 +1,14 @@
+using System.Runtime.InteropServices;
+
+namespace EegAnalyzers
+{
+   /// <summary>
+   /// How times are shown: as raw seconds or as a TimeSpan.
+   /// </summary>
+   [ComVisible(false)]
+   public enum TimeMode
+   {
+        ElapsedSeconds,
+        ElapsedTimeSpan
+   }
+}

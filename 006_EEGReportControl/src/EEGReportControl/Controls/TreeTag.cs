@@ -1,0 +1,28 @@
+using System;
+using System.Windows.Forms;
+using EEGReportControl.Services;
+
+namespace EEGReportControl.Controls
+{
+  /// <summary>
+  /// TreeTag allows to keep a couple of tags related to tree node
+  /// </summary>
+  public class TreeTag
+  {
+    public TreeTag(int itemIndex, int iconIndex, bool isNode, EditorImpl pEditor)
+    {
+      m_Index = itemIndex;
+      m_IconIndex = iconIndex;
+      m_IsNode = isNode;
+      m_Editor = pEditor;
+    }
+    public int Index { get { return m_Index; } }
+    public int IconIndex { get { return m_IconIndex; } }
+    public bool IsNode { get { return m_IsNode; } }
+    public EditorImpl Editor { get { return m_Editor; } }
+    private int m_Index;
+    private int m_IconIndex;
+    private bool m_IsNode;
+    private EditorImpl m_Editor;
+  }
+}

@@ -1,0 +1,124 @@
+using System;
+using System.Drawing;
+using System.ComponentModel;
+using System.Windows.Forms;
+
+namespace EEGReportControl
+{
+    /// <summary>
+    /// Summary description for FormExportSplash.
+    /// </summary>
+    public class FormExportSplash : System.Windows.Forms.Form, IFormSplash
+    {
+        /// <summary>
+        /// Both labels have transparent backgrounds and sit over the background image of a fixed
+        /// 520x350 borderless window.
+        /// </summary>
+        private System.Windows.Forms.Label LabelProgress;
+        private System.Windows.Forms.Label LabelVersion;
+        /// <summary>
+        /// Required designer variable.
+        /// </summary>
+        private System.ComponentModel.Container components = null;
+
+        public FormExportSplash(string version)
+        {
+            //
+            // Required for Windows Form Designer support
+            //
+            InitializeComponent();
+
+            // A null version leaves the label's designer text as it is.
+            if (version != null)
+            {
+                LabelVersion.Text = version;
+            }
+        }
+
+        /// <summary>
+        /// Clean up any resources being used.
+        /// </summary>
+        protected override void Dispose( bool disposing )
+        {
+            if( disposing )
+            {
+                if (components != null) 
+                {
+                    components.Dispose();
+                }
+            }
+            base.Dispose( disposing );
+        }
+
+        #region Windows Form Designer generated code
+        /// <summary>
+        /// Required method for Designer support - do not modify
+        /// the contents of this method with the code editor.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(FormExportSplash));
+            this.LabelProgress = new System.Windows.Forms.Label();
+            this.LabelVersion = new System.Windows.Forms.Label();
+            this.SuspendLayout();
+            // 
+            // LabelProgress
+            // 
+            this.LabelProgress.BackColor = System.Drawing.Color.Transparent;
+            this.LabelProgress.ForeColor = System.Drawing.SystemColors.Desktop;
+            this.LabelProgress.Location = new System.Drawing.Point(284, 240);
+            this.LabelProgress.Name = "LabelProgress";
+            this.LabelProgress.Size = new System.Drawing.Size(208, 24);
+            this.LabelProgress.TabIndex = 2;
+            // 
+            // LabelVersion
+            // 
+            this.LabelVersion.BackColor = System.Drawing.Color.Transparent;
+            this.LabelVersion.ForeColor = System.Drawing.Color.Maroon;
+            this.LabelVersion.Location = new System.Drawing.Point(287, 272);
+            this.LabelVersion.Name = "LabelVersion";
+            this.LabelVersion.Size = new System.Drawing.Size(168, 16);
+            this.LabelVersion.TabIndex = 4;
+            // 
+            // FormExportSplash
+            // 
+            this.AutoScale = false;
+            this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
+            this.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("$this.BackgroundImage")));
+            this.ClientSize = new System.Drawing.Size(520, 350);
+            this.ControlBox = false;
+            this.Controls.AddRange(new System.Windows.Forms.Control[] {
+                                                                          this.LabelVersion,
+                                                                          this.LabelProgress});
+            this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
+            this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
+            this.MaximizeBox = false;
+            this.MinimizeBox = false;
+            this.Name = "FormExportSplash";
+            this.SizeGripStyle = System.Windows.Forms.SizeGripStyle.Hide;
+            this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
+            this.Text = "EEG Report Exporter";
+            this.ResumeLayout(false);
+
+        }
+        #endregion
+
+        #region Delegate members
+
+        public void SetStatusText(string strText)
+        {
+            LabelProgress.Text = strText;
+            // Refresh paints at once, so the text shows while the caller keeps the UI thread busy.
+            // Otherwise it would wait for the next paint message.
+            LabelProgress.Refresh();
+            this.Refresh();
+        }
+
+        public void SetMode(TFormSplashMode mode)
+        {
+
+        }
+
+        #endregion
+    }
+}

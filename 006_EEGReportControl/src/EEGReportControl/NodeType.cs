@@ -1,0 +1,12 @@
+namespace EEGReportControl
+{
+    public enum NodeType
+    {
+        /// <summary>
+        /// Undefined is set to -1, so Node stays zero and is the default.
+        /// </summary>
+        Undefined = -1,
+        Node,
+        Leaf
+    }
+}

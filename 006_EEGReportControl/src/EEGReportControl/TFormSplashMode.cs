@@ -1,0 +1,13 @@
+namespace EEGReportControl {
+    /// <summary>
+    /// This is passed to IFormSplash.SetMode; Splash is zero and the default.
+    /// </summary>
+    public enum TFormSplashMode {
+
+        Splash,
+
+        About
+
+    }
+
+}
