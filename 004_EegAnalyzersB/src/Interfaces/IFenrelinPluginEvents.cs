@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 
-namespace EegAnalyzers.Interfaces
+namespace EegAnalyzersB.Interfaces
 {
    /// <summary>
    /// Late-bound host event sink. Clients match these methods by DispId, so the ids must stay

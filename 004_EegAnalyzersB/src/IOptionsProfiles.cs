@@ -1,6 +1,6 @@
 using System.Runtime.InteropServices;
 
-namespace EegAnalyzers
+namespace EegAnalyzersB
 {
    /// <summary>
    /// Profile storage used by OptionsDialog. Implementations decide where profiles live.

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 
-namespace EegAnalyzers.Interfaces
+namespace EegAnalyzersB.Interfaces
 {
     /// <summary>
     /// These delegates are hidden from COM so they stay out of the exported type library. Each one
@@ -133,6 +133,6 @@ namespace EegAnalyzers.Interfaces
         /// </summary>
         int Startup();
         void Shutdown();
-        EegAnalyzers.Interfaces.IRunAnalyzer CreateAnalyzer();
+        EegAnalyzersB.Interfaces.IRunAnalyzer CreateAnalyzer();
     }
 }

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Windows.Forms;
 
-namespace EegAnalyzers
+namespace EegAnalyzersB
 {
 	/// <summary>
 	/// Summary description for LogFile.

@@ -1,7 +1,7 @@
 using System;
 using ADataLib;
 
-namespace EegAnalyzers
+namespace EegAnalyzersB
 {
 	/// <summary>
 	/// Summary description for FormatSELRIVIA.

@@ -1,4 +1,4 @@
-namespace EegAnalyzers
+namespace EegAnalyzersB
 {
    using System.Runtime.InteropServices;
 

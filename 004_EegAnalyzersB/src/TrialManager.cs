@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 using Microsoft.Win32;
 
-namespace EegAnalyzers
+namespace EegAnalyzersB
 {
 	[System.Runtime.InteropServices.ComVisible(false)]
 	public class TrialManager

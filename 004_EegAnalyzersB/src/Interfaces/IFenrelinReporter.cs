@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 
-namespace EegAnalyzers.Interfaces
+namespace EegAnalyzersB.Interfaces
 {
    /// <summary>
    /// IUnknown vtable interface, so member order is binary layout.

@@ -1,7 +1,7 @@
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
-namespace EegAnalyzers
+namespace EegAnalyzersB
 {
     // Enables OptionsNode to modify itself:
     // change label, be deleted, create a new OptionsNode clone

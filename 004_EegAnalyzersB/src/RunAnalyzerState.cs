@@ -1,6 +1,6 @@
 using System.Runtime.InteropServices;
 
-namespace EegAnalyzers
+namespace EegAnalyzersB
 {
    /// <summary>
    /// Explicit values are used because the state can be passed as an integer.

@@ -1,7 +1,7 @@
 using System.Drawing;
 using System.Runtime.InteropServices;
 
-namespace EegAnalyzers
+namespace EegAnalyzersB
 {
 	// Encapsulates POR|Analyzer work with step images. E.g.: resize, add labels and step signals.
 	[ComVisible(false)]

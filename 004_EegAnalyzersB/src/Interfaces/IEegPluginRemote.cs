@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 
-namespace EegAnalyzers.Interfaces
+namespace EegAnalyzersB.Interfaces
 {
    /// <summary>
    /// The GUID and member order form the COM contract and must not change.

@@ -1,6 +1,6 @@
 using System.Runtime.InteropServices;
 
-namespace EegAnalyzers
+namespace EegAnalyzersB
 {
    /// <summary>
    /// How times are shown: as raw seconds or as a TimeSpan.

@@ -1,6 +1,6 @@
 using System.Runtime.InteropServices;
 
-namespace EegAnalyzers
+namespace EegAnalyzersB
 {
    /// <summary>
    /// Controls whether the options dialog lets the user reselect channels.

@@ -1,6 +1,6 @@
 using System.Runtime.InteropServices;
 
-namespace EegAnalyzers
+namespace EegAnalyzersB
 {
     /// <summary>
     /// Leaf options nodes check their own input through ValidateNode.

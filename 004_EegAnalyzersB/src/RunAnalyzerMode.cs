@@ -1,6 +1,6 @@
 using System.Runtime.InteropServices;
 
-namespace EegAnalyzers
+namespace EegAnalyzersB
 {
    /// <summary>
    /// Where the analyzer's data comes from.

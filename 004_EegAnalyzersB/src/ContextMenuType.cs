@@ -1,6 +1,6 @@
 using System.Runtime.InteropServices;
 
-namespace EegAnalyzers
+namespace EegAnalyzersB
 {
     /// <summary>
     /// Selects which context-menu actions an options node offers.

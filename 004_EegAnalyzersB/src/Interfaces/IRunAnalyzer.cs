@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 
-namespace EegAnalyzers.Interfaces
+namespace EegAnalyzersB.Interfaces
 {
    // NOTE: if this interface ever should receive some new methods they must be added
    // to the bottom of the list. Don't mix up!
