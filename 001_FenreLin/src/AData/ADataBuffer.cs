@@ -35,12 +35,6 @@ namespace FenreLin.AData
     //========= ADataBuffer ============================ 
     //======================================================================
     
-    public delegate void NewDataAddedHandler(uint numberOfScans);
-    /// <summary>
-    /// The parameter is given the channel index by ChannelOverrun, despite its name.
-    /// </summary>
-    public delegate void ChannelOverrunHandler(int CapacityMultiplier);
-
     public class ADataBuffer
     {
         //========= Events

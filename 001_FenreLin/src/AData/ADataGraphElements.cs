@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Xml.Serialization;
-using FenreLin.EegLib;
 
 namespace FenreLin.AData
 {
@@ -225,7 +224,7 @@ namespace FenreLin.AData
             // and thresholds cannot spill into neighbouring areas.
             m_Graphics.Clip = new Region(Rectangle);
 
-            if (this.m_ADataGraph.Settings.ViewMode == ViewModes.Separate)
+            if (this.m_ADataGraph.Settings.ViewMode == GraphViewMode.SeparateChannels)
             {
                 for (int i = 0; i < m_ADataGraph.Channels.Length; i++)
                 {
@@ -247,7 +246,7 @@ namespace FenreLin.AData
 
         private void DrawChannelData(Graphics graphics, int chIndex)
         {
-            if (this.m_ADataGraph.Settings.ViewMode == ViewModes.Separate)
+            if (this.m_ADataGraph.Settings.ViewMode == GraphViewMode.SeparateChannels)
             {
                 DrawChannelDataSeparate(graphics, chIndex);
             }

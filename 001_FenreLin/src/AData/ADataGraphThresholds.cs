@@ -131,7 +131,7 @@ namespace FenreLin.AData
 
 		public void DrawThresholds()
 		{
-			if ( m_ADataGraph.Settings.ViewMode == ADataGraph.eViewMode.INDEPENDENT_CHANNEL_VIEW ) return;
+			if ( m_ADataGraph.Settings.ViewMode == GraphViewMode.SeparateChannels ) return;
 
 			double valueMax = m_ADataGraph.Settings.Scale.MaxValue;
 			double valueMin = m_ADataGraph.Settings.Scale.MinValue;

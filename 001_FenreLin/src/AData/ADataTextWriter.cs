@@ -128,7 +128,7 @@ namespace FenreLin.AData
 					// -numberOfScans for the first row up to -1 for the last.
 					long readScan = -(long)numberOfScans;
 					readScan += (long)scan;
-					double nextValue = channel.GetData(readScan);
+					double nextValue = Convert.ToDouble(channel.GetData(readScan));
 					if(i != 0)
 					{
 						output += ",";
