@@ -7,6 +7,10 @@ namespace EEGReportControl
         /// </summary>
         Undefined = -1,
         Node,
-        Leaf
+        Leaf,
+        /// <summary>
+        /// A node that holds the leaves below it (the editors array reads it so).
+        /// </summary>
+        Root = Node
     }
 }

@@ -7,7 +7,16 @@ namespace EEGReportControl {
         /// </summary>
         NOW,
         
-        EEG
+        EEG,
+
+        /// <summary>
+        /// Names the 3.0 callers read: age to the exam date, or to the report date (now).
+        /// </summary>
+        Now = NOW,
+
+        Report = NOW,
+
+        Exam = EEG
 
     }
 

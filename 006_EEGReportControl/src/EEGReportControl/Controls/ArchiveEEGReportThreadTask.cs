@@ -1,6 +1,5 @@
 using EegAnalyzersB;
 using EEGDatabase;
-using EEGReportControl.Events;
 
 namespace EEGReportControl.Controls
 {

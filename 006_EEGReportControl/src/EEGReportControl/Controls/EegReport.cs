@@ -1,6 +1,5 @@
 using EegAnalyzersB;
 using EegControls;
-using EEGControlsUtils=EegControls.Utils.EEGControlsUtils;
 using EEGDatabase;
 using EEGReportControl.Options;
 using EEGReportControl.Tasks;

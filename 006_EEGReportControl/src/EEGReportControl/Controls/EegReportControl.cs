@@ -18,7 +18,6 @@ using EegAppLinks;
 using System.IO;
 using EEGReportControl.Options;
 using EEGReportControl.Tasks;
-using EEGReportControl.Utility;
 
 
 
@@ -1130,7 +1129,7 @@ namespace EEGReportControl.Controls
 
 		public void RefreshQuickSearchToolbar()
 		{
-			if(m_EegReport.EegReportSource == EEGReportSourceEnum.eNewReport)
+			if(m_EegReport.EegReportSource == EegReportSourceType.New)
 			{
 				// A new report shows the toolbar's placeholder texts instead of empty names.
 				m_quickSearchToolbar.TextBoxEEG.Text = m_quickSearchToolbar.EegNameDefaultText;
@@ -1776,7 +1775,7 @@ namespace EEGReportControl.Controls
 			m_TaskPanel.SetupTasksTree();
 
 			// Show editors from set of old editors
-			if(m_EegReport.EegReportSource == EEGReportSourceEnum.eNewReport)
+			if(m_EegReport.EegReportSource == EegReportSourceType.New)
 			{
 				// A new report starts with no node selected; any other report opens at its first
 				// valid node.
@@ -2011,7 +2010,7 @@ namespace EEGReportControl.Controls
 		/// Handles text commands matched by prefix. Invoke runs the actions that touch the report
 		/// on the UI thread.
 		/// </summary>
-		private void FeedEventRemote(String eventText)
+		public void FeedEventRemote(String eventText)
 		{
 			if(eventText.StartsWith("FileOpen:"))
 			{
@@ -2021,7 +2020,7 @@ namespace EEGReportControl.Controls
 				// The link file path follows the FileOpen: prefix.
 				this.m_EegReporter.Options.EegAppLinks.AttachedEegAppLinkFileName = linkFile;
 
-				this.Invoke(new CreateImportedReportDelegate(CreateImportedReport));
+				this.Invoke(new CreateImportedReportDelegate(CreateImportedReport), new object[] {linkFile});
 			} 
 			else if(eventText.StartsWith("ExitApp"))
 			{

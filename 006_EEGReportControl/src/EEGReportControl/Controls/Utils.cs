@@ -63,7 +63,7 @@ namespace EEGReportControl.Controls
     }
     #region SqlValueTypeEnum, SqlValue and QueryArchieveEntry classes
     
-    public enum SqlValueTypeEnum { Undefined, Numeric, Text, BLOB}
+    public enum SqlValueTypeEnum { String, Bool, Int, StringCombo, StringInt, Undefined };
 
     public class SqlValue
     {

@@ -273,7 +273,7 @@ namespace EEGReportControl.Services
       while (nIndex < Nodes.Count)
       {
         TreeNodeDef def = (TreeNodeDef)m_Nodes[nIndex];
-        bool bProceed = ((EegReportControl.EegReport.EegReportSource == Options.EegReportSource.FromStorage)
+        bool bProceed = ((EegReportControl.EegReport.EegReportSource == EegReportSourceType.FromDB)
           || (def.Type == NodeType.Root) || def.Editor.Visible);
         if(bProceed)
         {
@@ -309,7 +309,7 @@ namespace EEGReportControl.Services
       m_ControlTree.TaskTree.EndUpdate();
       m_ControlTree.TaskTree.ExpandAll();
       m_ControlTree.EditorsArray = this;
-      m_SelectedNodeIndex = (EegReportControl.EegReport.EegReportSource == Options.EegReportSource.FromStorage) ? -1 : 0;
+      m_SelectedNodeIndex = (EegReportControl.EegReport.EegReportSource == EegReportSourceType.FromDB) ? -1 : 0;
     }
 
     public int FirstID()

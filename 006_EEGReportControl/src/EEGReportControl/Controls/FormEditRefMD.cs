@@ -4,7 +4,7 @@ using System.Data;
 using System.Windows.Forms;
 using System.ComponentModel;
 
-namespace EEGControls
+namespace EEGReportControl.Controls
 {
     /// <summary>
     /// Summary description for FormEditRefMD.

@@ -2,11 +2,13 @@ using System;
 using System.Xml;
 using System.Xml.Serialization;
 using System.IO;
+using System.Drawing;
 using System.Windows.Forms;
 using EEGReportControl;
-using EegAnalyzers;
+using EegAnalyzersB;
+using EegAppLinks;
 
-namespace EEGServices
+namespace EEGReportControl.Services
 {
     // EEG Reporter Options
     [System.Runtime.InteropServices.ComVisible(false)]
@@ -51,8 +53,20 @@ namespace EEGServices
         private TAgeTo m_AgeTo = String2AgeTo("NOW");
         private string m_EEGAppCaption = "EEG Vue/LTM";
         private string m_ExportDirectory = @"c:\Reports\Export";
-        private bool m_DebugMessage = false;
+        private string m_DebugMessage = "";
         private string m_DebugFile = "";
+        private Point m_FormsLocation = Point.Empty;
+        private Size m_FormsSize = Size.Empty;
+        private Point m_ReportLocation = Point.Empty;
+        private Size m_ReportSize = Size.Empty;
+        private bool m_SyncFormsReportLocations = false;
+        private bool m_ShowGenerateButton = true;
+        private string m_EegImportDirectory = @"c:\Reports";
+        private int m_EegDefaultType = 1;
+        private bool m_ImportingFromApp = false;
+        private EegAppLinks.EegAppLinks m_EegAppLinks = new EegAppLinks.EegAppLinks(new EegAppLink[] {
+            new VeegerEegAppLink(), new MelnotroEegAppLink(), new AllianceEegAppLink(), new BmsiEegAppLink(),
+            new InsightEegAppLink(), new InsightIIEegAppLink(), new BWAnalysisEegAppLink() });
 
         public ReporterOptions()
         {
@@ -100,6 +114,8 @@ namespace EEGServices
                 // The reader is closed on both paths so the file is not left locked.
                 rd.Close();
             }
+            // Save writes back to the file that was read.
+            options.FileName = fileName;
             return options;
         }
 
@@ -252,9 +268,12 @@ namespace EEGServices
             set { m_ExportDirectory = value; }
         }
 
-        public bool DebugMessage
+        /// <summary>
+        /// A list of switches (e.g. "OsVersion WordVersion"); callers test for each by IndexOf.
+        /// </summary>
+        public string DebugMessage
         {
-            get { return m_DebugMessage; }
+            get { return m_DebugMessage == null ? "" : m_DebugMessage; }
             set { m_DebugMessage = value; }
         }
 
@@ -262,6 +281,100 @@ namespace EEGServices
         {
             get { return m_DebugFile; }
             set { m_DebugFile = value; }
+        }
+
+        public Point FormsLocation
+        {
+            get { return m_FormsLocation; }
+            set { m_FormsLocation = value; }
+        }
+
+        public Size FormsSize
+        {
+            get { return m_FormsSize; }
+            set { m_FormsSize = value; }
+        }
+
+        public Point ReportLocation
+        {
+            get { return m_ReportLocation; }
+            set { m_ReportLocation = value; }
+        }
+
+        public Size ReportSize
+        {
+            get { return m_ReportSize; }
+            set { m_ReportSize = value; }
+        }
+
+        [XmlIgnoreAttribute()]
+        public Size FormsPreferedSize
+        {
+            get { return new Size(800, 600); }
+        }
+
+        [XmlIgnoreAttribute()]
+        public Size FormsMinimumSize
+        {
+            get { return new Size(640, 480); }
+        }
+
+        [XmlIgnoreAttribute()]
+        public Size ReportPreferedSize
+        {
+            get { return new Size(800, 700); }
+        }
+
+        [XmlIgnoreAttribute()]
+        public Size ReportMinimumSize
+        {
+            get { return new Size(640, 480); }
+        }
+
+        public bool SyncFormsReportLocations
+        {
+            get { return m_SyncFormsReportLocations; }
+            set { m_SyncFormsReportLocations = value; }
+        }
+
+        public bool ShowGenerateButton
+        {
+            get { return m_ShowGenerateButton; }
+            set { m_ShowGenerateButton = value; }
+        }
+
+        public string EegImportDirectory
+        {
+            get { return m_EegImportDirectory; }
+            set { m_EegImportDirectory = value; }
+        }
+
+        /// <summary>
+        /// The filter index of the exam-file open dialog last used.
+        /// </summary>
+        public int EegDefaultType
+        {
+            get { return m_EegDefaultType; }
+            set { m_EegDefaultType = value; }
+        }
+
+        public bool ImportingFromApp
+        {
+            get { return m_ImportingFromApp; }
+            set { m_ImportingFromApp = value; }
+        }
+
+        public EegAppLinks.EegAppLinks EegAppLinks
+        {
+            get { return m_EegAppLinks; }
+            set { m_EegAppLinks = value; }
+        }
+
+        /// <summary>
+        /// Called at shutdown after Save; the 3.0 code opens no log file, so there is nothing to close.
+        /// </summary>
+        public void CloseLog()
+        {
         }
 
         private static TAgeTo String2AgeTo(string strAgeTo)
