@@ -27,6 +27,15 @@ namespace FenreLin.AData
             }
             return infos;
         }
+
+        public System.Collections.Generic.List<ADataChannel> GetAllSelected()
+        {
+            System.Collections.Generic.List<ADataChannel> selected = new System.Collections.Generic.List<ADataChannel>();
+            foreach (ADataChannel ch in this)
+                if (ch.ChannelInfo.Selected)
+                    selected.Add(ch);
+            return selected;
+        }
     }
 
 

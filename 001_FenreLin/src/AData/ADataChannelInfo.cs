@@ -13,6 +13,7 @@ namespace FenreLin.AData
 		private string	m_Units;
 		private double	m_UnitsPerBit;
 		private Type	m_ElementType;
+		private bool	m_Selected = true;
 
 #region Member Properties
 		public string Name
@@ -62,6 +63,14 @@ namespace FenreLin.AData
 		{
 			get { return m_ElementType; }
 			set { m_ElementType = value; }
+		}
+		/// <summary>
+		/// Whether the channel is one of those chosen for processing; new channels are.
+		/// </summary>
+		public bool Selected
+		{
+			get { return m_Selected; }
+			set { m_Selected = value; }
 		}
 #endregion
 

@@ -8,7 +8,7 @@ namespace FenreLin.AData
     //========= ADataEvent === A single event in an ADataEvents collection =
     //======================================================================
     
-    public class ADataEvent
+    public class ADataEvent : IComparable
     {
         //========= Properties
 
@@ -27,14 +27,14 @@ namespace FenreLin.AData
             {
                 // Requires the event to have been built with a buffer that has a clock; the
                 // parameterless constructor leaves the buffer null.
-                DateTime dt = m_ADataBuffer.Clock.GetDateTime(m_scan);
+                DateTime dt = DateTime;
                 return dt.ToShortDateString()+" "+dt.ToLongTimeString();
             }
             set{}
         }
 
         [XmlIgnore]
-        public DateTime DateTime { get{return m_ADataBuffer.Clock.GetDateTime(m_scan);} set{} }
+        public DateTime DateTime { get{return m_ADataBuffer != null ? m_ADataBuffer.Clock.GetDateTime(m_scan) : m_DateTime;} set{m_DateTime=value;} }
 
         /// <summary>
         /// Measured on the buffer clock including breaks; FindEventsOfTypeInRange filters on this
@@ -73,11 +73,32 @@ namespace FenreLin.AData
         public Color TextColor { get { return Color.FromName(m_textColorName); } set { m_textColorName = value.Name; } }
 
         //--------------------
+        private string m_body;
+        public string body {set{m_body=value;} get{return m_body;}}
+
         private ADataBuffer m_ADataBuffer;
         private object m_Tag;
+        private DateTime m_DateTime;
 
         //========= Constructors =================
         public ADataEvent(){}
+
+        /// <summary>
+        /// An event of an exam file, placed by its date and time rather than by a buffer's scan.
+        /// </summary>
+        public ADataEvent(DateTime dateTime, string typeName, string[] channelNames, string source, string text)
+        {
+            m_DateTime = dateTime;
+            m_typeName = typeName;
+            m_channelNames = channelNames;
+            m_source = source;
+            m_text = text;
+        }
+
+        public int CompareTo(object obj)
+        {
+            return DateTime.CompareTo(((ADataEvent)obj).DateTime);
+        }
         public ADataEvent(ADataBuffer aDataBuffer, ulong scan, string typeName)
         {
             m_ADataBuffer = aDataBuffer;

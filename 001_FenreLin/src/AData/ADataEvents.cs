@@ -44,6 +44,9 @@ namespace FenreLin.AData
         public EventType UnspecifiedEventType { get { return s_UnspecifiedEventType; } }
 
         [XmlIgnore]
+        public ArrayList EventList { get { return m_Events; } }
+
+        [XmlIgnore]
         public SortedList EventTypes {get{return m_EventTypes;}}
 
         private ADataBuffer m_ADataBuffer;
@@ -104,6 +107,30 @@ namespace FenreLin.AData
             if (m_ADataBuffer != null && m_ADataBuffer.Writer != null)
             {
                 m_ADataBuffer.Writer.WriteEvents(events);
+            }
+        }
+
+        public void AddEventRange(ArrayList events)
+        {
+            AddEventRange((ADataEvent[])events.ToArray(typeof(ADataEvent)));
+        }
+
+        /// <summary>
+        /// Adds the events that are not here yet: same time, type and text count as the same event.
+        /// </summary>
+        public void AddEventRangeIfUniqueByContent(ArrayList events)
+        {
+            foreach (ADataEvent ev in events)
+            {
+                bool found = false;
+                foreach (ADataEvent mine in m_Events)
+                    if (mine.DateTime == ev.DateTime && mine.type == ev.type && mine.text == ev.text)
+                    {
+                        found = true;
+                        break;
+                    }
+                if (!found)
+                    AddEvent(ev);
             }
         }
 
@@ -218,5 +245,7 @@ namespace FenreLin.AData
         }
 
     }   // class ADataEvents
+
+    public delegate void EventGeneratedHandler(ADataEvent ev);
 
 }

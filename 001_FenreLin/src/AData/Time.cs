@@ -96,6 +96,36 @@ namespace FenreLin.AData
 		/// copies the given time breaks into this clock
 		/// </summary>
 		/// <param name="timeBreaks"></param>
+		public void AddTimeBreak(long scan, double elapsedSecondsWithBreaks) {
+			AddTimeBreak((ulong)scan, elapsedSecondsWithBreaks);
+		}
+
+		/// <summary>
+		/// A break that ends at dateTime after a gap of gapSeconds with no data: its scan is the one
+		/// the clock reaches at the gap's start.
+		/// </summary>
+		public void AddTimeBreak(DateTime dateTime, double gapSeconds) {
+			AddTimeBreak((ulong)DateTimeToScan(dateTime.AddSeconds(-gapSeconds)), (dateTime-StartDateTime).TotalSeconds);
+		}
+
+		/// <summary>
+		/// Adds the breaks of another clock (e.g. a following file's) that this clock lacks, kept in scan order.
+		/// </summary>
+		public void MergeTimeBreaks(ArrayList timeBreaks) {
+			foreach(TimeBreak tb in timeBreaks) {
+				bool known = false;
+				foreach(TimeBreak mine in m_TimeBreaks)
+					known |= mine.Scan == tb.Scan;
+				if (!known)
+					m_TimeBreaks.Add(new TimeBreak(this, tb.Scan, (tb.DateTime-StartDateTime).TotalSeconds));
+			}
+			m_TimeBreaks.Sort(new TimeBreakScanComparer());
+		}
+
+		class TimeBreakScanComparer : IComparer {
+			public int Compare(object x, object y) { return ((TimeBreak)x).Scan.CompareTo(((TimeBreak)y).Scan); }
+		}
+
 		public void AddSliceTimeBreaks(TimeBreak[] timeBreaks) {
 			foreach(TimeBreak tb in timeBreaks) {
 				// The seconds are rebased to this clock's start time, so the absolute time of each
@@ -128,6 +158,18 @@ namespace FenreLin.AData
 		//			if the scan falls beyond the next time break, it is set to the scan of that time break
 
 		#endregion region
+		public bool IsItTimeBreak(long scan, double examTimeSecWithBreaks) {
+			return IsItTimeBreak((ulong)scan, examTimeSecWithBreaks);
+		}
+
+		public long DateTimeToScan(DateTime dateTime) {
+			return (long)GetExamScan(dateTime);
+		}
+
+		public DateTime ScanToDateTime(long scan) {
+			return GetDateTime((ulong)scan);
+		}
+
 		public ulong GetExamScan(DateTime dateTime) {
 
 			TimeSpan timeSpan = dateTime.Subtract(StartDateTime);
@@ -200,6 +242,10 @@ namespace FenreLin.AData
 		/// elapsed seconds = seconds since start of exam (without counting seiures gaps). "time stamp" is the same thing
 		/// </summary>
 		/// <param name="scan"></param>
+		public double GetElapsedSecondsWithBreaks(long scan) {
+			return GetElapsedSecondsWithBreaks((ulong)scan);
+		}
+
 		public double GetElapsedSecondsWithBreaks(ulong scan) {
 
 			return GetElapsedSecondsWithBreaks(scan, m_MasterSampleRate);
@@ -278,6 +324,15 @@ namespace FenreLin.AData
 		/// </summary>
 		public DateTime DateTime { get { return m_Clock.StartDateTime.AddSeconds(m_Second); } }
 	
+		/// <summary>
+		/// A break of breakSeconds at dateTime of the clock.
+		/// </summary>
+		public TimeBreak(ADataClock clock, DateTime dateTime, double breakSeconds) {
+			m_Clock=clock;
+			m_Scan=clock.GetExamScan(dateTime);
+			m_Second=(dateTime-clock.StartDateTime).TotalSeconds+breakSeconds;
+		}
+
 		public TimeBreak(ADataClock clock, ulong scan, double second) {
 			m_Clock=clock;
 			m_Scan=scan;
