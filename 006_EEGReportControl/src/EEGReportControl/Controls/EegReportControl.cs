@@ -651,8 +651,8 @@ namespace EEGReportControl.Controls
 			// Create word report engine
 			try
 			{
-				// The returned status is ignored; only an exception counts as failure.
-				bool status = m_EegReport.CreateWordReportEngine();
+				// Only an exception counts as failure.
+				m_EegReport.CreateWordReportEngine();
 			}
 			catch(Exception exc)
 			{
@@ -1418,7 +1418,7 @@ namespace EEGReportControl.Controls
 
 			Exception exception = null;
 			// Synchronization runs without stopping the open transactions, unlike replication.
-			status = this.m_EegReporter.Database.SynchonizeWithReplica(replicaPath, out exception);
+			status = this.m_EegReporter.Database.SynchonizeWithReplica(replicaPath, ref exception);
 			if(status == false)
 			{
 				string message = "Database synchronization failed.";

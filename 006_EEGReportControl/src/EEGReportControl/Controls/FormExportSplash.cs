@@ -109,7 +109,7 @@ namespace EEGReportControl.Controls
 			this.Refresh();
 		}
 
-		public void SetMode(EEGDatabase.TFormSplashMode mode)
+		public void SetMode(TFormSplashMode mode)
 		{
 		}
 

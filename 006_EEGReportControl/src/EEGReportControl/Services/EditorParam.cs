@@ -432,7 +432,7 @@ namespace EEGReportControl.Services
 			m_Editor = editor;
 		}
 
-		public EditorParamsSet(EditorImpl editor, EditorParam[] defaultParams)
+		public EditorParamsSet(EditorImpl editor, params EditorParam[] defaultParams)
 		{
 			m_Editor = editor;
 			InitializeParamsSet(defaultParams);
