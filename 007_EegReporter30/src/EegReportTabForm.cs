@@ -3,21 +3,15 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 
-using LSSServicesClientInterface;
-using BrightLSSServicesClient;
-
 using System.IO;
 using System.Xml.Serialization;
 
 using WordReport;
 using EegAnalyzersB.Interfaces;
 using EegReporter_30;
-using EEGApplicationIterfaces_V1.Services.Components;
-using EegReportPlugin_V30.Controls;
 using EEGReportControl.Controls;
 using EEGReportControl;
 using EEGReportControl.Services;
-using EEGReportControl.Data;
 using EegAppLinks;
 
 namespace EegReporter_30
@@ -409,7 +403,7 @@ namespace EegReporter_30
 
 		private void SwitchToWordReport()
 		{
-			SwitchToReport( EEGReportControl.Controls.EegReport.ReportEngineType.Word);
+			SwitchToReport( EEGReportControl.Controls.EegReport.ReportEngineType.MSWord);
 		}
 
 		private void SwitchToHtmlReport()

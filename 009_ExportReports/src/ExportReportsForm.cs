@@ -1284,7 +1284,7 @@ namespace ExportReports
 			Exception exception = null;
 			// The new database is opened before the current one is closed, so a failed switch
 			// keeps the old connection.
-			DatabaseImpl database = this.m_EegReporter.OpenDatabase(dbPath, this.m_EegReporter.ProductName, out exception);
+			DatabaseImpl database = EEGReportControl.EegReporter.OpenDatabase(dbPath, this.m_EegReporter.ProductName, ref exception);
 			if(database == null)
 			{
 				if(exception != null)
@@ -1328,8 +1328,8 @@ namespace ExportReports
             string str;
             try
             {
-                eegReporter = new EEGReportControl.EegReporter(EEGReportControl.InitializeMode.ForBrowsingOnly, null);
-                eegReporter.OpenSplash(EEGReportControl.TFormSplashMode.WelcomeMode);
+                eegReporter = new EEGReportControl.EegReporter(EEGReportControl.InitializeMode.Exporter, null);
+                eegReporter.OpenSplash(EEGReportControl.TFormSplashMode.Splash);
                 // If Initialize returns false, the splash is closed and the reporter shut down
                 // before exiting. Exceptions during startup only show a message.
                 bStatus = eegReporter.Initialize();

@@ -1,5 +1,9 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Runtime.Remoting;
+using System.Runtime.Remoting.Channels;
+using System.Runtime.Remoting.Channels.Http;
 using System.Threading;
 using System.Windows.Forms;
 
@@ -9,6 +13,7 @@ namespace EegReporterApp
   {
     static EEGReportControl.EegReporter s_EegReporter;
     static EegReporter_30.EegReportTabForm s_EegReportForm;
+    static Semaphore s_StartRemoting;
 
     [STAThread]
     static void Main(string[] args)
@@ -23,9 +28,9 @@ namespace EegReporterApp
                         = new EegReporter_30.PluginFormDispatcher(i_applicationContext);
 
       string k_AppBannerVersion = EEGReportControl.Controls.EEGControlsUtils.GetVersion(i_pluginFormDispatcher);
-      s_EegReporter = new EEGReportControl.EegReporter(EEGReportControl.InitializeMode.IM_APP, k_AppBannerVersion);
+      s_EegReporter = new EEGReportControl.EegReporter(EEGReportControl.InitializeMode.Reporter, k_AppBannerVersion);
 
-      s_EegReporter.OpenSplash(EEGReportControl.TFormSplashMode.EF_CLOSE_DIALOG);
+      s_EegReporter.OpenSplash(EEGReportControl.TFormSplashMode.Splash);
 
       // On failed startup the plugins are shut down and the splash closed, and the report form and
       // Word are never created.
@@ -52,9 +57,14 @@ namespace EegReporterApp
 
       s_EegReporter.CloseSplash();
 
+      StartRemoting(s_EegReportForm.EegReportControl);
+
       // Blocks until the application context exits; the teardown below runs only after the message
       // loop ends.
       Application.Run(i_applicationContext);
+
+      // Feeds that come in while the reporter is going return false
+      EegReporterRemotable.EegReporterRemote.SetFeedEvent(null);
 
       // Завершение работы плагинов
       s_EegReporter.ShutDown();
@@ -63,6 +73,26 @@ namespace EegReporterApp
       if (s_EegReportForm.EegReportControl != null && s_EegReportForm.EegReportControl.EegReport != null &&
           s_EegReportForm.EegReportControl.EegReport.WordReportEngine != null)
         s_EegReportForm.EegReportControl.EegReport.WordReportEngine.StopWordApplication(false);
+    }
+
+    /// <summary>
+    /// Server side of EegReporterRemotable's adapter, which EEG viewers call: serves EegReporterRemote
+    /// over HTTP on this machine only, hands the viewer's events to the report control and releases
+    /// the adapter that waits for the server.
+    /// </summary>
+    static void StartRemoting(EEGReportControl.Controls.EegReportControl eegReportControl)
+    {
+      Hashtable i_channelProperties = new Hashtable();
+      i_channelProperties["port"] = 8989;
+      i_channelProperties["bindTo"] = "127.0.0.1";
+      ChannelServices.RegisterChannel(new HttpChannel(i_channelProperties, null, null), false);
+      RemotingConfiguration.RegisterWellKnownServiceType(typeof(EegReporterRemotable.EegReporterRemote),
+                         "EegReporterRemote.rem", WellKnownObjectMode.SingleCall);
+      EegReporterRemotable.EegReporterRemote.SetFeedEvent(
+                         new EegReporterRemotable.FeedEventDelegate(eegReportControl.FeedEventRemote));
+
+      s_StartRemoting = new Semaphore(0, 1, "FenreLin.EegReporter.StartRemoting");
+      s_StartRemoting.Release();
     }
 
     /// <summary>
