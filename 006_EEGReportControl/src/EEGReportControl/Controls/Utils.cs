@@ -63,7 +63,6 @@ namespace EEGReportControl.Controls
     }
     #region SqlValueTypeEnum, SqlValue and QueryArchieveEntry classes
     
-    public enum SqlValueTypeEnum { String, Bool, Int, StringCombo, StringInt, Undefined };
 
     public class SqlValue
     {
