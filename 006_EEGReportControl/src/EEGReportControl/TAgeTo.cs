@@ -10,13 +10,13 @@ namespace EEGReportControl {
         EEG,
 
         /// <summary>
-        /// Names the 3.0 callers read: age to the exam date, or to the report date (now).
+        /// Names the 3.0 callers read: age to the exam date, or to the report date (now); the options file keeps NOW/EEG.
         /// </summary>
-        Now = NOW,
+        [System.Xml.Serialization.XmlIgnore] Now = NOW,
 
-        Report = NOW,
+        [System.Xml.Serialization.XmlIgnore] Report = NOW,
 
-        Exam = EEG
+        [System.Xml.Serialization.XmlIgnore] Exam = EEG
 
     }
 
