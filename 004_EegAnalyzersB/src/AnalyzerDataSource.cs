@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
-using FenreLin.BData;
+using FenreLin.AData;
 using System.Windows.Forms;
 
 namespace EegAnalyzersB
@@ -10,8 +10,8 @@ namespace EegAnalyzersB
 	{
 		private EegAnalyzer m_eegAnalyzer;
 		public EegAnalyzer EegAnalyzer { get { return m_eegAnalyzer; } }
-		private DataClock m_clock;
-		public DataClock Clock { get { return m_clock; } set { m_clock = value; } }
+		private ADataClock m_clock;
+		public ADataClock Clock { get { return m_clock; } set { m_clock = value; } }
 
 		public AnalyzerDataSource(EegAnalyzer eegAnalyzer)
 		{
@@ -22,7 +22,7 @@ namespace EegAnalyzersB
 		/// Builds one channel description per exam channel; a channel is marked Selected only if
 		/// its index appears in chChecked.
 		/// </summary>
-		public DataChannelInfo[] ChannelInfos
+		public ADataChannelInfo[] ChannelInfos
 		{
 			get
 			{
@@ -31,12 +31,12 @@ namespace EegAnalyzersB
 				double sampleRate = m_eegAnalyzer.ExamTechInfo.sampleRate;
 				int nchan = m_eegAnalyzer.ExamTechInfo.Nchan;
 
-				DataChannelInfo[] res = new DataChannelInfo[nchan];
+				ADataChannelInfo[] res = new ADataChannelInfo[nchan];
 				for (short ich = 0; ich < nchan; ich++)
 				{
 					string  name = eegChannels[ich].name;
 					double  unitsPerBit = eegChannels[ich].uvPerBit;
-					DataChannelInfo dci = new DataChannelInfo(name, sampleRate, "", unitsPerBit, typeof(Single));
+					ADataChannelInfo dci = new ADataChannelInfo(name, sampleRate, "", unitsPerBit, typeof(Single));
 					dci.Selected = Array.IndexOf(eegChannelsChecked, ich) != -1;
 					res[ich] = dci;
 				}
@@ -50,6 +50,10 @@ namespace EegAnalyzersB
 		/// epochsPerSecond must not be zero.
 		/// </summary>
 		public uint ScansPerEpoch { get { return (uint)(m_eegAnalyzer.ExamTechInfo.sampleRate / m_eegAnalyzer.ExamTechInfo.epochsPerSecond); } }
-		public DataEvents Events { get { return null; } }
+		public ADataEvents Events { get { return null; } }
+		/// <summary>
+		/// The host pushes the data through EegAnalyzer.FeedData, so nothing waits here to be pulled.
+		/// </summary>
+		public Object[] GetNextData() { return null; }
 	}
 }

@@ -9,6 +9,7 @@ namespace EegAnalyzersB
     public enum ContextMenuType
     {
         None,
+        Nothing = None,
         Add,
         DeleteRename,
         All

@@ -14,8 +14,9 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using FenreLin.BData;
+using FenreLin.AData;
 using FenreLin.EegControls;
+using EegAnalyzers.InverseSoft;
 
 namespace EegAnalyzersB
 {
@@ -57,7 +58,7 @@ namespace EegAnalyzersB
 		protected PatientInfo m_patientInfo = null;
 
 		// input data buffers
-		protected DataBufferT m_eegBuffer = null;
+		protected ADataBuffer m_eegBuffer = null;
 
 		protected AnalyzerDataSource m_dataSource;
 		protected INode m_node = null;
@@ -120,12 +121,12 @@ namespace EegAnalyzersB
 			get { return m_eegBuffer != null; }
 		}
 
-		public DataBufferT EegBuffer
+		public ADataBuffer EegBuffer
 		{
 			get { return m_eegBuffer; }
 		}
 
-		public DataEvents EegEvents
+		public ADataEvents EegEvents
 		{
 			get {
 				if (UseProcessingTreeModel)
@@ -245,7 +246,7 @@ namespace EegAnalyzersB
 			examElapsedSec = examElapsedSec / 1000;
 		
 			DateTime beginTime = m_examTechInfo.BeginDateTime;
-			m_dataSource.Clock = new DataClock(beginTime, m_examTechInfo.sampleRate);
+			m_dataSource.Clock = new ADataClock(beginTime, m_examTechInfo.sampleRate);
 
 			DateTime timeAtScan = beginTime.AddSeconds(examElapsedSec);
 
@@ -284,10 +285,10 @@ namespace EegAnalyzersB
 			if (buffSizeSec != 0)
 				m_eegBufferSizeInSec = buffSizeSec;
 
-			m_eegBuffer = new DataBufferT("EEGdata", m_eegBufferSizeInSec);
+			m_eegBuffer = new ADataBuffer("EEGdata", m_eegBufferSizeInSec);
 			DateTime startDateTime = m_examTechInfo.BeginDateTime;
-			m_eegBuffer.Clock = new DataClock(startDateTime, m_examTechInfo.sampleRate);
-			m_eegBuffer.Events = new DataEvents();
+			m_eegBuffer.Clock = new ADataClock(startDateTime, m_examTechInfo.sampleRate);
+			m_eegBuffer.Events = new ADataEvents();
 
 			CreateDataChannels();
 		}
@@ -297,8 +298,8 @@ namespace EegAnalyzersB
 			for (short i = 0; i < m_examTechInfo.channels.Length; i++) {
 				Channel ch = m_examTechInfo.channels[i];
 				string name = ch.name;
-				DataChannelInfo chInfo = new DataChannelInfo(name, ch.sampleRate, "uV", ch.uvPerBit, typeof(float));
-				DataChannel dataChannel = new DataChannel(m_eegBuffer.SizeInScans, i, chInfo);
+				ADataChannelInfo chInfo = new ADataChannelInfo(name, ch.sampleRate, "uV", ch.uvPerBit, typeof(float));
+				ADataChannel dataChannel = new ADataChannel(m_eegBuffer, i, chInfo);
 
 				// Every exam channel gets a buffer channel. Only those listed in chChecked are
 				// marked selected.
@@ -314,9 +315,9 @@ namespace EegAnalyzersB
                 short chi = m_examTechInfo.chChecked[i];
                 string name = m_examTechInfo.channels[chi].name;
 
-				DataChannelInfo chInfo = new
-                    DataChannelInfo(name, m_examTechInfo.channels[chi].sampleRate, "uV", m_examTechInfo.channels[chi].uvPerBit, typeof(float));
-				DataChannel dataChannel = new DataChannel(m_eegBuffer.SizeInScans, chi, chInfo);
+				ADataChannelInfo chInfo = new
+                    ADataChannelInfo(name, m_examTechInfo.channels[chi].sampleRate, "uV", m_examTechInfo.channels[chi].uvPerBit, typeof(float));
+				ADataChannel dataChannel = new ADataChannel(m_eegBuffer, chi, chInfo);
 
 				m_eegBuffer.AddDataChannel(dataChannel);
 			}
@@ -355,7 +356,7 @@ namespace EegAnalyzersB
 			// The next run measures speed and filters events from the position where this pause
 			// happened.
 			m_startScan = m_currentScan;
-			DateTime currentTime = m_dataSource.Clock.GetDateTime(m_currentScan);
+			DateTime currentTime = m_dataSource.Clock.GetDateTime((ulong)m_currentScan);
 			
             if (m_rootExamComponent != null)
 				m_rootExamComponent.Analyzer.Filter.PauseProcessing(currentTime);
@@ -768,8 +769,8 @@ namespace EegAnalyzersB
 			}
 			else if (this.UseEegBuffer) {
 				// put new data to local buffer
-				m_eegBuffer.AddData(dataArray, nscans);
-				m_eegBuffer.Clock.CurrentScan = m_currentScan;
+				m_eegBuffer.AddData(dataArray, nscans, examScanNumber);
+				m_eegBuffer.Clock.ExamScan = m_currentScan;
 			}
 
 			m_scansAnalyzed += nscans;
@@ -797,7 +798,7 @@ namespace EegAnalyzersB
 			if (egEvent.scan < m_startScan)
 				return 1;
 
-			long scan = egEvent.scan;
+			long scan = (long)egEvent.scan;
 
             string timeBreakSecStr = null;
             if (UseProcessingTreeModel) {
@@ -835,7 +836,7 @@ namespace EegAnalyzersB
                 // The event time is the clock start plus the event's elapsed seconds. The clock
                 // start is set by the first FeedData call, so events that come before any data use
                 // whatever start the clock already had.
-                DataEvent ev = new DataEvent(m_dataSource.Clock.StartDateTime.AddSeconds(egEvent.time),
+                ADataEvent ev = new ADataEvent(m_dataSource.Clock.StartDateTime.AddSeconds(egEvent.time),
                     egEvent.type, null, egEvent.source, egEvent.text);
                 ev.body = timeBreakSecStr;
 
@@ -856,7 +857,7 @@ namespace EegAnalyzersB
 
                 if (egEvent.source == "") egEvent.source = "EEG exam";
 
-				DataEvent ev = new DataEvent(m_eegBuffer.Clock.StartDateTime.AddSeconds(egEvent.time), 
+				ADataEvent ev = new ADataEvent(m_eegBuffer.Clock.StartDateTime.AddSeconds(egEvent.time), 
                     egEvent.type, null, egEvent.source, egEvent.text);
                 ev.body = timeBreakSecStr;
 				// In buffer mode events go out through the OnEventGenerated event. This throws if
@@ -875,7 +876,7 @@ namespace EegAnalyzersB
             EegEvent[] egEvents = EegEvent.DeserializeEventsXml(eventsStringXml);
             foreach (EegEvent eegEvent in egEvents) {
                 if (eegEvent.scan >= m_startScan) {
-                    long scan = eegEvent.scan;
+                    long scan = (long)eegEvent.scan;
 
                     string timeBreakSecStr = null;
                     if (UseProcessingTreeModel) {                        
@@ -895,7 +896,7 @@ namespace EegAnalyzersB
 
                         if (eegEvent.source == "") eegEvent.source = "EEG exam";
 
-                        DataEvent ev = new DataEvent(m_dataSource.Clock.StartDateTime.AddSeconds(eegEvent.time), 
+                        ADataEvent ev = new ADataEvent(m_dataSource.Clock.StartDateTime.AddSeconds(eegEvent.time), 
                             eegEvent.type, null, eegEvent.source, eegEvent.text);
                         ev.body = timeBreakSecStr;
                         Node.GenerateEvent(ev);
@@ -913,7 +914,7 @@ namespace EegAnalyzersB
 
                         if (eegEvent.source == "") eegEvent.source = "EEG exam";
 
-                        DataEvent ev = new DataEvent(m_eegBuffer.Clock.StartDateTime.AddSeconds(eegEvent.time), 
+                        ADataEvent ev = new ADataEvent(m_eegBuffer.Clock.StartDateTime.AddSeconds(eegEvent.time), 
                             eegEvent.type, null, eegEvent.source, eegEvent.text);
                         ev.body = timeBreakSecStr;
                         OnEventGenerated(ev);
@@ -1197,7 +1198,7 @@ namespace EegAnalyzersB
                 // If the selected channel count still matches chChecked, the channel layout is
                 // unchanged and the data can be cleared in place. Otherwise the channels are
                 // rebuilt from the current exam info.
-                long selectedCh = m_eegBuffer.DataChannels.GetAllSelected().Count;
+                long selectedCh = m_eegBuffer.ADataChannels.GetAllSelected().Count;
                 if (selectedCh == m_examTechInfo.chChecked.Length)
                     m_eegBuffer.Reset();
                 else {

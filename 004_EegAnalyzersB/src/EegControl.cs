@@ -3,7 +3,7 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
-using FenreLin.BData;
+using FenreLin.AData;
 
 namespace EegAnalyzersB
 {
@@ -15,19 +15,19 @@ namespace EegAnalyzersB
 		//*****************************************************************
 
 		private EegImageBuilder m_eegImageBuilder = null;
-		private DataBufferT m_eegBuffer = null;
+		private ADataBuffer m_eegBuffer = null;
         
         /// <summary>
         /// The setter only stores the buffer; the drawing keeps using the old one until Reset is
         /// called.
         /// </summary>
-        public DataBufferT EegBuffer
+        public ADataBuffer EegBuffer
         {
             get { return m_eegBuffer; }
             set { m_eegBuffer = value; }
         }
         
-        public DataEvents EegEvents
+        public ADataEvents EegEvents
         {
             // Needs EegBuffer to be set first, since it reads and writes through the buffer.
             get { return m_eegBuffer.Events; }
@@ -163,7 +163,7 @@ namespace EegAnalyzersB
 		#region Public Interface
 		//*****************************************************************
 
-		public bool Reset(DataBufferT eegBuffer)
+		public bool Reset(ADataBuffer eegBuffer)
 		{
 			if (eegBuffer == null) return false;
 			m_eegBuffer = eegBuffer;

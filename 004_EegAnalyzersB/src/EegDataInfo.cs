@@ -3,7 +3,7 @@ using System.Collections;
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
-using FenreLin.BData;
+using FenreLin.AData;
 using EegAnalyzersB.Interfaces;
 
 namespace EegAnalyzersB
@@ -62,21 +62,22 @@ namespace EegAnalyzersB
 		private ulong m_headerLength;
 		private MontageTable m_montageTable;
 		private int m_sliceIndex;
-		private FenreLin.BData.DataClockAndEvents m_ClockAndEvents = new FenreLin.BData.DataClockAndEvents();
+		private ADataClock m_Clock = new ADataClock();
+		private ADataEvents m_Events = new ADataEvents();
 
-		public DataChannelInfo[] GetChannelInfos(Boolean remontaged)
+		public ADataChannelInfo[] GetChannelInfos(Boolean remontaged)
 		{
 			// to get the montaged, remontaged or edited channel info.
 			string[] labels = remontaged ? LabelsOut : Labels;
 			int nChan = labels != null ? labels.Length : 0;
-			DataChannelInfo[] channelInfos = new DataChannelInfo[nChan];
+			ADataChannelInfo[] channelInfos = new ADataChannelInfo[nChan];
 			for(short i = 0; i < nChan; i++)
 			{
 				string label = labels[i];
 				// A channel past the end of UvPerBit borrows the first channel's scale, so one
 				// shared value covers every channel. An empty UvPerBit throws here.
 				double uvPerBit = i < UvPerBit.Length ? UvPerBit[i] : UvPerBit[0];
-				DataChannelInfo channelInfo = new DataChannelInfo(label, Rate, "", uvPerBit, typeof(float));
+				ADataChannelInfo channelInfo = new ADataChannelInfo(label, Rate, "", uvPerBit, typeof(float));
 				channelInfo.Selected = true;
 				channelInfos[i] = channelInfo;
 			}
@@ -266,9 +267,8 @@ namespace EegAnalyzersB
 			get { return m_Exception == null; }
 		}
 
-		public FenreLin.BData.DataEvents Events { get { return m_ClockAndEvents.Events; } }
-		public FenreLin.BData.DataClock Clock { get { return m_ClockAndEvents.Clock; } }
-		public FenreLin.BData.DataClockAndEvents ClockAndEvents { get { return m_ClockAndEvents; } }
+		public FenreLin.AData.ADataEvents Events { get { return m_Events; } }
+		public FenreLin.AData.ADataClock Clock { get { return m_Clock; } }
 
         public System.DateTime BeginDateTime
         {
@@ -768,7 +768,7 @@ namespace EegAnalyzersB
 			return (true);
 		}
 
-		public virtual DataEvents ReadDoctorComments(string inputFilePath, DataClock examClock, out System.Exception exception)
+		public virtual ADataEvents ReadDoctorComments(string inputFilePath, ADataClock examClock, out System.Exception exception)
 		{
 			// Events come from the .rev file with the same base name, in the same directory as the
 			// data file.
@@ -796,7 +796,7 @@ namespace EegAnalyzersB
 				return null;
 			}
 
-			DataEvents rtn = new DataEvents();
+			ADataEvents rtn = new ADataEvents();
 
 			exception = null;
 			string strBuffer = "";
@@ -818,7 +818,7 @@ namespace EegAnalyzersB
 					{
 						evType = "Doctor_Comment";
 					}
-					DataEvent de = new DataEvent(examClock.GetDateTime(evTime), evType, evChannels, "EEG exam", evText);
+					ADataEvent de = new ADataEvent(examClock.GetDateTime(evTime), evType, evChannels, "EEG exam", evText);
 					de.body = evBody;
 					rtn.AddEvent(de);
 				}

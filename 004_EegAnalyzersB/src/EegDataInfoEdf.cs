@@ -3,7 +3,7 @@ using System.IO;
 using System.Collections;
 using System.Windows.Forms;
 
-using FenreLin.BData;
+using FenreLin.AData;
 
 namespace EegAnalyzersB
 {
@@ -150,7 +150,7 @@ namespace EegAnalyzersB
                             {
                                 Clock.AddTimeBreak(importInfoEDF.BeginDateTime,timeBreak.TotalSeconds);
                                 Events.AddEvent(
-                                   new DataEvent(importInfoEDF.BeginDateTime,"TimeBreak",null,"EEG exam","Sample: "+timeBreak.TotalSeconds)
+                                   new ADataEvent(importInfoEDF.BeginDateTime,"TimeBreak",null,"EEG exam","Sample: "+timeBreak.TotalSeconds)
                                                 );
                             }
                             
@@ -184,7 +184,7 @@ namespace EegAnalyzersB
 		//		examClock				- exam clock; created anew for the first slice
 		//		allExamDoctorComments	- take all doctor comments from the slice begin on
 		//
-		public EegDataInfoEDF(string inputFilePath,ulong sliceStartScan,DataClock examClock,bool allExamDoctorComments)
+		public EegDataInfoEDF(string inputFilePath,ulong sliceStartScan,ADataClock examClock,bool allExamDoctorComments)
 		{
 			string				headerPath		=inputFilePath;
 			Exception			ex				=ReadHeaderEDF(headerPath);
@@ -200,18 +200,18 @@ namespace EegAnalyzersB
 
 			if(sliceStartScan==0)
                         {
-                           examClock        =new DataClock(BeginDateTime,this.Rate); 
+                           examClock        =new ADataClock(BeginDateTime,this.Rate); 
 			}
                         
 			DateTime			endDateTime		=EndDateTime;
 			if(allExamDoctorComments)
 				endDateTime							=DateTime.MaxValue;
 			
-			FenreLin.BData.DataEvents		doctorComments=ReadDoctorComments(inputFilePath,examClock,out ex);
+			FenreLin.AData.ADataEvents		doctorComments=ReadDoctorComments(inputFilePath,examClock,out ex);
                         
 			if(doctorComments!=null)
 			{
-				foreach(FenreLin.BData.DataEvent doctorComment in doctorComments.Events)
+				foreach(FenreLin.AData.ADataEvent doctorComment in doctorComments.Events)
 				{
 					if(doctorComment.DateTime<this.BeginDateTime)
 						continue;

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Text;
 
-using FenreLin.BData;
+using FenreLin.AData;
 
 namespace EegAnalyzersB
 {

@@ -3,7 +3,7 @@ using System.IO;
 using System.Text;
 using System.Collections.Generic;
 
-using FenreLin.BData;
+using FenreLin.AData;
 
 namespace EegAnalyzersB
 {
@@ -12,7 +12,7 @@ namespace EegAnalyzersB
 	/// </summary>
 	public partial class EegDataInfoNK : EegDataInfo
 	{
-        private bool ReadHeader(string inputFilePath, ulong sliceStartScan, DataClock examClock, bool allExamDoctorComments)
+        private bool ReadHeader(string inputFilePath, ulong sliceStartScan, ADataClock examClock, bool allExamDoctorComments)
         {
             bool bOk = false;
             
@@ -112,16 +112,16 @@ namespace EegAnalyzersB
             Exception ex = null;
             if(sliceStartScan == 0)
             {
-                examClock = new DataClock(BeginDateTime, Rate);
+                examClock = new ADataClock(BeginDateTime, Rate);
             }
             
             DateTime examEndDateTime = EndDateTime;
             if(allExamDoctorComments) examEndDateTime = DateTime.MaxValue;
-            DataEvents dataEvents = ReadDoctorComments(inputFilePath, examClock, out ex);
+            ADataEvents dataEvents = ReadDoctorComments(inputFilePath, examClock, out ex);
             if(dataEvents != null)
             {
                 DateTime fileBeginDateTime = BeginDateTime;
-                foreach(DataEvent dataEvent in dataEvents.Events)
+                foreach(ADataEvent dataEvent in dataEvents.Events)
                 {
                     if(dataEvent.DateTime < fileBeginDateTime) continue;
                     if(dataEvent.DateTime >= examEndDateTime) break;

@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 
-using FenreLin.BData;
+using FenreLin.AData;
 
 namespace EegAnalyzersB
 {
@@ -33,7 +33,7 @@ namespace EegAnalyzersB
 		/// The EegDataInfoNK constructor.
 		/// </summary>
 		/// <param name="inputFilePath"> Path to the input .EEG file.</param>
-        public EegDataInfoNK(string inputFilePath, ulong sliceStartScan, DataClock examClock, bool allExamDoctorComments)
+        public EegDataInfoNK(string inputFilePath, ulong sliceStartScan, ADataClock examClock, bool allExamDoctorComments)
 		{
             s_sensitivityMap[0] = 1000;
             s_sensitivityMap[1] = 2;

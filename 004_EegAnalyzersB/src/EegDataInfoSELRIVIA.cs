@@ -2,9 +2,7 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Windows.Forms;
-using FenreLin.BData;
-using FenreLin.BNet;
-using FenreLin.Util;
+using FenreLin.AData;
 
 namespace EegAnalyzersB
 {
@@ -292,7 +290,7 @@ namespace EegAnalyzersB
                 if (timeGap.TotalSeconds > 0)
                 {
                     Clock.AddTimeBreak(nextSliceDI.BeginDateTime, timeGap.TotalSeconds);
-                    Events.AddEvent(new DataEvent(nextSliceDI.BeginDateTime, "TimeBreak", null, "EEG exam", "Sample: " + timeGap.TotalSeconds));
+                    Events.AddEvent(new ADataEvent(nextSliceDI.BeginDateTime, "TimeBreak", null, "EEG exam", "Sample: " + timeGap.TotalSeconds));
                 }
                 Clock.MergeTimeBreaks(new ArrayList(nextSliceDI.Clock.TimeBreaks));
                 Events.AddEventRange(nextSliceDI.Events.EventList);
@@ -348,7 +346,7 @@ namespace EegAnalyzersB
         }
         #endregion
 
-		public EegDataInfoSELRIVIA(string inputFilePath, ulong sliceStartScan, DataClock examClock, bool allExamDoctorComments)
+		public EegDataInfoSELRIVIA(string inputFilePath, ulong sliceStartScan, ADataClock examClock, bool allExamDoctorComments)
 		{
 			bool success = ReadHeader(inputFilePath, sliceStartScan, examClock, allExamDoctorComments);
 			if (!success && m_Exception == null)
@@ -386,7 +384,7 @@ namespace EegAnalyzersB
 			return null;
 		}
 
-		private bool ReadHeader(string inputFilePath, ulong sliceStartScan, DataClock examClock, bool allExamDoctorComments)
+		private bool ReadHeader(string inputFilePath, ulong sliceStartScan, ADataClock examClock, bool allExamDoctorComments)
 		{
 			bool foundHeader = false;
 			bool askScan = true;
@@ -684,7 +682,7 @@ namespace EegAnalyzersB
 					{
 						if (ParseEvent(null, ref line, ref rd, ref scan, ref dataOffset, ref actionIndex, ref bodyIndex, ref refname, ref keys))
 						{
-                            DataEvent de = new DataEvent(Clock.GetDateTime(scan), actionIndex, keys, "EEG exam", refname);
+                            ADataEvent de = new ADataEvent(Clock.GetDateTime(scan), actionIndex, keys, "EEG exam", refname);
 							de.body = bodyIndex;
 							Events.AddEvent(de);
 						}
@@ -706,17 +704,17 @@ namespace EegAnalyzersB
 			// slices use the exam's clock.
 			if (sliceStartScan == 0)
             {
-                examClock = new DataClock(BeginDateTime, Rate);
+                examClock = new ADataClock(BeginDateTime, Rate);
             }
 
             DateTime projectEndDateTime = EndDateTime;
             if (allExamDoctorComments)
                 projectEndDateTime = DateTime.MaxValue;
-            DataEvents dataComments = ReadDoctorComments(inputFilePath, examClock, out exception);
+            ADataEvents dataComments = ReadDoctorComments(inputFilePath, examClock, out exception);
 			if (dataComments != null)
 			{
                 DateTime projectBeginDateTime = BeginDateTime;
-				foreach (DataEvent de in dataComments.Events)
+				foreach (ADataEvent de in dataComments.Events)
 				{
                     // Doctor comments outside this slice's time range are dropped; the break
                     // assumes they are in time order. allExamDoctorComments removes the upper

@@ -8,7 +8,7 @@ using Microsoft.Win32;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
-using FenreLin.BData;
+using FenreLin.AData;
 
 namespace EegAnalyzersB
 {
@@ -894,7 +894,7 @@ namespace EegAnalyzersB
 			/// <summary>
 			/// Create an event based on notation header
 			/// </summary>
-			public DataEvent CreateDataEvent()
+			public ADataEvent CreateDataEvent()
 			{
 				string evType, evText, evBody;
 				string[] evChannels;
@@ -902,8 +902,8 @@ namespace EegAnalyzersB
 				ParseNotationEvent(out evDateTime, out evType, out evBody, out evText, out evChannels);
 
 				///////////////////////////////////
-				// Create a new FenreLin.BData.DataEvent structure and assign values.
-				DataEvent newEvent = new DataEvent(evDateTime, evType, evChannels, "EEG exam", evText);
+				// Create a new FenreLin.AData.ADataEvent structure and assign values.
+				ADataEvent newEvent = new ADataEvent(evDateTime, evType, evChannels, "EEG exam", evText);
 				newEvent.body = evBody;
 				return newEvent;
 			}
@@ -1131,7 +1131,7 @@ namespace EegAnalyzersB
 
 		private static char[] s_charsToTrim = {'\0', ' ', '\n', '\r', '\t'};
 
-		public EegDataInfoTUFF(string inputFilePath, ulong sliceStartScan, FenreLin.BData.DataClock examClock, bool allExamDoctorComments) 
+		public EegDataInfoTUFF(string inputFilePath, ulong sliceStartScan, FenreLin.AData.ADataClock examClock, bool allExamDoctorComments) 
 		{
 			// init TUFF header
 			// first we try output .qqq file
@@ -1360,7 +1360,7 @@ namespace EegAnalyzersB
 			// time. Later slices reuse the clock passed in.
 			if( sliceStartScan == 0)
 			{
-				examClock = new DataClock(BeginDateTime, Rate);
+				examClock = new ADataClock(BeginDateTime, Rate);
 			}
  
 			DateTime endDateTime = this.EndDateTime;
@@ -1371,10 +1371,10 @@ namespace EegAnalyzersB
 
 			// Add all events to the list of events that will be used by the analyzinG
 			System.Exception e;
-			DataEvents notations = ReadDoctorComments(inputFilePath, examClock, out e);
+			ADataEvents notations = ReadDoctorComments(inputFilePath, examClock, out e);
 			if( notations != null)
 			{
-				foreach (DataEvent dataEvent in notations.Events) 
+				foreach (ADataEvent dataEvent in notations.Events) 
 				{
 					// This assumes the notations are in time order. The first event at or past the
 					// end stops the scan.
@@ -1457,7 +1457,7 @@ namespace EegAnalyzersB
 					// Notations with a zero time are skipped and create no event.
 					if( notationHeader.Time > 0)
 					{
-						DataEvent dataEvent = notationHeader.CreateDataEvent();
+						ADataEvent dataEvent = notationHeader.CreateDataEvent();
 						Events.AddEventIfUniqueByContent(dataEvent);
 					}
 				}
@@ -1571,7 +1571,7 @@ namespace EegAnalyzersB
 				if (ts.TotalSeconds > 0) 
 				{
 					this.Clock.AddTimeBreak(newSlice.BeginDateTime, ts.TotalSeconds);
-					Events.AddEvent(new DataEvent(newSlice.BeginDateTime, "TimeBreak", null, "EEG exam", "Sample: " + ts.TotalSeconds));
+					Events.AddEvent(new ADataEvent(newSlice.BeginDateTime, "TimeBreak", null, "EEG exam", "Sample: " + ts.TotalSeconds));
 				}
 				
 				Clock.MergeTimeBreaks(new ArrayList(newSlice.Clock.TimeBreaks));

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
-using FenreLin.BData;
+using FenreLin.AData;
 
 namespace EegAnalyzersB
 {
@@ -17,7 +17,7 @@ namespace EegAnalyzersB
 		private RectangleF m_pictureRect;				// Rectangle of drawing area
 		private PointF[] m_drawPoints;					// Temporary array for drawing
 
-		private DataBufferT m_eegBuffer;				// Data buffer
+		private ADataBuffer m_eegBuffer;				// Data buffer
 		private Rectangle m_eegRect;					// Rectangle of EEG drawing region
 		private Rectangle m_labelsRect;				    // Rectangle of labels drawing region
 		private Graphics m_graphics;					// Graphics
@@ -46,7 +46,7 @@ namespace EegAnalyzersB
 		static double s_screenHeightMm = 0;
 		static double s_pixelsPerMm = 0;
 
-        public EegImageBuilder(DataBufferT eegBuffer, Graphics graphics, Rectangle rect)
+        public EegImageBuilder(ADataBuffer eegBuffer, Graphics graphics, Rectangle rect)
         {
             m_bitmap = null;
             m_graphics = graphics;
@@ -61,7 +61,7 @@ namespace EegAnalyzersB
             SetupRegions();
         }
         
-        public EegImageBuilder(EegImageSettings eegImageSettings, DataBufferT eegBuffer, Panel panel)
+        public EegImageBuilder(EegImageSettings eegImageSettings, ADataBuffer eegBuffer, Panel panel)
         {
             m_eventsFont = eegImageSettings.EventsFont;
             m_eventsBrush = eegImageSettings.EventsBrush;
@@ -119,7 +119,7 @@ namespace EegAnalyzersB
 			int maxChNameSize = 0;
 			for (int i = 0; i < m_eegBuffer.Nchan; i++)
 			{
-				float width = m_graphics.MeasureString(m_eegBuffer.DataChannels[i].ChannelInfo.Name, m_labelsFont).Width;
+				float width = m_graphics.MeasureString(m_eegBuffer.Channels[i].ChannelInfo.Name, m_labelsFont).Width;
 				if (width > maxChNameSize) maxChNameSize = (int)width;
 			}
 
@@ -137,7 +137,7 @@ namespace EegAnalyzersB
 
 			for (int ich = 0; ich < m_eegBuffer.Nchan; ich++)
 			{
-				string chLabel = m_eegBuffer.DataChannels[ich].ChannelInfo.Name;
+				string chLabel = m_eegBuffer.Channels[ich].ChannelInfo.Name;
 				// Channel baselines are spaced evenly across the height with Nchan + 1 gaps, so
 				// none sits on the top or bottom edge. The label is raised by half a font height
 				// so it centres on the baseline.
@@ -197,7 +197,7 @@ namespace EegAnalyzersB
 
 		void DrawChannelEeg(Graphics graphics, int chIndex)
 		{
-			DataChannel chInfo = m_eegBuffer.DataChannels[chIndex];
+			ADataChannel chInfo = m_eegBuffer.Channels[chIndex];
 			float voffs = m_eegRect.Top + (float)m_eegRect.Height / (m_eegBuffer.Nchan + 1) * (chIndex + 1);
 
 			double hRatio = (double)m_eegRect.Height / (double)s_screenHeight;
@@ -222,7 +222,7 @@ namespace EegAnalyzersB
 		/// </summary>
 		private int EegScanToPixel(long scan)
 		{
-			return m_eegRect.Left + (int)((double)(scan - m_eegBuffer.DataChannels[0].AcqPointer) / m_eegBuffer.DataChannels[0].Size * m_eegRect.Width);
+			return m_eegRect.Left + (int)((double)(scan - m_eegBuffer.Channels[0].AcqPointer) / m_eegBuffer.Channels[0].Size * m_eegRect.Width);
 		}
 
 		void DrawEvents()
@@ -236,7 +236,7 @@ namespace EegAnalyzersB
             // its x, and is dropped if no row has room.
             int nLines = (int)(m_eegRect.Height / iFontHeight);
 			float[] arrLineRight = new float[nLines];
-			foreach (DataEvent ev in m_eegBuffer.Events.Events)
+			foreach (ADataEvent ev in m_eegBuffer.Events.Events)
 			{
 				int xev = EegScanToPixel(m_eegBuffer.Clock.DateTimeToScan(ev.DateTime));
 				if (xev >= m_eegRect.Left && xev < m_eegRect.Right)

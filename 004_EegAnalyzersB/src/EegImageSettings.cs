@@ -1,7 +1,7 @@
 using System.Drawing;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
-using FenreLin.BData;
+using FenreLin.AData;
 
 namespace EegAnalyzersB
 {

@@ -3,7 +3,7 @@ using System.IO;
 using System.Collections;
 using System.Text;
 using System.Windows.Forms;
-using FenreLin.BData;
+using FenreLin.AData;
 
 namespace EegAnalyzersB
 {
@@ -185,7 +185,7 @@ namespace EegAnalyzersB
 					if (ts.TotalSeconds > 0)
 					{
 						Clock.AddTimeBreak(nextData.BeginDateTime, ts.TotalSeconds);
-						Events.AddEvent(new DataEvent(nextData.BeginDateTime, "TimeBreak", null, "EEG exam", "Sample: " + ts.TotalSeconds));
+						Events.AddEvent(new ADataEvent(nextData.BeginDateTime, "TimeBreak", null, "EEG exam", "Sample: " + ts.TotalSeconds));
 					}
 					Clock.MergeTimeBreaks(new ArrayList(nextData.Clock.TimeBreaks)); //Add clock time breaks from the next file to this exam clock
 					Events.AddEventRange(nextData.Events.EventList);// add all doctor comments from the next file to this ordered by date and time
@@ -216,7 +216,7 @@ namespace EegAnalyzersB
         /// <param name="sliceStartScan">start scan of this slice, 0 for the first file of the exam</param>
         /// <param name="examClock">clock of the exam</param>
         /// <param name="allExamDoctorComments">read doctor comments up to the end of the exam</param>
-		public EegDataInfoBMSI(string inputFilePath, ulong sliceStartScan, DataClock examClock, bool allExamDoctorComments)
+		public EegDataInfoBMSI(string inputFilePath, ulong sliceStartScan, ADataClock examClock, bool allExamDoctorComments)
 		{
 			// Examples: "x.eeg" uses "x.tag", while slice "x.001" uses "x.001.tag".
 			string fileExt = Path.GetExtension(inputFilePath).ToLower();
@@ -239,16 +239,16 @@ namespace EegAnalyzersB
 
 			// The first slice builds the exam clock from the header's begin time and rate; later
 			// slices use the clock passed in.
-			if (sliceStartScan == 0) // First file expand DataClock with this file rate
-				examClock = new DataClock(BeginDateTime, Rate);
+			if (sliceStartScan == 0) // First file expand ADataClock with this file rate
+				examClock = new ADataClock(BeginDateTime, Rate);
 			DateTime sliceEndDateTime = EndDateTime;
 			if (allExamDoctorComments)
 				sliceEndDateTime = DateTime.MaxValue;
 			// read doctor comments from eeg*.vis files from current data point to endScan on the clock specification
-			DataEvents visualLog = ReadDoctorComments(inputFilePath, examClock, out ex);
+			ADataEvents visualLog = ReadDoctorComments(inputFilePath, examClock, out ex);
 			if (visualLog != null)
 			{
-				foreach (DataEvent de in visualLog.Events)
+				foreach (ADataEvent de in visualLog.Events)
 				{
 					// Comments are kept within [BeginDateTime, sliceEndDateTime); the break
 					// assumes visualLog.Events is ordered by time.

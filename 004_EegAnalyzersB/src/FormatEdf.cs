@@ -1,10 +1,7 @@
 using System;
 using System.Windows.Forms;
 
-using FenreLin.BData;
-using EegControls.EegDocControl;
-using EegControls.SignalMontages;
-using EegControls.BaseControls;
+using FenreLin.AData;
 
 
 

@@ -1,5 +1,4 @@
 using System;
-using ADataLib;
 
 namespace EegAnalyzersB
 {
@@ -20,7 +19,7 @@ namespace EegAnalyzersB
 
 		static public EegDataInfoSELRIVIA GetEegDataInfo (string inputFilePath, ref Exception ex)
 		{
-			EegDataInfoSELRIVIA info = new EegDataInfoSELRIVIA (inputFilePath, 0, null);
+			EegDataInfoSELRIVIA info = new EegDataInfoSELRIVIA (inputFilePath, 0, null, true);
 			if (info.Valid)
 			{
 				ex = null;

@@ -244,7 +244,7 @@ namespace EegAnalyzersB
 					cb.Location = location;
 					cb.Visible = true;
 					cb.Size = new Size(butWidth,butWidth);
-					cb.BtnShape = enumType.BtnShape.Ellipse;
+					cb.BtnShape = EegControls.enumType.BtnShape.Ellipse;
 					cb.BackColor = Color.Transparent;
 					cb.ForeColor = Color.Black;
 					cb.Font =  new Font("Arial",(float)7.0);

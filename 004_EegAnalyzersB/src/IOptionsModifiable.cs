@@ -9,20 +9,20 @@ namespace EegAnalyzersB
     public interface IOptionsModifiable
     {
         // With help of this interface modifiable class can change own 
-        // TreeNode text. E.g.:
+        // TreeNode text (node is the tree node whose label changed). E.g.:
         // <code>
         // TreeNode node = OptionsTreeView.SelectedNode;
         // node.Text = newLabel;
         // </code>
-        void ChangeNodeLabel(string label);
+        void ChangeNodeLabel(TreeNode node, string label);
 
 
         // With help of this interface modifiable class describes 
-        // what to do when it should be deleted. E.g.:
+        // what to do when it should be deleted (path: the node's FullPath split on the separator). E.g.:
         // <code>
         // node.Parent.Nodes.Remove(node);
         // </code>
-        void Delete();
+        void Delete(string[] path);
 
 
         // With help of this interface modifiable class creates a copy of itself,

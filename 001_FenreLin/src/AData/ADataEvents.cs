@@ -121,17 +121,16 @@ namespace FenreLin.AData
         public void AddEventRangeIfUniqueByContent(ArrayList events)
         {
             foreach (ADataEvent ev in events)
-            {
-                bool found = false;
-                foreach (ADataEvent mine in m_Events)
-                    if (mine.DateTime == ev.DateTime && mine.type == ev.type && mine.text == ev.text)
-                    {
-                        found = true;
-                        break;
-                    }
-                if (!found)
-                    AddEvent(ev);
-            }
+                AddEventIfUniqueByContent(ev);
+        }
+
+        public bool AddEventIfUniqueByContent(ADataEvent ev)
+        {
+            foreach (ADataEvent mine in m_Events)
+                if (mine.DateTime == ev.DateTime && mine.type == ev.type && mine.text == ev.text)
+                    return false;
+            AddEvent(ev);
+            return true;
         }
 
         public void Reset()

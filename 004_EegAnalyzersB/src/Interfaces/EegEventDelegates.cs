@@ -46,6 +46,10 @@ namespace EegAnalyzersB.Interfaces
     public delegate void OnCopyToClipboardDelegate(string what);
     [ComVisible(false)]
     public delegate void OnCloseReportDelegate(int hWnd);
+    [ComVisible(false)]
+    public delegate void OnGetPositionDelegate(out uint scan, out double timeMsec);
+    [ComVisible(false)]
+    public delegate void OnReadyForFeedDelegate();
 
 
     //// RunAnalyzerEvents interface (com) implemented by the client
@@ -55,7 +59,7 @@ namespace EegAnalyzersB.Interfaces
     public interface IRunAnalyzerEvents
     {
         /// <summary>
-        /// Dispatch IDs 1 to 17 are the contract with the client. Renumbering or reusing an ID
+        /// Dispatch IDs 1 to 19 are the contract with the client. Renumbering or reusing an ID
         /// silently routes calls to the wrong handler, and the compiler gives no error.
         /// </summary>
         [DispId(1)]
@@ -100,6 +104,16 @@ namespace EegAnalyzersB.Interfaces
         void OnSetSelectionScans(string selectionScansStr);
         [DispId(17)]
         void OnSetupClient(string setupStr);
+        /// <summary>
+        /// The host's position: the scan it feeds next and its elapsed exam time in milliseconds.
+        /// </summary>
+        [DispId(18)]
+        void OnGetPosition(out uint scan, out double timeMsec);
+        /// <summary>
+        /// The analyzer has its buffer and clock and takes data from now on.
+        /// </summary>
+        [DispId(19)]
+        void OnReadyForFeed();
     }
 
     //// RunAnalyzerEvents interface (com) for Analyzers
