@@ -221,7 +221,7 @@ namespace EEGReportControl.Tasks
 
             // an editor may require another editor to be setup before it can be used
             // note: the background must be hooked up before this can work
-            Services.EditorImpl editor = m_EegReport.TasksArray.EditorByType( typeof(EditorBackground), Controls.NodeType.Leaf );
+            Services.EditorImpl editor = m_EegReport.TasksArray.EditorByType( typeof(EditorBackground), NodeType.Leaf );
             if( editor == null )
                 return;
 

@@ -3,13 +3,8 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using System.Runtime.InteropServices;
-using EEGReportEditor.Forms;
-using EEGReportControl.Application;
 using EEGReportControl.Controls;
-using EEGReportControl.EEGTasks;
-using EEGReportControl.REditor;
 using EEGReportControl.Services;
-using EegDatabase.CollectArchive;
 using WordReport ;
 using Control=System.Windows.Forms.Control;
 

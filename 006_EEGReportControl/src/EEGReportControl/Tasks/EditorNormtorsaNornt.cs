@@ -5,9 +5,7 @@ using System.Xml.Serialization;
 using EegControls;
 using EegAnalyzers;
 
-using EEGReportControl.Commands;
 using EEGReportControl.Controls;
-using EEGReportControl.Content;
 using EEGReportControl.Services;
 
 namespace EEGReportControl.Tasks
@@ -84,7 +82,7 @@ namespace EEGReportControl.Tasks
 			// Undo is available only when the stack is past its first entry.
 			m_EegReportControl.TasksToolbar.ButtonUndo.Enabled = (m_ParamsStack.Index > 0);
 
-			EEGReportControl.Services.TasksArray tasksArray = m_EegReport.TasksArray;
+			TasksArray tasksArray = m_EegReport.TasksArray;
 			if(tasksArray.EditorsLimitOfKindReached(this)) 
 				m_EegReportControl.TasksToolbar.ButtonMore.Visible = false;
 		}

@@ -2,12 +2,8 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using EEGReportEditor.Forms;
-using EEGReportControl.Application;
 using EEGReportControl.Controls;
-using EEGReportControl.EEGTasks;
 using EEGReportControl.Services;
-using EEGReportControl.REditor;
 using WordReport;
 using Control=System.Windows.Forms.Control;
 

@@ -65,7 +65,7 @@ namespace EEGReportControl.Tasks
 
                 public override void SetupEditorToolbar()
                 {
-                        m_EegReportControl.TasksToolbar.Style = EEGReportControl.Controls.TasksToolbarStyle.PrevNextUndo;
+                        m_EegReportControl.TasksToolbar.Style = TasksToolbarStyle.PrevNextUndo;
                         // Undo is enabled only when the stack has an earlier entry to return to.
                         m_EegReportControl.TasksToolbar.ButtonUndo.Enabled = ((m_ParamsStack.Index > 0) ? true : false);
                 }

@@ -83,7 +83,7 @@ namespace EEGReportControl.Tasks
 			// Undo is available only when the stack is past its first entry.
 			m_EegReportControl.TasksToolbar.ButtonUndo.Enabled = (m_ParamsStack.Index > 0);
 
-			EEGReportControl.Services.TasksArray tasksArray = m_EegReport.TasksArray;
+			TasksArray tasksArray = m_EegReport.TasksArray;
 			if(tasksArray.EditorsLimitOfKindReached(this)) 
 				m_EegReportControl.TasksToolbar.ButtonMore.Visible = false;
 		}

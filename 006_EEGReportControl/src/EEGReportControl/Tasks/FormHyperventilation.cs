@@ -69,11 +69,11 @@ namespace EEGReportControl.Tasks {
 			this.Label2 = new System.Windows.Forms.Label();
 			this.Label1 = new System.Windows.Forms.Label();
 			this.imageList1 = new System.Windows.Forms.ImageList(this.components);
-			this.ControlAmount = new EEGReportControl.Controls.ControlTaskParamCombo();
-			this.ControlCharacter = new EEGReportControl.Controls.ControlTaskParamCombo();
-			this.ControlAmplitude = new EEGReportControl.Controls.ControlTaskParamCombo();
-			this.ControlLaterality = new EEGReportControl.Controls.ControlTaskParamCombo();
-			this.ControlLocation = new EEGReportControl.Controls.ControlTaskParamCombo();
+			this.ControlAmount = new EEGReportControl.Tasks.ControlTaskParamCombo();
+			this.ControlCharacter = new EEGReportControl.Tasks.ControlTaskParamCombo();
+			this.ControlAmplitude = new EEGReportControl.Tasks.ControlTaskParamCombo();
+			this.ControlLaterality = new EEGReportControl.Tasks.ControlTaskParamCombo();
+			this.ControlLocation = new EEGReportControl.Tasks.ControlTaskParamCombo();
 			this.SuspendLayout();
 			// 
 			// LabelHV
