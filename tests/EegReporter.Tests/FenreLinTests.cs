@@ -202,5 +202,135 @@ namespace EegReporter.Tests
 			Assert.Equal("Ch1", ev["channels"].InnerText);
 			Directory.Delete(dir, true);
 		}
+		// ---------- record and graph ----------
+
+		/// <summary>Two channels at 100 Hz, 10 scans an epoch: Fp1 always 0.5, Fp2 always -0.5.</summary>
+		class ConstantSource : ADataSource
+		{
+			public ConstantSource()
+			{
+				m_SampleRate = 100;
+				m_ScansPerEpoch = 10;
+				m_ChannelInfos.Add(new ADataChannelInfo("Fp1", 100, "uV", 1, typeof(double)));
+				m_ChannelInfos.Add(new ADataChannelInfo("Fp2", 100, "uV", 1, typeof(double)));
+			}
+			public override object[] GetNextData()
+			{
+				object[] data = new object[20];
+				for (int i = 0; i < 10; i++) { data[2 * i] = 0.5; data[2 * i + 1] = -0.5; }
+				return data;
+			}
+		}
+
+		class SinkProbe : ADataProcessor
+		{
+			public uint Scans;
+			public override bool FeedData(object[] data, uint numberOfScans) { Scans += numberOfScans; return true; }
+		}
+
+		/// <summary>A one-second record shown on a 400x300 graph, stepped until its buffer is full.</summary>
+		static ADataRecord RunRecord(ADataGraph graph, GraphViewMode mode, IDataSink sink)
+		{
+			ADataRecord rec = new ADataRecord(null, "rec", 1);
+			rec.DataSource = new ConstantSource();
+			rec.Clock.StartDateTime = Start.AddMilliseconds(250);
+			rec.SetupFromDataSource();
+			if (sink != null) rec.AddSink(sink);
+			graph.Size = new Size(400, 300);
+			graph.Settings.ViewMode = mode;
+			graph.ADataView = new ADataView(rec.Buffer);
+			for (int i = 0; i < 10; i++) rec.Step();
+			return rec;
+		}
+
+		/// <summary>Rows of column x in the data region that hold the colour.</summary>
+		static int[] RowsOf(ADataGraph graph, int x, Color color)
+		{
+			ArrayList rows = new ArrayList();
+			Rectangle r = graph.DataRegion.Rectangle;
+			for (int y = r.Top; y < r.Bottom; y++)
+				if (graph.Bitmap.GetPixel(x, y).ToArgb() == color.ToArgb()) rows.Add(y);
+			return (int[])rows.ToArray(typeof(int));
+		}
+
+		[Fact]
+		public void Record_StepRunsSourceDataIntoBufferSinksAndGraph()
+		{
+			using (ADataGraph graph = new ADataGraph())
+			{
+				SinkProbe sink = new SinkProbe();
+				ADataRecord rec = RunRecord(graph, GraphViewMode.CombineChannels, sink);
+
+				Assert.Equal(100UL, rec.Buffer.ExamScan);
+				Assert.Equal(100u, sink.Scans);
+				Assert.Same(rec, sink.DataSource);
+				int x = graph.DataRegion.Rectangle.Left + graph.DataRegion.Rectangle.Width / 2;
+				Assert.InRange(RowsOf(graph, x, graph.Channels[0].ChannelInfo.Color)[0], (int)graph.DataRegion.ValueToPixelCombined(0.5) - 1, (int)graph.DataRegion.ValueToPixelCombined(0.5) + 1);
+				Assert.InRange(RowsOf(graph, x, graph.Channels[1].ChannelInfo.Color)[0], (int)graph.DataRegion.ValueToPixelCombined(-0.5) - 1, (int)graph.DataRegion.ValueToPixelCombined(-0.5) + 1);
+			}
+		}
+
+		[Fact]
+		public void Graph_ThresholdsShowOnlyInCombinedViewAndSeparateViewBandsChannels()
+		{
+			using (ADataGraph graph = new ADataGraph())
+			{
+				RunRecord(graph, GraphViewMode.CombineChannels, null);
+				graph.Thresholds.AddItem(0.0, Color.Lime);
+				graph.DrawData();
+				int x = graph.DataRegion.Rectangle.Left + graph.DataRegion.Rectangle.Width / 2;
+				Assert.NotEmpty(RowsOf(graph, x, Color.Lime));
+
+				graph.Settings.ViewMode = GraphViewMode.SeparateChannels;
+				Rectangle r = graph.DataRegion.Rectangle;
+				Assert.Empty(RowsOf(graph, x, Color.Lime));
+				// each channel has its own band: Fp1 in the upper half, Fp2 in the lower half
+				Assert.All(RowsOf(graph, x, graph.Channels[0].ChannelInfo.Color), y => Assert.InRange(y, r.Top, r.Top + r.Height / 2));
+				Assert.All(RowsOf(graph, x, graph.Channels[1].ChannelInfo.Color), y => Assert.InRange(y, r.Top + r.Height / 2, r.Bottom));
+				Assert.NotEmpty(RowsOf(graph, x, graph.Channels[1].ChannelInfo.Color));
+			}
+		}
+
+		[Fact]
+		public void Graph_DraggedThresholdTakesValueUnderMouseTruncatedToPrecision()
+		{
+			using (ADataGraph graph = new ADataGraph())
+			{
+				RunRecord(graph, GraphViewMode.CombineChannels, null);
+				graph.Thresholds.AddItem(0.0, Color.Lime, 1);
+				double changed = double.NaN;
+				graph.ThresholdChanged += delegate(int index, double value) { changed = value; };
+				DataRegion region = graph.DataRegion;
+				int x = region.Rectangle.Left + 10;
+				Point down = new Point(x, (int)region.ValueToPixelCombined(0.0));
+				Point up = new Point(x, (int)region.ValueToPixelCombined(0.37));
+
+				Assert.False(graph.Thresholds.Contain(up));
+				Assert.True(graph.Thresholds.Contain(down));
+				graph.Thresholds.MouseDown(down);
+				graph.Thresholds.MouseMove(up);
+				graph.Thresholds.MouseUp(up);
+
+				double expected = (int)(region.PixelToValueCombined(up.Y) * 10) / 10.0;
+				Assert.Equal(expected, changed);
+				Assert.Equal(expected, graph.Thresholds[0].Value);
+			}
+		}
+
+		[Fact]
+		public void Graph_TimeAxisMarksTimeBreakInView()
+		{
+			using (ADataGraph graph = new ADataGraph())
+			{
+				ADataRecord rec = RunRecord(graph, GraphViewMode.CombineChannels, null);
+				rec.AddTimeBreak(50, rec.Clock.StartDateTime.AddSeconds(60));
+				graph.DrawData();
+				Rectangle r = graph.DataRegion.Rectangle;
+				int p = r.Left + r.Width / 2;
+				int y = (int)graph.DataRegion.ValueToPixelCombined(-0.9);
+				Assert.Equal(Color.Blue.ToArgb(), graph.Bitmap.GetPixel(p, y).ToArgb());
+				Assert.NotEqual(Color.Blue.ToArgb(), graph.Bitmap.GetPixel(p - 5, y).ToArgb());
+			}
+		}
 	}
 }

@@ -131,15 +131,13 @@ namespace FenreLin.AData
 		public void DrawData()
 		{
 			if (m_DataRegion == null) return;
-			lock (m_Bitmap)
-			{
-				m_Graphics.ResetClip();
-				m_DataRegion.ClearDataRegion();
-				m_DataRegion.DrawStep();
-				m_AxisY.DrawAxis(m_DataRegion.Rectangle);
-				m_Labels.DrawLabels();
-				m_TimeAxis.DrawAxis(m_DataRegion.Rectangle);
-			}
+			m_Graphics.ResetClip();
+			// the axes draw the grid, so they come before the traces drawn over it
+			m_DataRegion.ClearDataRegion();
+			m_AxisY.DrawAxis(m_DataRegion.Rectangle);
+			m_TimeAxis.DrawAxis(m_DataRegion.Rectangle);
+			m_DataRegion.DrawStep();
+			m_Labels.DrawLabels();
 			Invalidate();
 		}
 
@@ -176,8 +174,7 @@ namespace FenreLin.AData
 				base.OnPaint(e);
 				return;
 			}
-			lock (m_Bitmap)
-				e.Graphics.DrawImageUnscaled(m_Bitmap, 0, 0);
+			e.Graphics.DrawImageUnscaled(m_Bitmap, 0, 0);
 		}
 
 		protected override void OnResize(System.EventArgs e)
