@@ -11,8 +11,8 @@ namespace EegAnalyzers.InverseSoft
 	/// <summary>
 	/// The analyzers' operating-system helper: processes, module path, current directory, text files
 	/// and named semaphores are done with .NET, so they work on every platform. Window parenting,
-	/// window rectangles and window captions need Windows' user32; elsewhere these members throw
-	/// PlatformNotSupportedException.
+	/// window rectangles and window captions need Windows' user32; elsewhere SetParent and
+	/// GetWindowRect throw PlatformNotSupportedException and GetFilePathByCaption finds no window.
 	/// </summary>
 	[ComVisible(false)]
 	public class WinApi
@@ -99,10 +99,15 @@ namespace EegAnalyzers.InverseSoft
 
 		/// <summary>
 		/// Finds a top-level window whose caption is prefix + path + postfix and returns that path.
+		/// Without Windows there are no such captions to read: it says so in the trace and finds none.
 		/// </summary>
 		public static string GetFilePathByCaption(string prefix, string postfix)
 		{
-			NeedWindows("GetFilePathByCaption (a window's caption)");
+			if (!IsWindows)
+			{
+				Trace.WriteLine("GetFilePathByCaption: window captions need Windows' user32; none is read here.");
+				return null;
+			}
 			string found = null;
 			User32EnumWindows(delegate(IntPtr hWnd, IntPtr lParam)
 			{

@@ -1,6 +1,7 @@
 using System;
 using System.Xml.Serialization;
 using EegAnalyzersB;
+using EegAnalyzers.InverseSoft;
 
 namespace EegAppLinks
 {
