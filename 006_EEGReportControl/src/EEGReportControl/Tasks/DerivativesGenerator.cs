@@ -294,7 +294,7 @@ namespace EEGReportControl.Tasks
 			}
 
 			Exception ex = null;
-			int returnValue = m_EegReport.TransactionEEG.ExecuteNonQuery(testTime, out ex);
+			int returnValue = m_EegReport.TransactionEEG.ExecuteNonQuery(testTime, ref ex);
 			// The archived copy is refreshed only when at least one row changed. After a failed
 			// save, the texts still compare as modified.
 			if(returnValue > 0) bSaved = true;

@@ -156,7 +156,7 @@ namespace EEGReportControl.Tasks
                                                                                 dateModified.ToString() + "#);"
                                                                                                                                 ;
             Exception exception = null;
-            int count = m_EegReport.TransactionEEG.ExecuteNonQuery(DateTime.MinValue, out exception);
+            int count = m_EegReport.TransactionEEG.ExecuteNonQuery(DateTime.MinValue, ref exception);
             if (count > 0)
                 retval = true;
             // The archived copy is refreshed only after a row was really written, so it keeps
@@ -185,7 +185,7 @@ namespace EEGReportControl.Tasks
                 m_EegReport.TransactionEEG.CommandText += ",  " + m_EegReportControl.EegReporter.Defaults.EEG_or_EMU + "='" + eegName.Replace("'", "''") + "';";
 
             Exception exception = null;
-            int count = m_EegReport.TransactionEEG.ExecuteNonQuery(DateTime.MinValue, out exception);
+            int count = m_EegReport.TransactionEEG.ExecuteNonQuery(DateTime.MinValue, ref exception);
             if (count > 0)
                 retval = true;
             if (retval)

@@ -4,9 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using EegControls;
-using EEGReportControl.Commands;
 using EEGReportControl.Controls;
-using EEGReportControl.Content;
 using EEGReportControl.Services;
 
 namespace EEGReportControl.Tasks

@@ -1,6 +1,5 @@
 using System.Xml.Serialization;
 using EegControls;
-using EEGReportControl.Content;
 using EEGReportControl.Services;
 using System.Windows.Forms;
 
