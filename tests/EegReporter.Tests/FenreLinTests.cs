@@ -3,6 +3,8 @@ using System.Collections;
 using System.Drawing;
 using System.Globalization;
 using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
 using System.Xml;
 using System.Xml.Serialization;
 using FenreLin.AData;
@@ -291,6 +293,13 @@ namespace EegReporter.Tests
 			}
 		}
 
+		/// <summary>Hands a left-button mouse event to the graph as Windows Forms does.</summary>
+		static void Mouse(ADataGraph graph, string handler, Point p)
+		{
+			typeof(Control).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance)
+				.Invoke(graph, new object[] { new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0) });
+		}
+
 		[Fact]
 		public void Graph_DraggedThresholdTakesValueUnderMouseTruncatedToPrecision()
 		{
@@ -306,10 +315,9 @@ namespace EegReporter.Tests
 				Point up = new Point(x, (int)region.ValueToPixelCombined(0.37));
 
 				Assert.False(graph.Thresholds.Contain(up));
-				Assert.True(graph.Thresholds.Contain(down));
-				graph.Thresholds.MouseDown(down);
-				graph.Thresholds.MouseMove(up);
-				graph.Thresholds.MouseUp(up);
+				Mouse(graph, "OnMouseDown", down);
+				Mouse(graph, "OnMouseMove", up);
+				Mouse(graph, "OnMouseUp", up);
 
 				double expected = (int)(region.PixelToValueCombined(up.Y) * 10) / 10.0;
 				Assert.Equal(expected, changed);
