@@ -7,12 +7,26 @@ namespace EegAnalyzersB
 	[System.Runtime.InteropServices.ComVisible(false)]
 	public class TrialManager
 	{
+		/// <summary>
+		/// Each status has the names its callers read it by: a running trial (IsTrial), a trial past
+		/// its days (Expired), the bought licence (Normal, Activated, ActiveTrial: the one that can be
+		/// deactivated) and a corrupted reference code (HackerDetected). TrialExhausted (LimitReached)
+		/// is a trial past its use limit.
+		/// </summary>
 		public enum TrialStatus
 		{
 			TrialVersion = 0,
 			TrialExpired,
 			Purchased,
-			Unknown
+			Unknown,
+			TrialExhausted,
+			IsTrial = TrialVersion,
+			Expired = TrialExpired,
+			Normal = Purchased,
+			Activated = Purchased,
+			ActiveTrial = Purchased,
+			HackerDetected = Unknown,
+			LimitReached = TrialExhausted
 		}
 		private string m_productName;
 		private string m_rootKeyRC;		// RegistryKey for the Reference Code
@@ -180,7 +194,7 @@ namespace EegAnalyzersB
 		{
 			FormDeactivate form = new FormDeactivate (productName, rKey, refCode, rootKeyRC, rootKeySN, deactivateCode);
 			form.ShowDialog ();
-			return form.DN != "";
+			return form.DN != null;
 		}
 
 		DateTime DateTimeFromRefCode (string refCode)
