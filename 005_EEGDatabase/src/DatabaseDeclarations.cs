@@ -5,7 +5,7 @@ using System.IO;
 using System.Windows.Forms;
 using ADOX;
 using System.Data;
-using System.Data.OleDb;
+using AccessEngine.OleDb;
 
 namespace EEGDatabase
 {
@@ -221,7 +221,7 @@ namespace EEGDatabase
 			return ExecSQL((Exception[])null);
 		}
 
-		public bool ExecSQL(Exception[] exToSkip)
+		public bool ExecSQL(params Exception[] exToSkip)
 		{
 			m_Exception = null;
 			if (m_Status == TQueryStatus.Open)
@@ -738,6 +738,73 @@ namespace EEGDatabase
 		}
 	}
 
+	/// <summary>
+	/// One archived report as the replica and delete lists show it. Records sort newest exam first, the order in
+	/// which those lists read them.
+	/// </summary>
+	public class CEEGRecord : IComparable
+	{
+		private string m_EEGName;
+		private string m_PatientName;
+		private string m_ID;
+		private string m_MedRecord;
+		private DateTime m_ExamDate;
+		private DateTime m_ReportDate;
+
+		public CEEGRecord(string eegName, string patientName, string id, string medRecord, DateTime examDate, DateTime reportDate)
+		{
+			m_EEGName = eegName;
+			m_PatientName = patientName;
+			m_ID = id;
+			m_MedRecord = medRecord;
+			m_ExamDate = examDate;
+			m_ReportDate = reportDate;
+		}
+
+		public string EEGName { get { return m_EEGName; } }
+		public string PatientName { get { return m_PatientName; } }
+		public string ID { get { return m_ID; } }
+		public string MedRecord { get { return m_MedRecord; } }
+		public DateTime ExamDate { get { return m_ExamDate; } }
+		public DateTime ReportDate { get { return m_ReportDate; } }
+
+		public int CompareTo(object obj)
+		{
+			return ((CEEGRecord)obj).m_ExamDate.CompareTo(m_ExamDate);
+		}
+	}
+
+	/// <summary>
+	/// A column's name, defined size and type as the catalog of the open database holds them. A missing table or
+	/// column leaves Name empty.
+	/// </summary>
+	public class FieldAttributes
+	{
+		private string m_Name = "";
+		private int m_Size;
+		private DataTypeEnum m_DataType;
+
+		public FieldAttributes(IDatabaseImpl database, string tblName, string fldName)
+		{
+			try
+			{
+				Catalog catalog = new CatalogClass();
+				catalog.let_ActiveConnection(database.Connection);
+				Column column = catalog.Tables[tblName].Columns[fldName];
+				m_Name = column.Name;
+				m_Size = column.DefinedSize;
+				m_DataType = column.Type;
+			}
+			catch
+			{
+			}
+		}
+
+		public string Name { get { return m_Name; } }
+		public int Size { get { return m_Size; } }
+		public DataTypeEnum DataType { get { return m_DataType; } }
+	}
+
 	public interface IDatabaseImpl
 	{
 		string DBaseName{get;set;}
@@ -759,8 +826,8 @@ namespace EEGDatabase
 
 		Exception UpgradeTableForTransactions (string tblName);
 
-		bool CreateReplica (string replicaPath, ReplicaTypeEnum repType, ArrayList reports, ref Exception exception);
-		bool SynchonizeWithReplica(string replicaPath, ref Exception exception);
+		bool CreateReplica (string replicaPath, ReplicaTypeEnum repType, ArrayList reports, out Exception exception);
+		bool SynchonizeWithReplica(string replicaPath, out Exception exception);
 
 		QueryImpl NewQuery();
 		QueryImpl NewQuery(string strSQL);
@@ -778,7 +845,7 @@ namespace EEGDatabase
 	{
 		bool Open();
 		bool ExecSQL();
-		bool ExecSQL(Exception[] exToSkip);
+		bool ExecSQL(params Exception[] exToSkip);
 		void Close();
 
 		TQueryStatus Status{get;}
@@ -804,22 +871,20 @@ namespace EEGDatabase
 	{
 		Full,
 		Partial,
-		Undefined
-	};
-
-	public enum RecordStatusEnum 
-	{
-		Unavalable,
-		NotExist,	
-		Unlocked,
-		LockedByThisUser, 
-		LockedByOtherUser
+		Undefined,
+		// The names the report control reads them under
+		FullReplica = Full,
+		ReplicaFull = Full,
+		PartialReplica = Partial,
+		ReplicaPartial = Partial
 	};
 
 	public enum TQueryStatus
 	{
 		Close,
 		Open,
-		DataSet
+		DataSet,
+		// An Open that failed leaves the query closed
+		qrQUERY_BAD = Close
 	};
 }

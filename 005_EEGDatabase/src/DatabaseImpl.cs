@@ -3,9 +3,9 @@ namespace EEGDatabase
 	using System;
 	using System.Collections;
 	using System.Windows.Forms;
-	using System.Data.OleDb;
+	using AccessEngine.OleDb;
     using ADOX;
-    using DBRelations_VB.DBRelations_VB;
+    using DBRelations_VB;
     using JRO;
     
 	public class DatabaseImpl : IDatabaseImpl
@@ -1255,7 +1255,7 @@ namespace EEGDatabase
         /// the reconnect happens.
         /// </summary>
         public bool CreateReplica( string replicaPath
-            , ReplicaTypeEnum repType, ArrayList records, ref Exception exception )
+            , ReplicaTypeEnum repType, ArrayList records, out Exception exception )
         {
             exception   = null;
             bool OK     = false;
@@ -1400,7 +1400,7 @@ namespace EEGDatabase
             
             return( OK );
         }
-        public bool SynchonizeWithReplica( string replicaPath, ref Exception exception )
+        public bool SynchonizeWithReplica( string replicaPath, out Exception exception )
         {
             Replica repl = new Replica();
 

@@ -1,5 +1,5 @@
 using System;
-using System.Data.OleDb;
+using AccessEngine.OleDb;
 using System.Windows.Forms;
 
 namespace EEGDatabase
@@ -14,7 +14,21 @@ namespace EEGDatabase
 		NotExist,
 		Unlocked,
 		LockedByThisUser,
-		LockedByOtherUser
+		LockedByOtherUser,
+		// The names the report control reads the states under
+		Unavailable = DatabaseError,
+		INVALID = DatabaseError,
+		RecordNone = DatabaseError,
+		RecordReadOnly = DatabaseError,
+		readOnly = DatabaseError,
+		Free = NotExist,
+		readyBlank = NotExist,
+		RecordArchived = Unlocked,
+		RecordExclusive = LockedByThisUser,
+		RecordEditMode = LockedByThisUser,
+		RecordLocked = LockedByOtherUser,
+		Locked = LockedByOtherUser,
+		lockedByAnotherUser = LockedByOtherUser
 	}
 
 	/// <summary>

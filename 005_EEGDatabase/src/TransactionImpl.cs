@@ -1,5 +1,5 @@
 using System;
-using System.Data.OleDb;
+using AccessEngine.OleDb;
 using System.Data;
 
 namespace EEGDatabase
