@@ -85,9 +85,13 @@ namespace EegAnalyzersB
 			set { m_rootExamComponent = value; }
 		}
 
+		/// <summary>
+		/// The host's event sink: the host hands it in before it starts the analyzer.
+		/// </summary>
 		public Interfaces.IRunAnalyzerEvents IRunAnalyzerEvents
 		{
 			get { return m_iRunAnalyzerEvents; }
+			set { m_iRunAnalyzerEvents = value; }
 		}
 
 		public ExamTechInfo ExamTechInfo

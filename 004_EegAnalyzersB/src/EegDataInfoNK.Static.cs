@@ -162,6 +162,11 @@ namespace EegAnalyzersB
             
             m_deviceBlockEEG = DeviceBlock.ReadFromStream(fileReader, ref offset, out m_Exception);
             m_controlBlockEEG1 = ControlBlock.ReadFromStream(fileReader, 0x2B, ref offset, out m_Exception);
+            if(m_deviceBlockEEG == null || m_controlBlockEEG1 == null)
+            {
+                fileStream.Close();
+                return false;
+            }
 
             m_controlBlockEEG2m = new ControlBlock[m_controlBlockEEG1.DataBlocks.Length];
             for(int datablockControlNumber = 0; datablockControlNumber < m_controlBlockEEG2m.Length; datablockControlNumber++)

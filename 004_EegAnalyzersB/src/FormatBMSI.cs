@@ -411,7 +411,7 @@ namespace EegAnalyzersB
 			Labels = new string[NChan];
 			for(int i = 0; i < (long)NChan; i++)
 			{
-				Labels[i] = TagProtocol.channel_names[i];
+				Labels[i] = TagProtocol.channel_names[i].Trim(s_charsToTrim);
 			}
 			if (Labels.Length != 0)
 				NChan = (uint)Labels.Length;
