@@ -8,7 +8,7 @@ using System.Security.Permissions;
 using System.Windows.Forms;
 
 using EegAnalyzers;
-using EegAnalyzers.Interfaces;
+using EegAnalyzersB.Interfaces;
 using EegAnalyzers.InverseSoft;
 
 namespace EegReporterRemotable
