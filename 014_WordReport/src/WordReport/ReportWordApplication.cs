@@ -25,7 +25,7 @@ namespace WordReport
 
 		public Microsoft.Office.Interop.Word.Application WordApplication
 		{
-			get { return this.m_winWordControl.WordApp; }
+			get { return (Microsoft.Office.Interop.Word.Application)this.m_winWordControl.WordApp; }
 		}
 
 		public bool Visible

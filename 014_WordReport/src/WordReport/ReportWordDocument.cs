@@ -79,7 +79,7 @@ namespace WordReport
       {
          get
          {
-            return m_winWordControl.WordDoc;
+            return (Microsoft.Office.Interop.Word.Document)m_winWordControl.WordDoc;
          }
       }
 
@@ -292,6 +292,41 @@ namespace WordReport
       public void do_SetTextToBookmark(string bookmarkName, string text)
       {
           do_SetTextToBookmark(bookmarkName, text, BookmarkEmpty.DoNone);
+      }
+
+      /// <summary>
+      /// Set text to a bookmark
+      /// this version of it does not use a background thread
+      /// </summary>
+      public void do_SetTextToBookmark(string bookmarkName, string text, BookmarkEmpty bookmarkEmpty)
+      {
+         // A bookmark the template lacks is left out; TextToBookmarkSet is raised for every call.
+         if (WordDocument != null && WordDocument.Bookmarks.Exists(bookmarkName) &&
+             !(bookmarkEmpty == BookmarkEmpty.Skip && string.IsNullOrEmpty(text)))
+         {
+            object name = bookmarkName;
+            Range range = WordDocument.Bookmarks[name].Range;
+            range.Text = text;
+            // Word drops a bookmark whose text is replaced, so it is added again over the new text.
+            object vRange = range;
+            WordDocument.Bookmarks.Add(bookmarkName, ref vRange);
+         }
+
+         if (TextToBookmarkSet != null)
+            TextToBookmarkSet();
+      }
+
+      /// <summary>
+      /// Read the text of a bookmark, as do_SetTextToBookmark put it there
+      /// </summary>
+      /// <param name="text">Left as it was when the document has no such bookmark</param>
+      public void GetTextFromBookmark(string bookmarkName, ref string text)
+      {
+         if (WordDocument == null || !WordDocument.Bookmarks.Exists(bookmarkName))
+            return;
+
+         object name = bookmarkName;
+         text = NormalizeString(WordDocument.Bookmarks[name].Range.Text);
       }
 
       /// <summary>
@@ -624,6 +659,46 @@ namespace WordReport
          
          QueuedThreadTask t = new InsertPageBreaksThreadTask(this);
          m_updateDocumentThreadClass.AddTask(t);
+      }
+
+      /// <summary>
+      /// A heading bookmark (noPB_After_xx, noPB_BeforeAndAfter_xx) must not end a page apart from
+      /// the text after it: where the character after the heading falls on the next page, a page
+      /// break goes in before the heading.
+      /// </summary>
+      public void do_InsertPageBreaks()
+      {
+         if (WordDocument == null)
+            return;
+
+         foreach (Bookmark bookmark in WordDocument.Bookmarks)
+         {
+            Range heading = bookmark.Range;
+            if (!bookmark.Name.StartsWith("noPB_") || heading.Start == 0 || heading.Start == heading.End ||
+                heading.End >= WordDocument.Content.End)
+               continue;
+
+            int headingPage = (int)heading[WdInformation.wdActiveEndPageNumber];
+            int nextPage = (int)WordDocument.Content.Characters[heading.End + 1][WdInformation.wdActiveEndPageNumber];
+            if (nextPage != headingPage)
+               WordDocument.Content.Characters[heading.Start].InsertAfter("\f");
+         }
+
+         // Notify someone who cares that the page breaks are in
+         if (PageBreaksInserted != null)
+            PageBreaksInserted();
+      }
+
+      /// <summary>
+      /// Put the whole content of rwdFrom, with its bookmarks, in place of this document's content
+      /// </summary>
+      public void do_CopyFrom(ReportWordDocument rwdFrom)
+      {
+         if (WordDocument == null || rwdFrom == null || rwdFrom.WordDocument == null)
+            return;
+
+         WordDocument.Content.Text = "";
+         WordDocument.ActiveWindow.Selection.FormattedText = rwdFrom.WordDocument.Content;
       }
 
       public void do_RemoveEmptyPages()

@@ -498,6 +498,65 @@ namespace WordReport
 			do_LoadReport_Part1();
 		}
 
+		/// <summary>
+		/// Part 1: the template becomes the report document; from now on a change of Word's
+		/// selection marks the report as edited.
+		/// </summary>
+		internal void do_LoadReport_Part1()
+		{
+			if (m_reportWordDocument == null)
+				return;
+
+			m_reportWordDocument.do_LoadFromTemplate(m_wordTemplate, true);
+			m_reportWordApplication.WordApplication.WindowSelectionChange -= new MSWord.ApplicationEvents4_WindowSelectionChangeEventHandler(WordWindowSelectionChanged);
+			m_reportWordApplication.WordApplication.WindowSelectionChange += new MSWord.ApplicationEvents4_WindowSelectionChangeEventHandler(WordWindowSelectionChanged);
+
+			if (m_loadReportMode == LoadReportMode.OnNonUIThread)
+			{
+				m_queuedThreadClass.AddTask(new LoadReport_Part2_ThreadTask(this));
+				return;
+			}
+			do_LoadReport_Part2();
+		}
+
+		/// <summary>
+		/// Part 2: the client fills the bookmarks (on the UI thread), and the filled report is
+		/// saved as the previous version that Generate and ShowWordReportControl compare with.
+		/// </summary>
+		internal void do_LoadReport_Part2()
+		{
+			if (m_parentForm != null && m_parentForm.InvokeRequired)
+				m_parentForm.Invoke(FillGeneratedReportWordDocument, new object[] { m_reportWordDocument });
+			else
+				FillGeneratedReportWordDocument(m_reportWordDocument);
+			m_generated = true;
+
+			m_prevWordDocumentFile = Path.Combine(m_tempFolder, ReportWordDocument.generateTimeBasedName() + ".doc");
+			m_reportWordDocument.do_SaveToFileAs(m_prevWordDocumentFile);
+
+			if (m_loadReportMode == LoadReportMode.OnNonUIThread)
+			{
+				m_queuedThreadClass.AddTask(new LoadReport_Part3_ThreadTask(this, null));
+				return;
+			}
+			do_LoadReport_Part3(null);
+		}
+
+		/// <summary>
+		/// Part 3: the page's toolbar takes the new report's state and the client hears that the
+		/// report is loaded. e is null: the document is hosted by
+		/// WinWordControl, not navigated to in a web browser.
+		/// </summary>
+		internal void do_LoadReport_Part3(AxSHDocVw.DWebBrowserEvents2_NavigateComplete2Event e)
+		{
+			m_documentChanged = false;
+			m_compareState = false;
+			m_wbWordReportControl.SetAcceptButton(false);
+			m_wbWordReportControl.SetTableGridlines(m_reportWordDocument.TableGridlines);
+
+			FireReportCompletedEvent();
+		}
+
 		#endregion
 
 
