@@ -3,7 +3,7 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Data.SqlClient;
-using System.Data.OleDb;
+using AccessEngine.OleDb;
 using System.Data;
 using System.Windows.Forms.Design;
 
@@ -1418,7 +1418,7 @@ namespace EEGReportControl.Controls
 
 			Exception exception = null;
 			// Synchronization runs without stopping the open transactions, unlike replication.
-			status = this.m_EegReporter.Database.SynchonizeWithReplica(replicaPath, ref exception);
+			status = this.m_EegReporter.Database.SynchonizeWithReplica(replicaPath, out exception);
 			if(status == false)
 			{
 				string message = "Database synchronization failed.";

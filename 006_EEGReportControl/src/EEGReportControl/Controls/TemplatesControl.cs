@@ -3,7 +3,7 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.IO;
-using System.Data.OleDb;
+using AccessEngine.OleDb;
 using System.Xml.Serialization;
 using EEGReportControl.Tasks;
 using EegControls;

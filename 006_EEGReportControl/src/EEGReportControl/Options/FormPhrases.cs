@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 
 using EegControls;
+using enumType = EegControls.enumType;
 using EEGDatabase;
 using EEGReportControl.Controls;
 using EEGReportControl.Services;

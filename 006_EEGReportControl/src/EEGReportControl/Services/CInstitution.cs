@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using EEGDatabase;
-using System.Data.OleDb;
+using AccessEngine.OleDb;
 
 namespace EEGReportControl.Services
 {

@@ -1,7 +1,7 @@
 using System;
 using EegControls;
 using EEGReportControl.Controls;
-using System.Data.OleDb;
+using AccessEngine.OleDb;
 
 namespace EEGReportControl.Services
 {
