@@ -505,7 +505,7 @@ namespace EEGReportControl.Tasks
 					+ strBackgroundMSymmetry.Trim()
 					+ " amount of 1-3/sec delta activity.");
 				if(strBackgroundMContinuity != "")
-					Findings += " The record showed " + strBackgroundMContinuity.Trim() + ".";
+					strBackground += " The record showed " + strBackgroundMContinuity.Trim() + ".";
 			}
 
 			if(strBackground != "")

@@ -181,13 +181,13 @@ namespace EEGReportControl.Tasks
 
             try
             {
-                (FenrelinReporter as IFenrelinPluginEvents).OnGetExamTechInfo(ref examTechInfoStringXml);
+                (FenrelinReporter as IFenrelinPluginEvents).OnGetExamTechInfo(out examTechInfoStringXml);
                 examTechInfo = GetExamTechInfo(examTechInfoStringXml);
 
-                (FenrelinReporter as IFenrelinPluginEvents).OnGetExamPatientInfo(ref examPatientInfoStringXml);
+                (FenrelinReporter as IFenrelinPluginEvents).OnGetExamPatientInfo(out examPatientInfoStringXml);
                 examPatientInfo = GetExamPatientInfo(examPatientInfoStringXml);
 
-                (FenrelinReporter as IFenrelinPluginEvents).OnGetPatientInfo(ref patientInfoStringXml);
+                (FenrelinReporter as IFenrelinPluginEvents).OnGetPatientInfo(out patientInfoStringXml);
                 patientInfoStringXml = patientInfoStringXml.Replace(" & ", " and ");
                 patientInfoStringXml = patientInfoStringXml.Replace(" &", " and ");
                 patientInfoStringXml = patientInfoStringXml.Replace("& ", " and ");

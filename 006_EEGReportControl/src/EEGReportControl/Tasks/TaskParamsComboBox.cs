@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using System.Collections;
 using System.ComponentModel;
 using EEGReportControl.Services;
+using EEGReportControl.Controls;
 
 namespace EEGReportControl.Tasks
 {
