@@ -69,9 +69,10 @@ namespace EEGReportControl.Options
             for (int i = 0; i < m_ParamHistoryArray.Count; i++)
             {
                 EditorParamHistory history = (EditorParamHistory)m_ParamHistoryArray[i];
-                string text = (row == null) ? "" : row[PhraseName(i)].ToString().Trim();
+                string name = PhraseName(i);
+                string text = (row == null) ? "" : row[name].ToString().Trim();
                 history.RemoveAll();
-                history.AddEditorParam(new EditorParam(m_Editor, PhraseName(i), text));
+                history.AddEditorParam(new EditorParam(m_Editor, name, text));
             }
             SaveToGenerate();
             UpdatePhrasesCaptions(-1);
