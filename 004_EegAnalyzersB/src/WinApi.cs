@@ -154,13 +154,14 @@ namespace EegAnalyzers.InverseSoft
 		{
 			if (Process.GetProcessesByName(processName).Length > 0)
 				return true;
-			// Mono runs a .NET program as "mono Name.exe".
+			// Mono runs a .NET program as "mono Name.exe": the name is on its command line.
 			foreach (Process p in Process.GetProcesses())
 			{
 				try
 				{
-					if (p.MainModule != null && Path.GetFileNameWithoutExtension(p.MainModule.FileName) == processName)
-						return true;
+					foreach (string arg in File.ReadAllText("/proc/" + p.Id + "/cmdline").Split('\0'))
+						if (arg.EndsWith(".exe") && Path.GetFileNameWithoutExtension(arg) == processName)
+							return true;
 				}
 				catch (Exception) { }
 			}
