@@ -93,6 +93,8 @@ namespace EEGReportControl.Services
         public static ReporterOptions Load(string fileName)
         {
             ReporterOptions options = new ReporterOptions();
+            // Save writes the defaults back to the file that was asked for.
+            options.FileName = fileName;
             if (!File.Exists(fileName)) 
                 return options;
 
