@@ -504,7 +504,11 @@ namespace EegReporter_30
             EegReportControl.TemplatesControl.SaveToFile( filename);
 
             // If the Word engine will not stop, closing is cancelled and the window stays usable.
-            if ( !EegReportControl.StopWordReportEngine())
+            // Its first stop closes this form again, which runs this handler anew; where a nested
+            // close raises no closing events (Mono), the report is still here and a second stop
+            // finishes the engine.
+            if ( !EegReportControl.StopWordReportEngine() &&
+                ( EegReportControl.EegReport == null || !EegReportControl.StopWordReportEngine()))
             {
                 e.Cancel = true;
             return;
