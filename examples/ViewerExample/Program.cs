@@ -11,19 +11,24 @@ namespace ViewerExample
         [STAThread]
         static void Main(string[] args)
         {
-            // usage: ViewerExample.exe <exam file> [viewer link name]
-            string examFile = Path.GetFullPath(args[0]);
+            // usage: ViewerExample.exe <exam file> [viewer link name]   sends an exam, then disconnects
+            //        ViewerExample.exe --exit [viewer link name]         ends the reporter
             string linkName = args.Length > 1 ? args[1] : "BWAnalysis";
 
             EegReporterAdapter adapter = new EegReporterAdapter();
+            // True only when this call started the reporter
             Console.WriteLine("StartEegPluginRemote: " + adapter.StartEegPluginRemote(linkName));
-            Console.WriteLine("FileOpen: " + adapter.FeedEvent("FileOpen:" + examFile));
+            if (args[0] == "--exit")
+            {
+                Console.WriteLine("ExitApp: " + adapter.FeedEvent("ExitApp"));
+                return;
+            }
+            Console.WriteLine("FileOpen: " + adapter.FeedEvent("FileOpen:" + Path.GetFullPath(args[0])));
             Console.WriteLine("DetachEegAppLink: " + adapter.FeedEvent("DetachEegAppLink"));
             Console.WriteLine("AttachEegAppLink: " + adapter.FeedEvent("AttachEegAppLink:" + linkName));
             Console.WriteLine("FileClose: " + adapter.FeedEvent("FileClose"));
-            Console.WriteLine("ExitApp: " + adapter.FeedEvent("ExitApp"));
             Console.WriteLine("StopEegPluginRemote: " + adapter.StopEegPluginRemote());
-            Console.WriteLine("FeedEvent after stop: " + adapter.FeedEvent("FileClose"));
+            Console.WriteLine("FeedEvent after StopEegPluginRemote: " + adapter.FeedEvent("FileClose"));
         }
     }
 }
