@@ -104,7 +104,11 @@ namespace WordHost
 		/// <summary>FileFormat is a WdSaveFormat; a missing one saves in Word document format.</summary>
 		public void SaveAs2000(string FileName, object FileFormat)
 		{
-			WordFile.Write(FileName, this, FileFormat == null ? WordFile.wdFormatDocument : Convert.ToInt32(FileFormat));
+			int format = FileFormat == null ? WordFile.wdFormatDocument : Convert.ToInt32(FileFormat);
+			// As Word does, a name without extension gets the one of its format.
+			if (Path.GetExtension(FileName) == "")
+				FileName += format == WordFile.wdFormatRTF ? ".rtf" : format == WordFile.wdFormatHTML ? ".htm" : format == WordFile.wdFormatText ? ".txt" : format == WordFile.wdFormatTemplate ? ".dot" : ".doc";
+			WordFile.Write(FileName, this, format);
 			FullName = Path.GetFullPath(FileName);
 			Saved = true;
 		}
