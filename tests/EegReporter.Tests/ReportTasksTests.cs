@@ -18,6 +18,7 @@ namespace EegReporter.Tests
 	/// </summary>
 	public class ReportTasksFixture : IDisposable
 	{
+		private readonly string m_Dir = Path.Combine( Path.GetTempPath(), "ReportTasksTests." + Guid.NewGuid().ToString( "N" ) );
 		public readonly string DatabasePath;
 		public readonly EEGReportControl.EegReporter Reporter;
 		public readonly EegReport Report;
@@ -28,7 +29,11 @@ namespace EegReporter.Tests
 			for( DirectoryInfo d = new DirectoryInfo( AppDomain.CurrentDomain.BaseDirectory ); d != null && schema == null; d = d.Parent )
 				if( File.Exists( Path.Combine( d.FullName, "005_EEGDatabase/schema/EEGReports.sql" ) ) )
 					schema = Path.Combine( d.FullName, "005_EEGDatabase/schema/EEGReports.sql" );
-			DatabasePath = Path.Combine( Path.GetTempPath(), "eeg" + Guid.NewGuid().ToString( "N" ) + ".mdb" );
+			Directory.CreateDirectory( m_Dir );
+			// the user's application data folder (options file) is this fixture's own
+			Environment.SetEnvironmentVariable( "XDG_CONFIG_HOME", m_Dir );
+			Environment.SetEnvironmentVariable( "XDG_DATA_HOME", m_Dir );
+			DatabasePath = Path.Combine( m_Dir, "eeg.mdb" );
 			File.WriteAllBytes( DatabasePath, new byte[0] );
 			using( OleDbConnection c = new OleDbConnection( "Data Source=" + DatabasePath ) )
 			{
@@ -79,15 +84,23 @@ namespace EegReporter.Tests
 		public void Dispose()
 		{
 			Reporter.ShutDown();
-			File.Delete( DatabasePath );
+			try { Directory.Delete( m_Dir, true ); } catch { }
 		}
 	}
 
+	/// <summary>Forms, dialogs answered by timers and the application data folder are shared by the
+	/// whole test process, so these tests run apart from the others.</summary>
+	[CollectionDefinition( "Report tasks", DisableParallelization = true )]
+	public class ReportTasksCollection : ICollectionFixture<ReportTasksFixture>
+	{
+	}
+
 	/// <summary>
-	/// The report text DerivativesGenerator makes from the task editors' params, and the rules of
-	/// the task params combos and of their item list editor.
+	/// The report text DerivativesGenerator makes from the task editors' params, the archive of the
+	/// task params, and the rules of the task params combos and of their item list editor.
 	/// </summary>
-	public class ReportTasksTests : IClassFixture<ReportTasksFixture>
+	[Collection( "Report tasks" )]
+	public class ReportTasksTests
 	{
 		private readonly EegReport m_Report;
 
@@ -188,6 +201,36 @@ namespace EegReporter.Tests
 			alpha.Undo();
 			Assert.Equal( "intermittent", alpha.Params.Amount );
 			Assert.Equal( "11-12", alpha.Params.Frequency );
+		}
+
+		[Fact]
+		public void TaskParamsArchivedUnderAnEegNameLoadBackAndUpdate()
+		{
+			m_Report.StartTransactionEEG( "E 17" );
+			Editor<EditorAlpha>( 1 ).Params.Amount = "frequent";
+			Editor<EditorSeizures>( 1 ).Params.Amount = "rare";
+			Editor<EditorSeizures>( 1 ).Params.Location = "O'Brien's";
+			Editor<EditorBackground>( 1 ).Params.NoWakingEEG = true;
+			Assert.True( m_Report.TasksArray.SaveEEG( "E 17" ) );
+			m_Report.StopTransactionEEG();
+
+			Assert.True( m_Report.StartTransactionEEG( "E 17" ) );
+			Assert.True( m_Report.FillDataSetEEG() );
+			m_Report.TasksArray.ResetEditors();
+			Assert.True( m_Report.TasksArray.LoadEditorsFromDB( "E 17" ) );
+			Assert.Equal( "frequent", Editor<EditorAlpha>( 1 ).Params.Amount );
+			Assert.Equal( "O'Brien's", Editor<EditorSeizures>( 1 ).Params.Location );
+			Assert.True( Editor<EditorBackground>( 1 ).Params.NoWakingEEG );
+			Assert.Equal( "moderate", Editor<EditorSpectrum>( 1 ).Params.Beta );
+
+			Editor<EditorAlpha>( 1 ).Params.Amount = "no";
+			Assert.True( m_Report.TasksArray.SaveEEG( "E 17" ) );
+			m_Report.StopTransactionEEG();
+			m_Report.StartTransactionEEG( "E 17" );
+			m_Report.FillDataSetEEG();
+			m_Report.TasksArray.LoadEditorsFromDB( "E 17" );
+			m_Report.StopTransactionEEG();
+			Assert.Equal( "no", Editor<EditorAlpha>( 1 ).Params.Amount );
 		}
 
 		/// <summary>Runs a job that opens the item list editor, edits the list there and closes it
