@@ -59,6 +59,7 @@ namespace WordHost
 			if (string.IsNullOrEmpty(folder))
 				folder = Path.Combine(Path.GetTempPath(), "WordHost");
 			Directory.CreateDirectory(folder);
+			name = string.IsNullOrEmpty(name) ? "Document" : name;
 			foreach (char c in Path.GetInvalidFileNameChars())
 				name = name.Replace(c, '_');
 			return Path.Combine(folder, string.Format("{0} {1:yyyyMMddHHmmss} {2}{3}", name, DateTime.Now, ++m_outputCount, extension));

@@ -533,6 +533,9 @@ namespace WordReport
 
 			m_prevWordDocumentFile = Path.Combine(m_tempFolder, ReportWordDocument.generateTimeBasedName() + ".doc");
 			m_reportWordDocument.do_SaveToFileAs(m_prevWordDocumentFile);
+			// The compare copy is the engine's own; for print and export the report is still unsaved.
+			if (m_reportWordDocument.WordDocument != null)
+				m_reportWordDocument.WordDocument.Saved = false;
 
 			if (m_loadReportMode == LoadReportMode.OnNonUIThread)
 			{
