@@ -119,7 +119,7 @@ namespace WordHost
 							break;
 						char c = text[i];
 						if (c == '\r' || c == '\f' || c == '\v' || c == '\n' || c == '\t')
-							output.Append(c == '\r' ? "\\par\r\n" : c == '\f' ? "\\page\r\n" : c == '\t' ? "\\tab " : "\\line ");
+							output.Append(c == '\r' || c == '\n' ? "\\par\r\n" : c == '\f' ? "\\page\r\n" : c == '\t' ? "\\tab " : "\\line ");
 						else if (c == '\\' || c == '{' || c == '}')
 							output.Append('\\').Append(c);
 						else if (c > 127)
