@@ -1,6 +1,6 @@
 // Stand-in for a Microsoft Word document (Word can't run here): it keeps the document's text,
 // with '\r' ending each paragraph and '\f' for a page break, and its named bookmarks. It reads and
-// writes its files through WordFile, "prints" through WordApplication's print folder, and keeps
+// writes its files through WordFile, prints and mails to WordApplication's output folder, and keeps
 // the revisions, undo steps and view settings that the report code asks for. Callers reach it
 // through ComObject, as Word's document through COM.
 using System;
@@ -8,7 +8,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 
 namespace WordHost

@@ -504,9 +504,6 @@ namespace WordReport
 		/// </summary>
 		internal void do_LoadReport_Part1()
 		{
-			if (m_reportWordDocument == null)
-				return;
-
 			m_reportWordDocument.do_LoadFromTemplate(m_wordTemplate, true);
 			m_reportWordApplication.WordApplication.WindowSelectionChange -= new MSWord.ApplicationEvents4_WindowSelectionChangeEventHandler(WordWindowSelectionChanged);
 			m_reportWordApplication.WordApplication.WindowSelectionChange += new MSWord.ApplicationEvents4_WindowSelectionChangeEventHandler(WordWindowSelectionChanged);
@@ -525,7 +522,7 @@ namespace WordReport
 		/// </summary>
 		internal void do_LoadReport_Part2()
 		{
-			if (m_parentForm != null && m_parentForm.InvokeRequired)
+			if (m_parentForm.InvokeRequired)
 				m_parentForm.Invoke(FillGeneratedReportWordDocument, new object[] { m_reportWordDocument });
 			else
 				FillGeneratedReportWordDocument(m_reportWordDocument);
@@ -534,8 +531,7 @@ namespace WordReport
 			m_prevWordDocumentFile = Path.Combine(m_tempFolder, ReportWordDocument.generateTimeBasedName() + ".doc");
 			m_reportWordDocument.do_SaveToFileAs(m_prevWordDocumentFile);
 			// The compare copy is the engine's own; for print and export the report is still unsaved.
-			if (m_reportWordDocument.WordDocument != null)
-				m_reportWordDocument.WordDocument.Saved = false;
+			m_reportWordDocument.WordDocument.Saved = false;
 
 			if (m_loadReportMode == LoadReportMode.OnNonUIThread)
 			{
@@ -547,8 +543,8 @@ namespace WordReport
 
 		/// <summary>
 		/// Part 3: the page's toolbar takes the new report's state and the client hears that the
-		/// report is loaded. e is null: the document is hosted by
-		/// WinWordControl, not navigated to in a web browser.
+		/// report is loaded. e is null: the document is hosted by WinWordControl, not navigated to
+		/// in a web browser.
 		/// </summary>
 		internal void do_LoadReport_Part3(AxSHDocVw.DWebBrowserEvents2_NavigateComplete2Event e)
 		{
