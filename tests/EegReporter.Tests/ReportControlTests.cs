@@ -1,0 +1,310 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Windows.Forms;
+using AccessEngine.OleDb;
+using EEGDatabase;
+using EEGReportControl;
+using EEGReportControl.Controls;
+using EEGReportControl.Services;
+using EEGReportControl.Tasks;
+using Microsoft.Win32;
+using WordReport;
+using Xunit;
+
+namespace EegReporter.Tests
+{
+	/// <summary>
+	/// The 3.0 report control (006: Controls, Services, Options): the reporter started as the program starts it, the
+	/// report text made from the forms, age, readers and institutions, and the options file.
+	/// </summary>
+	public class ReportControlTests : IDisposable
+	{
+		readonly string m_dir = Path.Combine(Path.GetTempPath(), "ReportControlTests." + Guid.NewGuid().ToString("N"));
+		readonly string m_db;
+		readonly List<string> m_seen = new List<string>();
+		EEGReportControl.EegReporter m_reporter;
+		EegReportControl m_control;
+		Form m_form;
+		Timer m_timer;
+
+		static ReportControlTests()
+		{
+			// Word 2010 as its installer registers it.
+			using (RegistryKey key = Registry.ClassesRoot.CreateSubKey("Word.Application\\CurVer"))
+				key.SetValue("", "Word.Application.14");
+			using (RegistryKey key = Registry.LocalMachine.CreateSubKey(ReportWordApplication.c_RootKeyWord2010))
+				key.SetValue("Path", "C:\\Program Files\\Microsoft Office\\Office14\\");
+		}
+
+		public ReportControlTests()
+		{
+			Directory.CreateDirectory(m_dir);
+			// The options and the report template live in the user's application data folder: this test's own.
+			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", m_dir);
+			Environment.SetEnvironmentVariable("XDG_DATA_HOME", m_dir);
+			Environment.SetEnvironmentVariable("WORDHOST_OUTPUT", Path.Combine(m_dir, "out"));
+			m_db = Path.Combine(m_dir, "eeg.mdb");
+			string schema = null;
+			for (DirectoryInfo d = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); d != null && schema == null; d = d.Parent)
+				if (File.Exists(Path.Combine(d.FullName, "005_EEGDatabase/schema/EEGReports.sql")))
+					schema = Path.Combine(d.FullName, "005_EEGDatabase/schema/EEGReports.sql");
+			File.WriteAllBytes(m_db, new byte[0]);
+			using (OleDbConnection c = new OleDbConnection("Data Source=" + m_db))
+			{
+				c.Open();
+				new OleDbCommand(File.ReadAllText(schema), c).ExecuteNonQuery();
+			}
+		}
+
+		public void Dispose()
+		{
+			if (m_timer != null)
+				m_timer.Dispose();
+			if (m_control != null && m_control.EegReport != null)
+			{
+				m_control.EegReport.StopTransactionEEG();
+				if (m_control.EegReport.WordReportEngine != null)
+					m_control.EegReport.WordReportEngine.StopWordApplication(false);
+			}
+			if (m_reporter != null)
+				m_reporter.ShutDown();
+			if (m_form != null)
+				m_form.Dispose();
+			try { Directory.Delete(m_dir, true); } catch { }
+		}
+
+		/// <summary>Answers the reporter's dialogs as a user would, while the test runs: the database file in
+		/// FormBrowse, No to buying in the trial reminder, OK to its messages.</summary>
+		void AnswerDialogs()
+		{
+			m_timer = new Timer();
+			m_timer.Interval = 50;
+			m_timer.Tick += delegate
+			{
+				Form[] forms = new Form[Application.OpenForms.Count];
+				((System.Collections.ICollection)Application.OpenForms).CopyTo(forms, 0);
+				foreach (Form f in forms)
+				{
+					if (f is FormBrowse)
+					{
+						m_seen.Add("FormBrowse " + ((FormBrowse)f).BrowseMode);
+						((TextBox)f.Controls.Find("textBoxFileName", true)[0]).Text = m_db;
+						((Button)f.Controls.Find("buttonOK", true)[0]).PerformClick();
+					}
+					else if (f.Modal && f.Text == "EEG Reporter")
+					{
+						m_seen.Add(f.GetType().Name);
+						f.DialogResult = f is EegAnalyzersB.FormTrialMore ? DialogResult.No : DialogResult.OK;
+					}
+				}
+			};
+			m_timer.Start();
+		}
+
+		/// <summary>The reporter and its control, started as the report application starts them, with a new report.</summary>
+		void Start()
+		{
+			m_reporter = new EEGReportControl.EegReporter(InitializeMode.Reporter, "3.0");
+			AnswerDialogs();
+			Assert.True(m_reporter.Initialize());
+			m_form = new Form();
+			m_form.Menu = new MainMenu();
+			m_form.Menu.MenuItems.Add("EE&G Report").MenuItems.Add("&Exit");
+			m_control = new EegReportControl();
+			m_form.Controls.Add(m_control);
+			m_control.EegReporter = m_reporter;
+			Assert.True(m_control.Initialize());
+			m_form.Show();
+			m_form.Show();
+			// The installed report template.
+			m_reporter.Options.RptPath = Path.Combine(Application.UserAppDataPath, "EEGReport_Generic.dot");
+			File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "EEGReport_Generic.dot"), m_reporter.Options.RptPath, true);
+			Assert.True(m_control.CreateNewReport());
+		}
+
+		EditorIDParams FillIdentification()
+		{
+			EditorIDParams p = m_control.EegReport.EditorID.Params;
+			p.LastName = "Doe";
+			p.FirstName = "John";
+			p.EEGName = "E-17";
+			p.DOB = new DateTime(2000, 1, 15);
+			p.EEGDateTime = new DateTime(2010, 3, 20);
+			return p;
+		}
+
+		string Bookmark(string name)
+		{
+			string text = null;
+			m_control.EegReport.WordReportEngine.ReportWordDocument.GetTextFromBookmark(name, ref text);
+			return text;
+		}
+
+		[Fact]
+		public void ReportTextIsMadeFromTheFilledForms()
+		{
+			Start();
+			Assert.Contains("FormBrowse DataBaseNotFound", m_seen);
+			Assert.Equal(m_db, m_reporter.Options.DBPath);
+
+			EditorIDParams p = FillIdentification();
+			m_reporter.Options.AgeTo = TAgeTo.Exam;
+			p.CalcAge();
+			Assert.True(m_control.EegReport.GenerateDerivatives());
+
+			WbWordReportControl wordControl = new WbWordReportControl();
+			m_form.Controls.Add(wordControl);
+			m_control.EegReport.WordReportEngine.WbWordReportControl = wordControl;
+			m_control.EegReport.StartWordReportEngine(true);
+			Assert.True(m_control.EegReport.LoadReportToWordReport());
+			for (int i = 0; i < 100 && m_control.EegReport.IsLoading; i++)
+			{
+				Application.DoEvents();
+				System.Threading.Thread.Sleep(50);
+			}
+
+			Assert.Equal("Doe, John", Bookmark("name"));
+			Assert.Equal("E-17", Bookmark("eegnumber"));
+			Assert.Equal(new DateTime(2000, 1, 15).ToShortDateString(), Bookmark("dob"));
+			Assert.Equal(new DateTime(2010, 3, 20).ToShortDateString(), Bookmark("testdate"));
+			Assert.Equal("10 years", Bookmark("age"));
+			Assert.StartsWith("Background:", Bookmark("findings"));
+			Assert.Equal("FINDINGS:", Bookmark("noPB_After_05"));
+			Assert.StartsWith("Normal record", Bookmark("conclusion"));
+			// An empty section prints no heading.
+			Assert.Equal("", Bookmark("noPB_After_03"));
+
+			// Only what changed is written again.
+			ReportWordDocument document = m_control.EegReport.WordReportEngine.ReportWordDocument;
+			Assert.False(m_control.EegReport.FillGeneratedReportWordDocument(document));
+			p.LastName = "Roe";
+			m_reporter.Options.AgeTo = TAgeTo.Report;
+			p.CalcAge();
+			Assert.True(m_control.EegReport.FillGeneratedReportWordDocument(document));
+			Assert.Equal("Roe, John", Bookmark("name"));
+			CAge now = new CAge();
+			now.CalcAge(p.DOB, DateTime.Now);
+			Assert.Equal(now.Years + " years", Bookmark("age"));
+		}
+
+		[Fact]
+		public void ArchivedReportOpensAgainFromTheDatabase()
+		{
+			Start();
+			FillIdentification();
+			Assert.True(m_control.EegReport.GenerateDerivatives());
+			m_control.EegReport.StartTransactionEEG("E-17");
+			Assert.True(m_control.do_ArchiveEEGReport("E-17"));
+			m_control.EegReport.StopTransactionEEG();
+			Assert.True(m_reporter.ReportExistsInDatabase("E-17", false));
+
+			Assert.True(m_control.CreateNewReport());
+			Assert.Equal("", m_control.EegReport.EditorID.Params.PatientName);
+			Assert.True(m_control.EegReport.StartTransactionEEG("E-17"));
+			Assert.True(m_control.EegReport.FillDataSetEEG());
+			Assert.True(m_control.EegReport.TasksArray.LoadEditorsFromDB("E-17"));
+			Assert.Equal("Doe, John", m_control.EegReport.EditorID.Params.PatientName);
+			Assert.Equal(new DateTime(2000, 1, 15), m_control.EegReport.EditorID.Params.DOB);
+			Assert.Equal(EegReportSourceType.FromDB, m_control.EegReport.EegReportSource);
+		}
+
+		[Fact]
+		public void AgeIsTakenFromDatesAndReadBackFromItsTextForms()
+		{
+			CAge age = new CAge();
+			age.CalcAge(new DateTime(2000, 1, 15), new DateTime(2010, 3, 20));
+			Assert.Equal(new int[] { 10, 2, 5 }, new int[] { age.Years, age.Months, age.Days });
+			Assert.Equal("10'2", age.ToString());
+			Assert.Equal("10.2 years", age.DBString());
+			Assert.Equal("10 years", age.ToSmartString());
+
+			CAge back = new CAge(age.DBString());
+			Assert.Equal(new int[] { 10, 2, 0 }, new int[] { back.Years, back.Months, back.Days });
+			back = new CAge("0'4\"12");
+			Assert.Equal(new int[] { 0, 4, 12 }, new int[] { back.Years, back.Months, back.Days });
+			Assert.Equal("4 months", back.ToSmartString());
+			back = new CAge("9 days");
+			Assert.Equal(9, back.Days);
+
+			// A birth date on or after the exam gives no age.
+			age.CalcAge(new DateTime(2010, 3, 20), new DateTime(2010, 3, 20));
+			Assert.True(age.IsZero());
+			Assert.Equal("", age.ToSmartString());
+		}
+
+		[Fact]
+		public void ReadersAndInstitutionsArraysKeepTheirDatabaseRows()
+		{
+			EEGReportControl.EegReporter reporter = new EEGReportControl.EegReporter(InitializeMode.Reporter, "3.0");
+			DatabaseImpl database = new DatabaseImpl(m_db);
+			Assert.True(database.OpenConnection());
+			reporter.Database = database;
+			try
+			{
+				ReadersArray readers = new ReadersArray(reporter);
+				Assert.Empty(readers.List);
+				Assert.True(readers.Add(new CReader(reporter, 2, "Ann", "Lee", "MD", "Neurologist", null)));
+				Assert.True(readers.Add(new CReader(reporter, 1, "Bob", "Kim", "PhD", "", null)));
+
+				readers = new ReadersArray(reporter);
+				Assert.Equal(2, readers.List.Count);
+				Assert.Equal(1, readers[0].ID);
+				Assert.Equal(1, readers.IndexByFullName("Ann Lee"));
+				Assert.Equal(0, readers.IndexByID(1));
+				Assert.Equal(3, readers.GetFirstUnusedID());
+				Assert.True(readers.Remove(readers[0]));
+				readers = new ReadersArray(reporter);
+				Assert.Single(readers.List);
+				Assert.Equal(1, readers.GetFirstUnusedID());
+
+				InstitutionsArray institutions = new InstitutionsArray(reporter);
+				Assert.True(institutions.Add(new CInstitution(reporter, "City Hospital", "1 Main St", "Springfield", "IL", "62701", "USA", "555-0100", "", "")));
+				institutions = new InstitutionsArray(reporter);
+				Assert.Equal(0, institutions.IndexByName("City Hospital"));
+				Assert.Equal("Springfield", institutions["City Hospital"].City);
+				Assert.True(institutions.Remove(institutions["City Hospital"]));
+				Assert.Empty(new InstitutionsArray(reporter).List);
+			}
+			finally
+			{
+				database.CloseConnection();
+			}
+		}
+
+		[Fact]
+		public void OptionsAreSavedToTheFileTheyWereLoadedFrom()
+		{
+			string file = Path.Combine(m_dir, "EEGReporterOptions.xml");
+			ReporterOptions options = ReporterOptions.Load(file);
+			Assert.Equal(TAgeTo.NOW, options.AgeTo);
+			Assert.True(options.ShowGenerateButton);
+			Assert.Equal("", options.DebugMessage);
+
+			options.DBPath = m_db;
+			options.AgeTo = TAgeTo.Exam;
+			options.FormsLocation = new System.Drawing.Point(10, 20);
+			options.ReportSize = new System.Drawing.Size(800, 900);
+			options.ShowGenerateButton = false;
+			options.DebugMessage = "OsVersion WordVersion";
+			options.EegImportDirectory = m_dir;
+			options.EegDefaultType = 3;
+			options.ImportingFromApp = true;
+			options.EegAppLinks.SelectedEegAppLinkName = options.EegAppLinks.EegAppLinkList[1].LinkName;
+			options.Save();
+
+			ReporterOptions loaded = ReporterOptions.Load(file);
+			Assert.Equal(m_db, loaded.DBPath);
+			Assert.Equal(TAgeTo.EEG, loaded.AgeTo);
+			Assert.Equal(new System.Drawing.Point(10, 20), loaded.FormsLocation);
+			Assert.Equal(new System.Drawing.Size(800, 900), loaded.ReportSize);
+			Assert.False(loaded.ShowGenerateButton);
+			Assert.Equal("OsVersion WordVersion", loaded.DebugMessage);
+			Assert.Equal(m_dir, loaded.EegImportDirectory);
+			Assert.Equal(3, loaded.EegDefaultType);
+			Assert.True(loaded.ImportingFromApp);
+			Assert.Same(loaded.EegAppLinks.EegAppLinkList[1], loaded.EegAppLinks.SelectedEegAppLink);
+			Assert.Equal(options.EegAppLinks.EegAppLinkList.Length, loaded.EegAppLinks.EegAppLinkList.Length);
+		}
+	}
+}
