@@ -14,10 +14,17 @@ using Xunit;
 
 namespace EegReporter.Tests
 {
+	/// <summary>Its dialogs and the application data folder are the process's: nothing else runs beside it.</summary>
+	[CollectionDefinition("Report control", DisableParallelization = true)]
+	public class ReportControlCollection
+	{
+	}
+
 	/// <summary>
 	/// The 3.0 report control (006: Controls, Services, Options): the reporter started as the program starts it, the
 	/// report text made from the forms, age, readers and institutions, and the options file.
 	/// </summary>
+	[Collection("Report control")]
 	public class ReportControlTests : IDisposable
 	{
 		readonly string m_dir = Path.Combine(Path.GetTempPath(), "ReportControlTests." + Guid.NewGuid().ToString("N"));
