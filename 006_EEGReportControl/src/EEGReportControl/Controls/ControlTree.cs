@@ -38,6 +38,7 @@ namespace EEGReportControl.Controls
         private System.Drawing.Bitmap m_IconCheck;
         private EditorsArray m_EditorsArray = null;
         private bool m_BeforeSelectBlocked = false;
+        private bool m_Reselecting = false;
 
 		#endregion
 
@@ -466,8 +467,19 @@ namespace EEGReportControl.Controls
         private void m_TaskTree_Enter(object sender, EventArgs e)
         {
             // Entering the tree selects the current editor again, so the tree and the editors
-            // array agree.
-            this.ReselectSelectedNode();
+            // array agree. Taking the editor's form out of the panel can hand the focus back to
+            // the tree at once (Mono does): that Enter is not handled again.
+            if (m_Reselecting)
+                return;
+            m_Reselecting = true;
+            try
+            {
+                this.ReselectSelectedNode();
+            }
+            finally
+            {
+                m_Reselecting = false;
+            }
         }
 
         private void m_TaskTree_BeforeSelect(object sender, TreeViewCancelEventArgs e)
