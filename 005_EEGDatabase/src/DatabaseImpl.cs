@@ -1476,8 +1476,10 @@ namespace EEGDatabase
                     for( int f = 0; f < query.FieldCount; f++ )
                         val += query.FieldInt( f );
                 
+                query.Close();
                 return( val );
             }
+            query.Close();
             return( 0 );
         }
         //
@@ -1508,8 +1510,10 @@ namespace EEGDatabase
                         val += query.Field( f );
                     }
                 
+                query.Close();
                 return( val );
             }
+            query.Close();
             return( "" );
         }
         public bool DeleteTable( string tblName )

@@ -48,9 +48,9 @@ namespace AccessEngine.OleDb
 			if( !File.Exists( path ) )
 				throw new OleDbException( "Could not find file '" + path + "'.", null );
 			bool exclusive = Jet.Option( m_ConnectionString, "mode" ).IndexOf( "Exclusive", StringComparison.OrdinalIgnoreCase ) >= 0;
-			Inner = Jet.Open( path );
 			try
 			{
+				Inner = Jet.Open( path );
 				Jet.Exec( Inner, exclusive ? "PRAGMA locking_mode=EXCLUSIVE; BEGIN EXCLUSIVE; COMMIT" : "SELECT count(*) FROM sqlite_master" );
 			}
 			catch( SqliteException )
