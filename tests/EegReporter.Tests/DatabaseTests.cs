@@ -108,6 +108,19 @@ namespace EegReporter.Tests
 		}
 
 		[Fact]
+		public void UpgradeRebuildsTheRelationsAndStampsTheVersion()
+		{
+			DatabaseImpl db = OpenDatabase( NewDatabaseFile() );
+			Exec( db, "UPDATE tblDefaults SET DatabaseVersion='3.0'" );
+			AddReport( db, "E1", "Doe^Jane" );
+			Assert.Equal( "OK", db.UpgradeDatabaseVersion() );
+			Assert.Equal( db.Version, db.CheckDatabaseVersion() );
+			Assert.True( DatabaseUtil.DeleteFromTable( db, "tblArchive", "EEG='E1'" ) );
+			Assert.Equal( "0", Value( db, "SELECT count(*) FROM tblAlpha" ) );
+			db.CloseConnection();
+		}
+
+		[Fact]
 		public void RecordLockTransactionReadsEditsSavesAndReleases()
 		{
 			DatabaseImpl db = OpenDatabase( NewDatabaseFile() );
