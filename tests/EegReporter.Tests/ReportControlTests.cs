@@ -110,11 +110,13 @@ namespace EegReporter.Tests
 		}
 
 		/// <summary>The reporter and its control, started as the report application starts them, with a new report.</summary>
-		void Start()
+		void Start(Action beforeControl = null)
 		{
 			m_reporter = new EEGReportControl.EegReporter(InitializeMode.Reporter, "3.0");
 			AnswerDialogs();
 			Assert.True(m_reporter.Initialize());
+			if (beforeControl != null)
+				beforeControl();
 			m_form = new Form();
 			m_form.Menu = new MainMenu();
 			m_form.Menu.MenuItems.Add("EE&G Report").MenuItems.Add("&Exit");
@@ -214,6 +216,40 @@ namespace EegReporter.Tests
 			Assert.Equal("Doe, John", m_control.EegReport.EditorID.Params.PatientName);
 			Assert.Equal(new DateTime(2000, 1, 15), m_control.EegReport.EditorID.Params.DOB);
 			Assert.Equal(EegReportSourceType.FromDB, m_control.EegReport.EegReportSource);
+		}
+
+		[Fact]
+		public void CustomPhraseIsKeptForTheReaderAndReadByTheReport()
+		{
+			Start(() =>
+			{
+				CReader reader = new CReader(m_reporter, 1, "Ann", "Lee", "MD", "Neurologist", null);
+				Assert.True(m_reporter.ReadersArray.Add(reader));
+				m_reporter.Defaults.FirstReader = reader;
+			});
+			EEGReportControl.Options.EditorPhrases phrases = (EEGReportControl.Options.EditorPhrases)
+				m_control.OptionsArray.EditorByType(typeof(EEGReportControl.Options.EditorPhrases), NodeType.Leaf);
+			Assert.Equal(1, phrases.SelectedReader.ID);
+			int index = 0;
+			while (phrases.PhrasesMapTable.Rows[index]["PhraseName"].ToString() != "phrasePartial")
+				index++;
+			// A reader with no phrases yet has the defaults.
+			Assert.Equal(phrases.PhrasesMapTable.Rows[index]["DefaultPhrase"].ToString(), phrases.GetPhrase("phrasePartial"));
+
+			phrases.PhraseSelected(index);
+			phrases.FormPhrases.TextBoxNew.Text = "Partial seizures are suspected";
+			Assert.True(phrases.ApplyFormChanges());
+			phrases.UpdatePhrasesCaptions(-1);
+			Assert.EndsWith(" *", (string)phrases.FormPhrases.ComboBoxPhrase.Items[index]);
+			Assert.True(phrases.Save());
+			Assert.False(((string)phrases.FormPhrases.ComboBoxPhrase.Items[index]).EndsWith(" *"));
+			Assert.Equal("Partial seizures are suspected", phrases.GetPhrase("phrasePartial"));
+			phrases.ShutDownEditor();
+
+			QueryImpl query = m_reporter.Database.NewQuery("SELECT phrasePartial FROM tblPhrases WHERE ReaderNumber=1");
+			Assert.True(query.Open());
+			Assert.Equal("Partial seizures are suspected", query.Field(0));
+			query.Close();
 		}
 
 		[Fact]
