@@ -25,7 +25,7 @@ namespace EegReporter.Tests
 	/// report text made from the forms, age, readers and institutions, and the options file.
 	/// </summary>
 	[Collection("Report control")]
-	public class ReportControlTests : IDisposable
+	public partial class ReportControlTests : IDisposable
 	{
 		readonly string m_dir = Path.Combine(Path.GetTempPath(), "ReportControlTests." + Guid.NewGuid().ToString("N"));
 		readonly string m_db;

@@ -761,8 +761,8 @@ namespace EEGReportControl.Controls
             }
             if (node.FullPath != "Default")
             {
-                // Removal takes the node's whole subtree with it.
-                treeView.Nodes.Remove(node);
+                // Removal takes the node's whole subtree with it, from whichever level holds it.
+                node.Remove();
             }
         }
 
