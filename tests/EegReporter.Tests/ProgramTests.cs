@@ -24,7 +24,7 @@ namespace EegReporter.Tests
 	/// server (010) feeding a viewer's events to the report control, and the tab window's rules (007).
 	/// </summary>
 	[Collection("Programs")]
-	public class ProgramTests : IDisposable
+	public partial class ProgramTests : IDisposable
 	{
 		readonly string m_dir = Path.Combine(Path.GetTempPath(), "ProgramTests." + Guid.NewGuid().ToString("N"));
 		readonly string m_db;

@@ -1129,9 +1129,9 @@ namespace EEGReportControl.Controls
 
 		public void RefreshQuickSearchToolbar()
 		{
-			if(m_EegReport.EegReportSource == EegReportSourceType.New)
+			if(m_EegReport.EegReportSource == EegReportSourceType.Empty)
 			{
-				// A new report shows the toolbar's placeholder texts instead of empty names.
+				// With no report the toolbar shows its placeholder texts instead of empty names.
 				m_quickSearchToolbar.TextBoxEEG.Text = m_quickSearchToolbar.EegNameDefaultText;
 				m_quickSearchToolbar.TextBoxPatient.Text = m_quickSearchToolbar.PatientNameDefaultText;
 			}
@@ -1775,10 +1775,10 @@ namespace EEGReportControl.Controls
 			m_TaskPanel.SetupTasksTree();
 
 			// Show editors from set of old editors
-			if(m_EegReport.EegReportSource == EegReportSourceType.New)
+			if(m_EegReport.EegReportSource == EegReportSourceType.Empty)
 			{
-				// A new report starts with no node selected; any other report opens at its first
-				// valid node.
+				// With no report no node is selected and the startup screen shows; any report
+				// opens at its first valid node.
 				m_EegReport.TasksArray.SelectNode(-1);
 			}
 		    else

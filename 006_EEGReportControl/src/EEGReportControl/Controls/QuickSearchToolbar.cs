@@ -9,6 +9,7 @@ namespace EEGReportControl.Controls
   {
     private const string c_EegNameDefaultText =     "<EEG Name>";
     private const string c_PatientNameDefaultText = "<PatientName>";
+    private bool m_DateEntering = false;
 
     [System.ComponentModel.Description( "Fired when New button clicked." )]
     [System.ComponentModel.Category( "Quick Search Actions" )]
@@ -234,7 +235,19 @@ namespace EEGReportControl.Controls
     
     private void DateTimeEEG_Enter(object sender, EventArgs e)
     {
-      ((DateTimePicker)sender).Select();
+      // Selecting the picker enters it again before it is the active control (Mono does): that
+      // Enter is not handled again.
+      if( m_DateEntering )
+        return;
+      m_DateEntering = true;
+      try
+      {
+        ((DateTimePicker)sender).Select();
+      }
+      finally
+      {
+        m_DateEntering = false;
+      }
     }
     
     
