@@ -1601,7 +1601,7 @@ namespace EEGDatabase
             if( query.EOF )
             {
                 query.Close();
-                return( -1 );
+                return( 1 );
             }
 
             int i = 0, n = query.RecordCount;

@@ -189,7 +189,7 @@ namespace EegReporter.Tests
 		public void DLookupAndFirstUnusedID()
 		{
 			DatabaseImpl db = OpenDatabase( NewDatabaseFile() );
-			Assert.Equal( -1, db.GetFirstUnusedID( "tblReaders", "ReaderNumber" ) );
+			Assert.Equal( 1, db.GetFirstUnusedID( "tblReaders", "ReaderNumber" ) );
 			foreach( int n in new int[] { 1, 2, 4 } )
 				Exec( db, "INSERT INTO tblReaders (ReaderNumber, ReaderLastName) VALUES (" + n + ", 'R" + n + "')" );
 			Assert.Equal( 3, db.GetFirstUnusedID( "tblReaders", "ReaderNumber" ) );

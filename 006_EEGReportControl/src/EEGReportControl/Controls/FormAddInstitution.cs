@@ -864,7 +864,7 @@ namespace EEGReportControl.Controls
 			    m_InstitutionInfoChanged = 0;
 				CInstitution institution = (CInstitution)m_ListBoxExistingInstitutions.SelectedItem;
                 // Same name: the entry is updated in place. Different name: the selected object is
-                // renamed, taken out of the array and added back, so Add treats it as new and
+                // taken out of the array, renamed and added back, so Add treats it as new and
                 // inserts it.
                 if(null != institution && institution.Name.Trim()==m_TextBoxName.Text.Trim())
                     {
@@ -882,6 +882,7 @@ namespace EEGReportControl.Controls
 					}
 				else if(null != institution)
 					{
+					institutionsArray.Remove(institution);
 					institution.Name = m_Name;
 					institution.Street = m_Street;
 					institution.City = m_City;
@@ -892,7 +893,6 @@ namespace EEGReportControl.Controls
 					institution.Email = m_Email;
 					institution.ReportTemplate = m_ReportTemplate;
 					
-					institutionsArray.Remove(institution);
 					institutionsArray.Add(institution);		// This calls DBInsert only if the item was not in institutionsArray yet
 					// reload the list
 					UpdateInstitutionsList(institution.Name);

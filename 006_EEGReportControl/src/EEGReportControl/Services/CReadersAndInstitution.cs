@@ -189,13 +189,14 @@ namespace EEGReportControl.Services
 			// Only the first matching row is read.
 			if(!q.EOF)
 			{	
+				// The name is set first: parsing it clears the degree and title.
+				m_FirstReader.FullNameLFDT    = q.FieldByName("Reader");
 				m_FirstReader.Degree     = q.FieldByName("ReaderDegree");
 				m_FirstReader.Title      = q.FieldByName("ReaderTitle");
-				m_FirstReader.FullNameLFDT    = q.FieldByName("Reader");
 				
+				m_SecondReader.FullNameLFDT   = q.FieldByName("SecondReader");
 				m_SecondReader.Degree    = q.FieldByName("SecondReaderDegree");
 				m_SecondReader.Title     = q.FieldByName("SecondReaderTitle");
-				m_SecondReader.FullNameLFDT   = q.FieldByName("SecondReader");
 				
 				m_Institution.Name       = q.FieldByName("Institution");
 				loaded = true;

@@ -259,6 +259,8 @@ public class TasksArray : EditorsArray
             }
 		}
 
+		// Filled again, so that a later save of this report finds its rows and updates them.
+		m_EegReport.FillDataSetEEG();
         return bSucceeded;
 	}
 
