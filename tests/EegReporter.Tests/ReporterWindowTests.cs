@@ -87,6 +87,18 @@ namespace EegReporter.Tests
 			((Button)Field(dialog, button)).PerformClick();
 		}
 
+		/// <summary>Presses a file dialog's Save or Open button on the name it shows.</summary>
+		static void Accept(Control dialog)
+		{
+			foreach (Control c in dialog.Controls)
+			{
+				if (c is Button && (c.Text.Replace("&", "") == "Save" || c.Text.Replace("&", "") == "Open"))
+					((Button)c).PerformClick();
+				else
+					Accept(c);
+			}
+		}
+
 		static void Check(ListView list, string name)
 		{
 			foreach (ListViewItem item in list.Items)
@@ -227,6 +239,48 @@ namespace EegReporter.Tests
 				});
 				Assert.Equal(new List<string> { "A-1", "E-17" }, listed);
 				Assert.Equal(new List<string> { "Does" }, saved);
+			}
+			finally
+			{
+				CloseWindow();
+			}
+		}
+
+		[Fact]
+		public void DataBaseMenuSelectsReplicatesSynchronizesRepairsAndReconnects()
+		{
+			EegReportControl control = StartWindow();
+			try
+			{
+				string other = Path.Combine(m_dir, "other.mdb");
+				File.Copy(m_db, other);
+				InDialogs(f => { ((TextBox)Field(f, "textBoxFileName")).Text = other; Click(f, "buttonOK"); },
+					() => Call(typeof(EegReportControl), control, "menuItemDB_Select_Click", null, EventArgs.Empty));
+				Assert.Equal(other, m_reporter.Database.DBaseName);
+				Assert.Contains(other, m_window.Text);
+
+				// The save dialog proposes the full replica beside the database; the partial one takes the checked reports.
+				string full = Path.Combine(m_dir, "Full replica of other.mdb");
+				string partial = Path.Combine(m_dir, "Partial replica of other.mdb");
+				InDialogs(f => Accept(f),
+					() => Call(typeof(EegReportControl), control, "menuItemDB_Replica_Full_Click", null, EventArgs.Empty));
+				InDialogs(f => { Check((ListView)Field(f, "listViewReports"), "B-2"); Click(f, "buttonOk"); },
+					() => Call(typeof(EegReportControl), control, "menuItemDB_Replica_Partial_Click", null, EventArgs.Empty));
+				Assert.Contains((object)("Database has been replicated to '" + full + "' successfully."), m_messages);
+				Assert.Contains((object)("Database has been replicated to '" + partial + "' successfully."), m_messages);
+
+				((OpenFileDialog)Field(control, "openFileDialog1")).FileName = partial;
+				InDialogs(f => Accept(f),
+					() => Call(typeof(EegReportControl), control, "menuItemDB_Replica_Synchronize_Click", null, EventArgs.Empty));
+				InDialogs(f => { }, () =>
+				{
+					Call(typeof(EegReportControl), control, "menuItemDB_Repair_Click", null, EventArgs.Empty);
+					Call(typeof(EegReportControl), control, "menuItemDB_Reconnect_Click", null, EventArgs.Empty);
+				});
+				Assert.Contains((object)("Database has been synchronized with '" + partial + "' successfully."), m_messages);
+				Assert.Contains((object)"Database has been repaired successfully.", m_messages);
+				Assert.Contains((object)"Database has been reconnected successfully.", m_messages);
+				Assert.True(m_reporter.ReportExistsInDatabase("C-3", false));
 			}
 			finally
 			{
