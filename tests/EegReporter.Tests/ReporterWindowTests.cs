@@ -134,6 +134,7 @@ namespace EegReporter.Tests
 				Assert.Equal(EegReportSourceType.Imported, control.EegReport.EegReportSource);
 				Assert.Equal("exam", control.EegReport.EditorID.Params.EEGName);
 				Assert.Equal("P-7", control.EegReport.EditorID.Params.MedRecord);
+				DateTime examDate = control.EegReport.EditorID.Params.EEGDateTime;
 				for (int i = 0; i < 100 && control.EegReport.IsLoading; i++)
 				{
 					Application.DoEvents();
@@ -149,7 +150,7 @@ namespace EegReporter.Tests
 					() => control.buttonOpen_Click(null, EventArgs.Empty));
 				Assert.Equal(EegReportSourceType.FromDB, control.EegReport.EegReportSource);
 				Assert.Equal("exam", control.EegReport.EditorID.Params.EEGName);
-				Assert.Equal("P-7", control.EegReport.EditorID.Params.MedRecord);
+				Assert.Equal(examDate, control.EegReport.EditorID.Params.EEGDateTime);
 
 				Call(typeof(EegReportControl), control, "buttonClose_Click", null, EventArgs.Empty);
 				InDialogs(f => { Check((ListView)Field(f, "m_ListViewExams"), "exam"); Click(f, "buttonDelete"); Click(f, "buttonClose"); },
