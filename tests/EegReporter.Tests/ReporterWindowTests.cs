@@ -135,6 +135,10 @@ namespace EegReporter.Tests
 				Assert.Equal("exam", control.EegReport.EditorID.Params.EEGName);
 				Assert.Equal("P-7", control.EegReport.EditorID.Params.MedRecord);
 				DateTime examDate = control.EegReport.EditorID.Params.EEGDateTime;
+				// The exam file lists a birth date and no age: the age is counted from the dates.
+				EEGReportControl.Services.CAge age = new EEGReportControl.Services.CAge();
+				age.CalcAge(new DateTime(1975, 3, 2));
+				Assert.Equal(age.ToString(), control.EegReport.EditorID.Params.Age.ToString());
 				for (int i = 0; i < 100 && control.EegReport.IsLoading; i++)
 				{
 					Application.DoEvents();

@@ -66,10 +66,6 @@ namespace EEGReportControl.Tasks
             Params.FirstName = firstName;
             Params.LastName = lastName;
 
-            if (Params.Age == null)
-                Params.Age = new CAge();
-            Params.Age.FromString(ei.Age);
-
             Params.DOB = EEGServicesUtil.StringToDate(ei.PatientDob, DateTime.MinValue);
 
             Params.Sex = EegReport.NormalizeSexFromDB(ei.Sex);
@@ -78,6 +74,10 @@ namespace EEGReportControl.Tasks
             Params.EEGName = ei.Eeg_number.Trim();
             Params.Location = ei.Location.Trim();
             Params.EEGDateTime = EEGServicesUtil.StringToDate(ei.Date, DateTime.Now);
+            // As from the database: an exam file that lists no age has it counted from the dates.
+            if (Params.Age == null)
+                Params.Age = new CAge();
+            Params.Age.LoadAge(ei.Age, m_EegReportControl.EegReporter.Options.AgeTo, m_EegReport);
             Params.Technical = ei.Technical.Trim();
             Params.Sedation = ei.Sedation.Trim();
             Params.Activation = ei.Activations.Trim();
