@@ -1587,7 +1587,7 @@ namespace EEGDatabase
         }
         /// <summary>
         /// Returns the smallest positive key missing from the sequence 1, 2, 3. Keys 1, 2 and 4
-        /// give 3, and keys 1, 2 and 3 give 4. An empty table gives -1. Keys must parse as
+        /// give 3, and keys 1, 2 and 3 give 4. An empty table gives 1. Keys must parse as
         /// integers, or int.Parse throws.
         /// </summary>
         public int GetFirstUnusedID( string tblName, string keyName )
