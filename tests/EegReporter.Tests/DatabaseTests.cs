@@ -30,18 +30,7 @@ namespace EegReporter.Tests
 		/// <summary>A database file made from the schema, as README says (sqlite3 file &lt; EEGReports.sql).</summary>
 		private string NewDatabaseFile()
 		{
-			string schema = null;
-			for( DirectoryInfo d = new DirectoryInfo( AppDomain.CurrentDomain.BaseDirectory ); d != null && schema == null; d = d.Parent )
-				if( File.Exists( Path.Combine( d.FullName, "005_EEGDatabase/schema/EEGReports.sql" ) ) )
-					schema = Path.Combine( d.FullName, "005_EEGDatabase/schema/EEGReports.sql" );
-			string path = TempPath();
-			File.WriteAllBytes( path, new byte[0] );
-			using( OleDbConnection c = new OleDbConnection( "Data Source=" + path ) )
-			{
-				c.Open();
-				new OleDbCommand( File.ReadAllText( schema ), c ).ExecuteNonQuery();
-			}
-			return path;
+			return TestData.NewDatabase( TempPath() );
 		}
 
 		private DatabaseImpl OpenDatabase( string path )

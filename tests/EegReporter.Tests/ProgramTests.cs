@@ -8,7 +8,6 @@ using EEGReportControl;
 using EEGReportControl.Controls;
 using EegReporter_30;
 using EegReporterRemotable;
-using Microsoft.Win32;
 using Xunit;
 
 namespace EegReporter.Tests
@@ -34,9 +33,7 @@ namespace EegReporter.Tests
 
 		static ProgramTests()
 		{
-			// Word 2010 as its installer registers it.
-			using (RegistryKey key = Registry.ClassesRoot.CreateSubKey("Word.Application\\CurVer"))
-				key.SetValue("", "Word.Application.14");
+			TestData.RegisterWord();
 		}
 
 		public ProgramTests()
@@ -45,16 +42,10 @@ namespace EegReporter.Tests
 			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", m_dir);
 			Environment.SetEnvironmentVariable("XDG_DATA_HOME", m_dir);
 			Environment.SetEnvironmentVariable("WORDHOST_OUTPUT", Path.Combine(m_dir, "out"));
-			m_db = Path.Combine(m_dir, "eeg.mdb");
-			string schema = null;
-			for (DirectoryInfo d = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); d != null && schema == null; d = d.Parent)
-				if (File.Exists(Path.Combine(d.FullName, "005_EEGDatabase/schema/EEGReports.sql")))
-					schema = Path.Combine(d.FullName, "005_EEGDatabase/schema/EEGReports.sql");
-			File.WriteAllBytes(m_db, new byte[0]);
+			m_db = TestData.NewDatabase(Path.Combine(m_dir, "eeg.mdb"));
 			using (OleDbConnection c = new OleDbConnection("Data Source=" + m_db))
 			{
 				c.Open();
-				new OleDbCommand(File.ReadAllText(schema), c).ExecuteNonQuery();
 				new OleDbCommand("INSERT INTO tblArchive (EEG, [DATE], LNAME, FNAME, NAME, ReferMD, Conclusion, DateModified) VALUES " +
 					"('A-1', '2026-02-01 09:00:00', 'Doe', 'Jane', 'Doe, Jane', '', 'Abnormal record.', '2026-03-01 10:00:00'), " +
 					"('B-2', '2026-03-04 09:00:00', 'Roe', 'Ann', 'Roe, Ann', '', 'Normal record.', '2026-03-05 23:30:00'), " +

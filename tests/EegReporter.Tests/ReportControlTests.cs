@@ -8,7 +8,6 @@ using EEGReportControl;
 using EEGReportControl.Controls;
 using EEGReportControl.Services;
 using EEGReportControl.Tasks;
-using Microsoft.Win32;
 using WordReport;
 using Xunit;
 
@@ -37,11 +36,7 @@ namespace EegReporter.Tests
 
 		static ReportControlTests()
 		{
-			// Word 2010 as its installer registers it.
-			using (RegistryKey key = Registry.ClassesRoot.CreateSubKey("Word.Application\\CurVer"))
-				key.SetValue("", "Word.Application.14");
-			using (RegistryKey key = Registry.LocalMachine.CreateSubKey(ReportWordApplication.c_RootKeyWord2010))
-				key.SetValue("Path", "C:\\Program Files\\Microsoft Office\\Office14\\");
+			TestData.RegisterWord();
 		}
 
 		public ReportControlTests()
@@ -51,17 +46,7 @@ namespace EegReporter.Tests
 			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", m_dir);
 			Environment.SetEnvironmentVariable("XDG_DATA_HOME", m_dir);
 			Environment.SetEnvironmentVariable("WORDHOST_OUTPUT", Path.Combine(m_dir, "out"));
-			m_db = Path.Combine(m_dir, "eeg.mdb");
-			string schema = null;
-			for (DirectoryInfo d = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); d != null && schema == null; d = d.Parent)
-				if (File.Exists(Path.Combine(d.FullName, "005_EEGDatabase/schema/EEGReports.sql")))
-					schema = Path.Combine(d.FullName, "005_EEGDatabase/schema/EEGReports.sql");
-			File.WriteAllBytes(m_db, new byte[0]);
-			using (OleDbConnection c = new OleDbConnection("Data Source=" + m_db))
-			{
-				c.Open();
-				new OleDbCommand(File.ReadAllText(schema), c).ExecuteNonQuery();
-			}
+			m_db = TestData.NewDatabase(Path.Combine(m_dir, "eeg.mdb"));
 		}
 
 		public void Dispose()

@@ -25,20 +25,15 @@ namespace EegReporter.Tests
 
 		public ReportTasksFixture()
 		{
-			string schema = null;
-			for( DirectoryInfo d = new DirectoryInfo( AppDomain.CurrentDomain.BaseDirectory ); d != null && schema == null; d = d.Parent )
-				if( File.Exists( Path.Combine( d.FullName, "005_EEGDatabase/schema/EEGReports.sql" ) ) )
-					schema = Path.Combine( d.FullName, "005_EEGDatabase/schema/EEGReports.sql" );
 			Directory.CreateDirectory( m_Dir );
 			// the user's application data folder (options file) is this fixture's own
 			Environment.SetEnvironmentVariable( "XDG_CONFIG_HOME", m_Dir );
 			Environment.SetEnvironmentVariable( "XDG_DATA_HOME", m_Dir );
 			DatabasePath = Path.Combine( m_Dir, "eeg.mdb" );
-			File.WriteAllBytes( DatabasePath, new byte[0] );
+			TestData.NewDatabase( DatabasePath );
 			using( OleDbConnection c = new OleDbConnection( "Data Source=" + DatabasePath ) )
 			{
 				c.Open();
-				new OleDbCommand( File.ReadAllText( schema ), c ).ExecuteNonQuery();
 				foreach( string item in new string[] { "intermittent:0", "frequent:0", "no:3" } )
 					new OleDbCommand( "INSERT INTO tblCombo (FrmName, ComboName, Item, Badness) VALUES ('frmAlpha', 'cboAlphaAmount', '" +
 						item.Split( ':' )[0] + "', " + item.Split( ':' )[1] + ")", c ).ExecuteNonQuery();

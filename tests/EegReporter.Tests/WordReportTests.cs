@@ -6,7 +6,6 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
-using Microsoft.Win32;
 using WordReport;
 using Xunit;
 
@@ -53,11 +52,7 @@ namespace EegReporter.Tests
 
 		static WordReportTests()
 		{
-			// Word 2010 as its installer registers it (README: start steps).
-			using (RegistryKey key = Registry.ClassesRoot.CreateSubKey("Word.Application\\CurVer"))
-				key.SetValue("", "Word.Application.14");
-			using (RegistryKey key = Registry.LocalMachine.CreateSubKey(ReportWordApplication.c_RootKeyWord2010))
-				key.SetValue("Path", "C:\\Program Files\\Microsoft Office\\Office14\\");
+			TestData.RegisterWord();
 		}
 
 		public WordReportTests()
