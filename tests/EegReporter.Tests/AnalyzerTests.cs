@@ -328,31 +328,22 @@ namespace EegReporter.Tests
 		static List<string> Answering(System.Action run, DialogResult answer)
 		{
 			List<string> seen = new List<string>();
-			Timer timer = new Timer();
-			timer.Interval = 50;
-			timer.Tick += delegate
+			using (TestData.AnswerDialogs(f =>
 			{
-				Form[] forms = new Form[Application.OpenForms.Count];
-				((System.Collections.ICollection)Application.OpenForms).CopyTo(forms, 0);
-				foreach (Form f in forms)
+				if (f is FormDeactivate)
 				{
-					if (f is FormDeactivate)
-					{
-						seen.Add("FormDeactivate");
-						((Button)f.Controls.Find("buttonDeactivate", true)[0]).PerformClick();
-						seen.Add(((TextBox)f.Controls.Find("textBoxDN", true)[0]).Text);
-						f.Close();
-					}
-					else if (f is FormExpired || f is FormTrialMore || f.Text == Product)
-					{
-						seen.Add(f.GetType().Name);
-						f.DialogResult = answer;
-					}
+					seen.Add("FormDeactivate");
+					((Button)f.Controls.Find("buttonDeactivate", true)[0]).PerformClick();
+					seen.Add(((TextBox)f.Controls.Find("textBoxDN", true)[0]).Text);
+					f.Close();
 				}
-			};
-			timer.Start();
-			try { run(); }
-			finally { timer.Dispose(); }
+				else if (f is FormExpired || f is FormTrialMore || f.Text == Product)
+				{
+					seen.Add(f.GetType().Name);
+					f.DialogResult = answer;
+				}
+			}))
+				run();
 			return seen;
 		}
 

@@ -38,11 +38,7 @@ namespace EegReporter.Tests
 
 		public ProgramTests()
 		{
-			Directory.CreateDirectory(m_dir);
-			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", m_dir);
-			Environment.SetEnvironmentVariable("XDG_DATA_HOME", m_dir);
-			Environment.SetEnvironmentVariable("WORDHOST_OUTPUT", Path.Combine(m_dir, "out"));
-			m_db = TestData.NewDatabase(Path.Combine(m_dir, "eeg.mdb"));
+			m_db = TestData.NewAppData(m_dir);
 			using (OleDbConnection c = new OleDbConnection("Data Source=" + m_db))
 			{
 				c.Open();
@@ -77,27 +73,20 @@ namespace EegReporter.Tests
 		/// <summary>Answers the dialogs as a user would: Yes to a question, No to the trial reminder, OK elsewhere.</summary>
 		void Answering(Action run)
 		{
-			Timer timer = new Timer();
-			timer.Interval = 50;
-			timer.Tick += delegate
+			using (TestData.AnswerDialogs(f =>
 			{
-				Form[] forms = new Form[Application.OpenForms.Count];
-				((ICollection)Application.OpenForms).CopyTo(forms, 0);
-				foreach (Form f in forms)
-					if (f.Modal && f.DialogResult == DialogResult.None)
-					{
-						// A message box keeps its text and buttons to itself.
-						FieldInfo text = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-						FieldInfo buttons = f.GetType().GetField("msgbox_buttons", BindingFlags.NonPublic | BindingFlags.Instance);
-						if (text != null)
-							m_messages.Add(text.GetValue(f));
-						bool question = buttons != null && (MessageBoxButtons)buttons.GetValue(f) == MessageBoxButtons.YesNo;
-						f.DialogResult = f is EegAnalyzersB.FormTrialMore ? DialogResult.No : question ? DialogResult.Yes : DialogResult.OK;
-					}
-			};
-			timer.Start();
-			try { run(); }
-			finally { timer.Dispose(); }
+				if (f.Modal && f.DialogResult == DialogResult.None)
+				{
+					// A message box keeps its text and buttons to itself.
+					FieldInfo text = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+					FieldInfo buttons = f.GetType().GetField("msgbox_buttons", BindingFlags.NonPublic | BindingFlags.Instance);
+					if (text != null)
+						m_messages.Add(text.GetValue(f));
+					bool question = buttons != null && (MessageBoxButtons)buttons.GetValue(f) == MessageBoxButtons.YesNo;
+					f.DialogResult = f is EegAnalyzersB.FormTrialMore ? DialogResult.No : question ? DialogResult.Yes : DialogResult.OK;
+				}
+			}))
+				run();
 		}
 
 		/// <summary>The reporter as a program's Main makes it, past the licence check as a user passes it.</summary>

@@ -41,12 +41,8 @@ namespace EegReporter.Tests
 
 		public ReportControlTests()
 		{
-			Directory.CreateDirectory(m_dir);
 			// The options and the report template live in the user's application data folder: this test's own.
-			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", m_dir);
-			Environment.SetEnvironmentVariable("XDG_DATA_HOME", m_dir);
-			Environment.SetEnvironmentVariable("WORDHOST_OUTPUT", Path.Combine(m_dir, "out"));
-			m_db = TestData.NewDatabase(Path.Combine(m_dir, "eeg.mdb"));
+			m_db = TestData.NewAppData(m_dir);
 		}
 
 		public void Dispose()
@@ -70,28 +66,20 @@ namespace EegReporter.Tests
 		/// FormBrowse, No to buying in the trial reminder, OK to its messages.</summary>
 		void AnswerDialogs()
 		{
-			m_timer = new Timer();
-			m_timer.Interval = 50;
-			m_timer.Tick += delegate
+			m_timer = TestData.AnswerDialogs(f =>
 			{
-				Form[] forms = new Form[Application.OpenForms.Count];
-				((System.Collections.ICollection)Application.OpenForms).CopyTo(forms, 0);
-				foreach (Form f in forms)
+				if (f is FormBrowse)
 				{
-					if (f is FormBrowse)
-					{
-						m_seen.Add("FormBrowse " + ((FormBrowse)f).BrowseMode);
-						((TextBox)f.Controls.Find("textBoxFileName", true)[0]).Text = m_db;
-						((Button)f.Controls.Find("buttonOK", true)[0]).PerformClick();
-					}
-					else if (f.Modal && f.Text == "EEG Reporter")
-					{
-						m_seen.Add(f.GetType().Name);
-						f.DialogResult = f is EegAnalyzersB.FormTrialMore ? DialogResult.No : DialogResult.OK;
-					}
+					m_seen.Add("FormBrowse " + ((FormBrowse)f).BrowseMode);
+					((TextBox)f.Controls.Find("textBoxFileName", true)[0]).Text = m_db;
+					((Button)f.Controls.Find("buttonOK", true)[0]).PerformClick();
 				}
-			};
-			m_timer.Start();
+				else if (f.Modal && f.Text == "EEG Reporter")
+				{
+					m_seen.Add(f.GetType().Name);
+					f.DialogResult = f is EegAnalyzersB.FormTrialMore ? DialogResult.No : DialogResult.OK;
+				}
+			});
 		}
 
 		/// <summary>The reporter and its control, started as the report application starts them, with a new report.</summary>

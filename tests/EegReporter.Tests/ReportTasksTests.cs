@@ -25,12 +25,8 @@ namespace EegReporter.Tests
 
 		public ReportTasksFixture()
 		{
-			Directory.CreateDirectory( m_Dir );
 			// the user's application data folder (options file) is this fixture's own
-			Environment.SetEnvironmentVariable( "XDG_CONFIG_HOME", m_Dir );
-			Environment.SetEnvironmentVariable( "XDG_DATA_HOME", m_Dir );
-			DatabasePath = Path.Combine( m_Dir, "eeg.mdb" );
-			TestData.NewDatabase( DatabasePath );
+			DatabasePath = TestData.NewAppData( m_Dir );
 			using( OleDbConnection c = new OleDbConnection( "Data Source=" + DatabasePath ) )
 			{
 				c.Open();
@@ -61,19 +57,12 @@ namespace EegReporter.Tests
 		/// who does not buy.</summary>
 		private static void AnsweringDialogs( Action run )
 		{
-			Timer timer = new Timer();
-			timer.Interval = 50;
-			timer.Tick += delegate
+			using( TestData.AnswerDialogs( f =>
 			{
-				Form[] forms = new Form[Application.OpenForms.Count];
-				((System.Collections.ICollection)Application.OpenForms).CopyTo( forms, 0 );
-				foreach( Form f in forms )
-					if( f.Modal && f.Text == "EEG Reporter" )
-						f.DialogResult = DialogResult.No;
-			};
-			timer.Start();
-			try { run(); }
-			finally { timer.Dispose(); }
+				if( f.Modal && f.Text == "EEG Reporter" )
+					f.DialogResult = DialogResult.No;
+			} ) )
+				run();
 		}
 
 		public void Dispose()
@@ -233,29 +222,20 @@ namespace EegReporter.Tests
 		private static System.Collections.Generic.List<string> Editing( Action run, Action<DialogEditComboItems> edit, DialogResult button )
 		{
 			System.Collections.Generic.List<string> asked = new System.Collections.Generic.List<string>();
-			Timer timer = new Timer();
-			timer.Interval = 50;
-			timer.Tick += delegate
+			using( TestData.AnswerDialogs( f =>
 			{
-				Form[] forms = new Form[Application.OpenForms.Count];
-				((System.Collections.ICollection)Application.OpenForms).CopyTo( forms, 0 );
-				foreach( Form f in forms )
+				if( f is DialogEditComboItems && f.DialogResult == DialogResult.None )
 				{
-					if( f is DialogEditComboItems && f.DialogResult == DialogResult.None )
-					{
-						edit( (DialogEditComboItems)f );
-						f.DialogResult = button;
-					}
-					else if( f.Modal && f.Text == "Badness changed" && f.DialogResult == DialogResult.None )
-					{
-						asked.Add( f.Text );
-						f.DialogResult = DialogResult.No;
-					}
+					edit( (DialogEditComboItems)f );
+					f.DialogResult = button;
 				}
-			};
-			timer.Start();
-			try { run(); }
-			finally { timer.Dispose(); }
+				else if( f.Modal && f.Text == "Badness changed" && f.DialogResult == DialogResult.None )
+				{
+					asked.Add( f.Text );
+					f.DialogResult = DialogResult.No;
+				}
+			} ) )
+				run();
 			return asked;
 		}
 

@@ -49,37 +49,28 @@ namespace EegReporter.Tests
 		void InDialogs(Action<Form> act, Action run)
 		{
 			List<Form> acting = new List<Form>();
-			Timer timer = new Timer();
-			timer.Interval = 50;
-			timer.Tick += delegate
+			using (TestData.AnswerDialogs(f =>
 			{
-				Form[] forms = new Form[Application.OpenForms.Count];
-				((System.Collections.ICollection)Application.OpenForms).CopyTo(forms, 0);
-				foreach (Form f in forms)
+				if (!f.Modal || acting.Contains(f))
+					return;
+				FieldInfo buttons = f.GetType().GetField("msgbox_buttons", BindingFlags.NonPublic | BindingFlags.Instance);
+				if (buttons != null)
 				{
-					if (!f.Modal || acting.Contains(f))
-						continue;
-					FieldInfo buttons = f.GetType().GetField("msgbox_buttons", BindingFlags.NonPublic | BindingFlags.Instance);
-					if (buttons != null)
+					if (f.DialogResult == DialogResult.None)
 					{
-						if (f.DialogResult == DialogResult.None)
-						{
-							m_messages.Add(Field(f, "msgbox_text"));
-							f.DialogResult = (MessageBoxButtons)buttons.GetValue(f) == MessageBoxButtons.OK ? DialogResult.OK : DialogResult.Yes;
-						}
-						continue;
+						m_messages.Add(Field(f, "msgbox_text"));
+						f.DialogResult = (MessageBoxButtons)buttons.GetValue(f) == MessageBoxButtons.OK ? DialogResult.OK : DialogResult.Yes;
 					}
-					// Acted on out of the timer's tick, which stays free to answer what act opens.
-					acting.Add(f);
-					EventHandler hidden = null;
-					hidden = delegate { if (!f.Visible) { acting.Remove(f); f.VisibleChanged -= hidden; } };
-					f.VisibleChanged += hidden;
-					f.BeginInvoke((MethodInvoker)delegate { act(f); });
+					return;
 				}
-			};
-			timer.Start();
-			try { run(); }
-			finally { timer.Dispose(); }
+				// Acted on out of the timer's tick, which stays free to answer what act opens.
+				acting.Add(f);
+				EventHandler hidden = null;
+				hidden = delegate { if (!f.Visible) { acting.Remove(f); f.VisibleChanged -= hidden; } };
+				f.VisibleChanged += hidden;
+				f.BeginInvoke((MethodInvoker)delegate { act(f); });
+			}))
+				run();
 		}
 
 		static void Click(Form dialog, string button)

@@ -31,19 +31,12 @@ namespace EegReporter.Tests
 		/// <summary>Runs a job while a timer answers the database's error messages with OK.</summary>
 		private static void AnsweringDatabaseErrors( Action run )
 		{
-			Timer timer = new Timer();
-			timer.Interval = 50;
-			timer.Tick += delegate
+			using( TestData.AnswerDialogs( f =>
 			{
-				Form[] forms = new Form[Application.OpenForms.Count];
-				((System.Collections.ICollection)Application.OpenForms).CopyTo( forms, 0 );
-				foreach( Form f in forms )
-					if( f.Modal && (f.Text == "Database" || f.Text == "EEG Reporter") )
-						f.DialogResult = DialogResult.OK;
-			};
-			timer.Start();
-			try { run(); }
-			finally { timer.Dispose(); }
+				if( f.Modal && (f.Text == "Database" || f.Text == "EEG Reporter") )
+					f.DialogResult = DialogResult.OK;
+			} ) )
+				run();
 		}
 
 		[Fact]
