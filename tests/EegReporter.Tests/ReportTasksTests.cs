@@ -65,6 +65,15 @@ namespace EegReporter.Tests
 				run();
 		}
 
+		/// <summary>A new report, as EegReportControl.CreateNewReport and EegReport.ResetEegReport make one.</summary>
+		public EegReport NewReport()
+		{
+			Report.TasksArray.ResetEditors();
+			Report.DerivativesGenerator.Reset();
+			Report.TasksArray.LoadEditorsFromNew();
+			return Report;
+		}
+
 		public void Dispose()
 		{
 			Reporter.ShutDown();
@@ -91,11 +100,7 @@ namespace EegReporter.Tests
 		public ReportTasksTests( ReportTasksFixture fixture )
 		{
 			m_Fixture = fixture;
-			m_Report = fixture.Report;
-			// a new report, as EegReportControl.CreateNewReport and EegReport.ResetEegReport make one
-			m_Report.TasksArray.ResetEditors();
-			m_Report.DerivativesGenerator.Reset();
-			m_Report.TasksArray.LoadEditorsFromNew();
+			m_Report = fixture.NewReport();
 		}
 
 		private readonly ReportTasksFixture m_Fixture;

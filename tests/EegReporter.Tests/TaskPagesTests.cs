@@ -22,10 +22,7 @@ namespace EegReporter.Tests
 		public TaskPagesTests( ReportTasksFixture fixture )
 		{
 			m_Fixture = fixture;
-			m_Report = fixture.Report;
-			m_Report.TasksArray.ResetEditors();
-			m_Report.DerivativesGenerator.Reset();
-			m_Report.TasksArray.LoadEditorsFromNew();
+			m_Report = fixture.NewReport();
 		}
 
 		/// <summary>Runs a job while a timer answers the database's error messages with OK.</summary>

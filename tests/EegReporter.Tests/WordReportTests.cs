@@ -197,15 +197,8 @@ namespace EegReporter.Tests
 			Assert.Equal(1, m_client.Archived);
 
 			// Export asks for the file; the dialog is cancelled once the date folder is made.
-			System.Windows.Forms.Timer closeDialog = new System.Windows.Forms.Timer { Interval = 200 };
-			closeDialog.Tick += (sender, e) =>
-			{
-				foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f != m_form).ToList())
-					form.DialogResult = DialogResult.Cancel;
-			};
-			closeDialog.Start();
-			Click("Export");
-			closeDialog.Dispose();
+			using (TestData.AnswerDialogs(f => { if (f != m_form) f.DialogResult = DialogResult.Cancel; }))
+				Click("Export");
 			Assert.Single(Directory.GetDirectories(PathOf("export")));
 
 			Click("Email");
