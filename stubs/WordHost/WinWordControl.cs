@@ -18,7 +18,6 @@ public class WinWordControl : UserControl
 {
 	private WordApplication m_wordApp;
 	private WordDocument m_wordDoc;
-	private IntPtr m_mainAppWindow;
 	private readonly TextBox m_view = new TextBox();
 
 	public WinWordControl()
@@ -35,10 +34,9 @@ public class WinWordControl : UserControl
 
 	public object WordDoc { get { return ComObject.Wrap(m_wordDoc); } }
 
-	/// <summary>The window Word's window belongs to.</summary>
+	/// <summary>The window Word's window belongs to; the stand-in shows the text in the control itself.</summary>
 	public void SetMainAppWindow(IntPtr handle)
 	{
-		m_mainAppWindow = handle;
 	}
 
 	public void StartWordApplication()
