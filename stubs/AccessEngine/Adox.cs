@@ -11,9 +11,9 @@ using Mono.Data.Sqlite;
 
 namespace ADOX
 {
-	public enum KeyTypeEnum { adKeyPrimary = 1, adKeyForeign = 2, adKeyUnique = 3 }
-	public enum RuleEnum { adRINone = 0, adRICascade = 1, adRISetNull = 2, adRISetDefault = 3 }
-	public enum DataTypeEnum { adInteger = 3, adDate = 7, adBoolean = 11, adWChar = 130, adVarWChar = 202, adLongVarWChar = 203, adLongVarBinary = 205 }
+	public enum KeyTypeEnum { adKeyPrimary = 1, adKeyForeign = 2 }
+	public enum RuleEnum { adRICascade = 1 }
+	public enum DataTypeEnum { adInteger = 3, adDate = 7, adVarWChar = 202 }
 
 	public class Catalog
 	{
@@ -168,9 +168,6 @@ namespace ADOX
 			{
 				if( m_Declared.StartsWith( "INT" ) ) return DataTypeEnum.adInteger;
 				if( m_Declared.StartsWith( "DATE" ) ) return DataTypeEnum.adDate;
-				if( m_Declared.StartsWith( "BIT" ) ) return DataTypeEnum.adBoolean;
-				if( m_Declared.StartsWith( "NTEXT" ) ) return DataTypeEnum.adLongVarWChar;
-				if( m_Declared.StartsWith( "IMAGE" ) ) return DataTypeEnum.adLongVarBinary;
 				return DataTypeEnum.adVarWChar;
 			}
 		}

@@ -12,11 +12,11 @@ using Mono.Data.Sqlite;
 namespace JRO
 {
 	public enum ReplicaTypeEnum { jrRepTypeNotReplicable = 0, jrRepTypeDesignMaster = 1, jrRepTypeFull = 2, jrRepTypePartial = 3 }
-	public enum VisibilityEnum { jrRepVisibilityGlobal = 1, jrRepVisibilityLocal = 2, jrRepVisibilityAnon = 4 }
-	public enum UpdatabilityEnum { jrRepUpdFull = 0, jrRepUpdReadOnly = 2 }
+	public enum VisibilityEnum { jrRepVisibilityGlobal = 1 }
+	public enum UpdatabilityEnum { jrRepUpdFull = 0 }
 	public enum FilterTypeEnum { jrFilterTypeTable = 1, jrFilterTypeRelationship = 2 }
-	public enum SyncTypeEnum { jrSyncTypeExport = 1, jrSyncTypeImport = 2, jrSyncTypeImpExp = 3 }
-	public enum SyncModeEnum { jrSyncModeIndirect = 1, jrSyncModeDirect = 2, jrSyncModeInternet = 3 }
+	public enum SyncTypeEnum { jrSyncTypeImpExp = 3 }
+	public enum SyncModeEnum { jrSyncModeDirect = 2 }
 
 	public class Replica
 	{
@@ -97,10 +97,8 @@ namespace JRO
 						}
 					if( key == null )
 						continue;
-					if( syncType != SyncTypeEnum.jrSyncTypeExport )
-						Copy( c, "other", "main", t, key, dated, false );
-					if( syncType != SyncTypeEnum.jrSyncTypeImport )
-						Copy( c, "main", "other", t, key, dated, partial );
+					Copy( c, "other", "main", t, key, dated, false );
+					Copy( c, "main", "other", t, key, dated, partial );
 				}
 				Jet.Exec( c, "DETACH DATABASE other" );
 				return 0;
