@@ -1,12 +1,10 @@
 // Stand-in for the COM plug-in of the Insight EEG viewer (InsightEegPluginAdapter.CInsightPluginClass), through which
 // the viewer hands out the exam it has open. No such viewer runs here: the stand-in has no exam open, so GetExamInfo
-// gives "" (the plug-in's answer when no exam is open), and it keeps the Terminated flag that the report side sets.
+// gives "" (the plug-in's answer when no exam is open), and the Terminated flag that the report side sets reaches no viewer.
 namespace InsightEegPluginAdapter
 {
 	public class CInsightPluginClass
 	{
-		private static bool s_terminated;
-
 		/// <summary>
 		/// Exam info of the viewer's open exam as '|'-separated fields, or "" when none is open.
 		/// </summary>
@@ -20,8 +18,7 @@ namespace InsightEegPluginAdapter
 		/// </summary>
 		public bool Terminated
 		{
-			get { return s_terminated; }
-			set { s_terminated = value; }
+			set { }
 		}
 	}
 }
