@@ -83,7 +83,6 @@ namespace EEGReportControl.Options
         /// </summary>
         public bool AddPhrase(int phraseIndex, string text)
         {
-            if (phraseIndex < 0 || phraseIndex >= m_ParamHistoryArray.Count) return false;
             EditorParamHistory history = (EditorParamHistory)m_ParamHistoryArray[phraseIndex];
             if (Convert.ToString(history.Current.Value) == text) return false;
             history.Next();
@@ -97,7 +96,6 @@ namespace EEGReportControl.Options
         /// </summary>
         public bool PrevPhrase(int phraseIndex)
         {
-            if (phraseIndex < 0 || phraseIndex >= m_ParamHistoryArray.Count) return false;
             if (!((EditorParamHistory)m_ParamHistoryArray[phraseIndex]).Prev()) return false;
             StoreToRow(phraseIndex);
             return true;
