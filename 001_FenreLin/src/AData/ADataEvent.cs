@@ -25,8 +25,6 @@ namespace FenreLin.AData
         {
             get
             {
-                // Requires the event to have been built with a buffer that has a clock; the
-                // parameterless constructor leaves the buffer null.
                 DateTime dt = DateTime;
                 return dt.ToShortDateString()+" "+dt.ToLongTimeString();
             }

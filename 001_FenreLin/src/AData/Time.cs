@@ -92,10 +92,6 @@ namespace FenreLin.AData
 			m_TimeBreaks.Add(tb);
 		}
 
-		/// <summary>
-		/// copies the given time breaks into this clock
-		/// </summary>
-		/// <param name="timeBreaks"></param>
 		public void AddTimeBreak(long scan, double elapsedSecondsWithBreaks) {
 			AddTimeBreak((ulong)scan, elapsedSecondsWithBreaks);
 		}
@@ -126,6 +122,10 @@ namespace FenreLin.AData
 			public int Compare(object x, object y) { return ((TimeBreak)x).Scan.CompareTo(((TimeBreak)y).Scan); }
 		}
 
+		/// <summary>
+		/// copies the given time breaks into this clock
+		/// </summary>
+		/// <param name="timeBreaks"></param>
 		public void AddSliceTimeBreaks(TimeBreak[] timeBreaks) {
 			foreach(TimeBreak tb in timeBreaks) {
 				// The seconds are rebased to this clock's start time, so the absolute time of each
@@ -149,15 +149,6 @@ namespace FenreLin.AData
 			return (examTimeSecWithBreaks - myExamTimeSecWithBreaks) > epochSizeInMS;
 		}
 
-		#region explanation
-
-		// getting an examScan given examTimeSecWithBreaks 
-		// Examples:
-		//			examTime = 1 sec without breaks => examScan = s_MasterSampleRate * 1
-		// special situations:
-		//			if the scan falls beyond the next time break, it is set to the scan of that time break
-
-		#endregion region
 		public bool IsItTimeBreak(long scan, double examTimeSecWithBreaks) {
 			return IsItTimeBreak((ulong)scan, examTimeSecWithBreaks);
 		}
@@ -170,6 +161,15 @@ namespace FenreLin.AData
 			return GetDateTime((ulong)scan);
 		}
 
+		#region explanation
+
+		// getting an examScan given examTimeSecWithBreaks 
+		// Examples:
+		//			examTime = 1 sec without breaks => examScan = s_MasterSampleRate * 1
+		// special situations:
+		//			if the scan falls beyond the next time break, it is set to the scan of that time break
+
+		#endregion region
 		public ulong GetExamScan(DateTime dateTime) {
 
 			TimeSpan timeSpan = dateTime.Subtract(StartDateTime);
@@ -242,13 +242,13 @@ namespace FenreLin.AData
 		/// elapsed seconds = seconds since start of exam (without counting seiures gaps). "time stamp" is the same thing
 		/// </summary>
 		/// <param name="scan"></param>
-		public double GetElapsedSecondsWithBreaks(long scan) {
-			return GetElapsedSecondsWithBreaks((ulong)scan);
-		}
-
 		public double GetElapsedSecondsWithBreaks(ulong scan) {
 
 			return GetElapsedSecondsWithBreaks(scan, m_MasterSampleRate);
+		}
+
+		public double GetElapsedSecondsWithBreaks(long scan) {
+			return GetElapsedSecondsWithBreaks((ulong)scan);
 		}
 
 		/// <summary>
