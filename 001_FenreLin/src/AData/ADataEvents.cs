@@ -245,6 +245,4 @@ namespace FenreLin.AData
 
     }   // class ADataEvents
 
-    public delegate void EventGeneratedHandler(ADataEvent ev);
-
 }

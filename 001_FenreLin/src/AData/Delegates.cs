@@ -7,4 +7,5 @@ namespace FenreLin.AData
 	public delegate void NewDataAddedHandler(uint numberOfScans);
 	public delegate void DrawDataDelegate();
 	public delegate void ThresholdChangedHandler(int thresholdIndex, double thresholdValue);
+	public delegate void EventGeneratedHandler(ADataEvent ev);
 }
