@@ -159,27 +159,13 @@ namespace Microsoft.Office.Interop.Word
 	[TypeIdentifier("00020905-0000-0000-c000-000000000046", "Microsoft.Office.Interop.Word.WdInformation")]
 	public enum WdInformation
 	{
-		wdActiveEndAdjustedPageNumber = 1,
-
-		wdActiveEndSectionNumber = 2,
-
 		wdActiveEndPageNumber = 3,
-
-		wdNumberOfPagesInDocument = 4,
 	}
 
 	[TypeIdentifier("00020905-0000-0000-c000-000000000046", "Microsoft.Office.Interop.Word.WdUnits")]
 	public enum WdUnits
 	{
-		wdCharacter = 1,
-
 		wdWord = 2,
-
-		wdSentence = 3,
-
-		wdParagraph = 4,
-
-		wdLine = 5,
 
 		wdStory = 6,
 	}
