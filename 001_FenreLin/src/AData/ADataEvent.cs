@@ -93,10 +93,6 @@ namespace FenreLin.AData
             m_text = text;
         }
 
-        public int CompareTo(object obj)
-        {
-            return DateTime.CompareTo(((ADataEvent)obj).DateTime);
-        }
         public ADataEvent(ADataBuffer aDataBuffer, ulong scan, string typeName)
         {
             m_ADataBuffer = aDataBuffer;
@@ -151,6 +147,14 @@ namespace FenreLin.AData
             m_source = source;
             m_text = text;
             m_textColorName = textColor.Name;
+        }
+
+        /// <summary>
+        /// Events are ordered by their date and time.
+        /// </summary>
+        public int CompareTo(object obj)
+        {
+            return DateTime.CompareTo(((ADataEvent)obj).DateTime);
         }
 
         /// <summary>
