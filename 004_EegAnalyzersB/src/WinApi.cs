@@ -12,7 +12,7 @@ namespace EegAnalyzers.InverseSoft
 	/// The analyzers' operating-system helper: processes, module path, current directory, text files
 	/// and named semaphores are done with .NET, so they work on every platform. Window parenting,
 	/// window rectangles and window captions need Windows' user32; elsewhere SetParent and
-	/// GetWindowRect find no user32 to call and GetFilePathByCaption finds no window.
+	/// GetWindowRect throw PlatformNotSupportedException and GetFilePathByCaption finds no window.
 	/// </summary>
 	[ComVisible(false)]
 	public class WinApi
@@ -51,6 +51,12 @@ namespace EegAnalyzers.InverseSoft
 			get { return Environment.OSVersion.Platform == PlatformID.Win32NT; }
 		}
 
+		private static void NeedWindows(string what)
+		{
+			if (!IsWindows)
+				throw new PlatformNotSupportedException(what + " needs Windows' user32; this platform has no such window.");
+		}
+
 		/// <summary>
 		/// Writes the path of the running program into buffer (one byte per character) and returns its length.
 		/// </summary>
@@ -81,11 +87,13 @@ namespace EegAnalyzers.InverseSoft
 
 		public static uint SetParent(uint hWndChild, uint hWndNewParent)
 		{
+			NeedWindows("SetParent (window parenting)");
 			return (uint)User32SetParent(new IntPtr(hWndChild), new IntPtr(hWndNewParent)).ToInt32();
 		}
 
 		public static bool GetWindowRect(uint hWnd, ref RECT rect)
 		{
+			NeedWindows("GetWindowRect");
 			return User32GetWindowRect(new IntPtr(hWnd), ref rect);
 		}
 
