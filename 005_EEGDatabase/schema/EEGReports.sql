@@ -3,6 +3,7 @@
 -- The five tables RepairAllTables resets carry the record lock columns (AccessCount, CurrentUserName,
 -- CurrentUserMachine, DateModified); the exam task tables hang off tblArchive by EEG with cascading
 -- relations named as the partial replica filters name them.
+-- Columns stand in the order DatabaseImpl's upgrade leaves them: the code reads tblReplace's rows by position.
 CREATE TABLE tblArchive (EEG VARCHAR(50) NOT NULL PRIMARY KEY COLLATE NOCASE, [DATE] DATETIME, ID VARCHAR(50), LNAME VARCHAR(50), FNAME VARCHAR(50),
  NAME VARCHAR(100), DOB DATETIME, Age VARCHAR(30), Sex VARCHAR(10), Account VARCHAR(50), MedRec VARCHAR(50), Location VARCHAR(100),
  ReferMD NTEXT, Technical NTEXT, Alertness NTEXT, Sedation NTEXT, Activation NTEXT, Indication NTEXT, History NTEXT, Medications NTEXT,
@@ -59,8 +60,8 @@ CREATE TABLE tblPhysicians (PhysicianKey INT NOT NULL PRIMARY KEY, LastName VARC
  Title VARCHAR(100) DEFAULT '', Institution VARCHAR(100) DEFAULT '', Street1 VARCHAR(100) DEFAULT '', Street2 VARCHAR(100) DEFAULT '', City VARCHAR(50) DEFAULT '',
  State VARCHAR(50) DEFAULT '', Zip VARCHAR(10) DEFAULT '', Country VARCHAR(50) DEFAULT '', Fax VARCHAR(50) DEFAULT '', Phone VARCHAR(50) DEFAULT '',
  EMail VARCHAR(100) DEFAULT '', AccessCount INT DEFAULT 0, CurrentUserName VARCHAR(96) DEFAULT ' ', CurrentUserMachine VARCHAR(64) DEFAULT ' ', DateModified DATETIME);
-CREATE TABLE tblCombo (PrimaryKey INTEGER PRIMARY KEY AUTOINCREMENT, FrmName VARCHAR(50), ComboName VARCHAR(50), Item VARCHAR(255), Badness INT, AccessCount INT DEFAULT 0, CurrentUserName VARCHAR(96) DEFAULT ' ', CurrentUserMachine VARCHAR(64) DEFAULT ' ', DateModified DATETIME);
-CREATE TABLE tblReplace (PrimaryKey INTEGER PRIMARY KEY AUTOINCREMENT, OldString VARCHAR(50), NewString NTEXT, AccessCount INT DEFAULT 0, CurrentUserName VARCHAR(96) DEFAULT ' ', CurrentUserMachine VARCHAR(64) DEFAULT ' ', DateModified DATETIME);
+CREATE TABLE tblCombo (FrmName VARCHAR(50), ComboName VARCHAR(50), Item VARCHAR(255), Badness INT, PrimaryKey INTEGER PRIMARY KEY AUTOINCREMENT, AccessCount INT DEFAULT 0, CurrentUserName VARCHAR(96) DEFAULT ' ', CurrentUserMachine VARCHAR(64) DEFAULT ' ', DateModified DATETIME);
+CREATE TABLE tblReplace (OldString VARCHAR(50), NewString NTEXT, PrimaryKey INTEGER PRIMARY KEY AUTOINCREMENT, AccessCount INT DEFAULT 0, CurrentUserName VARCHAR(96) DEFAULT ' ', CurrentUserMachine VARCHAR(64) DEFAULT ' ', DateModified DATETIME);
 CREATE TABLE tblPhrases (ReaderNumber INT NOT NULL PRIMARY KEY, phraseGeneralComment NTEXT, phraseSleepAbnormalCycling NTEXT, phraseNoSeizures NTEXT, phraseSeizures NTEXT, phrasePartial NTEXT, phrase3to4SpikeWaves NTEXT, phrase2to3SpikeWaves NTEXT, phrase3to6SpikeWaves NTEXT, phrasePolyspikes NTEXT, phraseSpikesAssocSlow NTEXT, phrasePLEDs NTEXT, phrasePeriodicPotentials NTEXT, phrasePositiveSpikes NTEXT, phraseDiffuselySlow NTEXT, phraseFocalSlow NTEXT, phraseFIRDA NTEXT, phraseAntBrady NTEXT, phraseTriphasics NTEXT, phraseFlat NTEXT, phraseAlmostFlat NTEXT, phraseVeryHighAmplitude NTEXT, phrasePhoticSpikesposteriorly NTEXT, phrasePhoticSpikesDiffuse NTEXT, phrasePhoticSpikesOutlasting NTEXT, phrasePhoticSeizure NTEXT, phraseHyperventilationFocalSlow NTEXT, phraseHyperventilationSpikes NTEXT, phraseSleepSpindlesRightSuppressed NTEXT, phraseSleepSpindlesLeftSuppressed NTEXT, phraseSleepSpindlesShifting NTEXT, AccessCount INT DEFAULT 0, CurrentUserName VARCHAR(96) DEFAULT ' ', CurrentUserMachine VARCHAR(64) DEFAULT ' ', DateModified DATETIME);
 CREATE TABLE tblPhrasesMap (PhraseToMap VARCHAR(255) NULL, PhraseName VARCHAR(50) NULL, DefaultPhrase VARCHAR(255) NULL);
 INSERT INTO tblPhrasesMap VALUES ('General closing comment', 'phraseGeneralComment', 'Clinical correlation is required');

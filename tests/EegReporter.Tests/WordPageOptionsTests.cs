@@ -79,6 +79,12 @@ namespace EegReporter.Tests
 			row["NewString"] = "hemiplegic aura";
 			abbrevs.Undo();
 			Assert.Equal("headache", row["NewString"]);
+
+			// Expand on the History text reads each saved row as abbreviation, then expansion.
+			TextBox history = ((FormID)m_control.EegReport.EditorID.EditorForm).TextHistory;
+			history.Text = "pt with HA";
+			m_control.EegReport.EditorID.ExpandHistory(false);
+			Assert.Equal("pt with headache", history.Text);
 			abbrevs.ShutDownEditor();
 
 			QueryImpl query = m_reporter.Database.NewQuery("SELECT NewString FROM tblReplace WHERE OldString='HA'");
