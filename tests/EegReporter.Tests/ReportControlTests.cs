@@ -279,6 +279,12 @@ namespace EegReporter.Tests
 				institutions = new InstitutionsArray(reporter);
 				Assert.Equal(0, institutions.IndexByName("City Hospital"));
 				Assert.Equal("Springfield", institutions["City Hospital"].City);
+				// Edited and saved without a template of its own: the report falls back to the default one.
+				institutions["City Hospital"].City = "Chicago";
+				Assert.True(institutions["City Hospital"].DBUpdate());
+				institutions = new InstitutionsArray(reporter);
+				Assert.Equal("Chicago", institutions["City Hospital"].City);
+				Assert.Null(institutions["City Hospital"].ReportTemplate);
 				Assert.True(institutions.Remove(institutions["City Hospital"]));
 				Assert.Empty(new InstitutionsArray(reporter).List);
 			}

@@ -225,8 +225,7 @@ namespace EEGReportControl.Services
 			}
 			else
 			{
-				// A null template is written as an empty byte array, not as NULL.
-				cmd.Parameters.Add( "@InstitutionReportTemplate", OleDbType.Binary, 0 ).Value = new byte[0];
+				cmd.Parameters.Add( "@InstitutionReportTemplate", OleDbType.Binary, 0 ).Value = DBNull.Value;
 			}			
 			cmd.Parameters.Add( "@InstitutionName", OleDbType.VarChar ).Value = m_Name;
 
