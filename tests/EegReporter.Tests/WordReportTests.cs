@@ -212,7 +212,7 @@ namespace EegReporter.Tests
 			Assert.False(Document.TableGridlines);
 
 			Document.do_SetTextToBookmark("conclusion", "Normal EEG.");
-			m_engine.Compare();
+			Click("Compare");
 			Assert.Equal(1, Word.Revisions.Count);
 			Click("Accept Changes");
 			Assert.Equal(0, Word.Revisions.Count);

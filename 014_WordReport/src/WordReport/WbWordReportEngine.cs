@@ -159,6 +159,7 @@ namespace WordReport
 			m_wbWordReportControl.ExportEventHandler = new System.Windows.Forms.ToolBarButtonClickEventHandler(this.exportHandler);
 			m_wbWordReportControl.EmailEventHandler = new System.Windows.Forms.ToolBarButtonClickEventHandler(this.emailHandler);
 			m_wbWordReportControl.GridlinesEventHandler = new System.Windows.Forms.ToolBarButtonClickEventHandler(this.gridlinesHandler);
+			m_wbWordReportControl.CompareEventHandler = new System.Windows.Forms.ToolBarButtonClickEventHandler(this.compareHandler);
 			m_wbWordReportControl.AcceptEventHandler = new System.Windows.Forms.ToolBarButtonClickEventHandler(this.acceptHandler);
 			m_wbWordReportControl.SpellCheckEventHandler = new System.Windows.Forms.ToolBarButtonClickEventHandler(this.spellCheckHandler);
 			m_wbWordReportControl.UndoEventHandler = new System.Windows.Forms.ToolBarButtonClickEventHandler(this.undoHandler);
