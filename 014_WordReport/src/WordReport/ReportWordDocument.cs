@@ -365,7 +365,7 @@ namespace WordReport
          {
             return;
          }
-         // m_filename is assigned even when saveAs writes nothing or fails. DeleteSavedFile checks
+         // m_filename is assigned even when saveAs fails. DeleteSavedFile checks
          // that the file exists before deleting it.
          m_filename = generateFilenameFromName();
          saveAs(m_filename);
@@ -916,14 +916,6 @@ namespace WordReport
       private void saveAs(string filename, object FileFormat)
       {
          if (WordDocument == null)
-         {
-            return;
-         }
-
-         // An unchanged document is not written at all. SaveToFile, SaveToFileAs, Export and the
-         // save before a compare then create no file, and callers such as do_Export still raise
-         // their events afterwards.
-         if (WordDocument.Saved == true)
          {
             return;
          }
