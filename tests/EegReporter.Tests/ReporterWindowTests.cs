@@ -198,11 +198,12 @@ namespace EegReporter.Tests
 				Assert.Equal("E-17", control.EegReport.EditorID.Params.EEGName);
 				Call(typeof(EegReportControl), control, "buttonClose_Click", null, EventArgs.Empty);
 
-				// An exam date finds the exams from that day on: more than one are listed to choose from.
+				// An exam date finds the exams from that day on, whatever time the picker holds: more than one are
+				// listed to choose from.
 				List<string> listed = null;
 				DateTimePicker date = (DateTimePicker)Field(toolbar, "DateTimeEEG");
 				date.Select();
-				date.Value = new DateTime(2026, 3, 1);
+				date.Value = new DateTime(2026, 3, 4, 14, 0, 0);
 				InDialogs(f => { listed = Listed((ListView)Field(f, "listView")); Click(f, "ButCancel"); },
 					() => Call(typeof(QuickSearchToolbar), toolbar, "DateTimeEEG_CloseUp", date, EventArgs.Empty));
 				Assert.Equal(new List<string> { "B-2", "C-3" }, listed);

@@ -1848,8 +1848,8 @@ namespace EEGReportControl.Controls
 					strWhere = " WHERE " + EEGControlsUtils.CreateCriteriaFromPatientName(searchValue);
 					break;
 				case "DateTimeEEG":
-					// # delimits a date literal in Access SQL; all exams from this time on match.
-					strWhere = " WHERE [DATE] >= #" + searchTime + "#";
+					// # delimits a date literal in Access SQL; all exams from the picked day on match.
+					strWhere = " WHERE [DATE] >= #" + searchTime.Date + "#";
 					break;
 			}
 			string strSql = "SELECT " + this.EegReporter.FormSelectEEG.GetGridFields() + " FROM tblArchive";
