@@ -253,8 +253,6 @@ namespace EegReporter.Tests
 			{
 				Assert.False( dialog.AddItem( "no", 0 ) );          // already in the list
 				Assert.True( dialog.AddItem( "rare", 1 ) );
-				Assert.True( dialog.MoveItem( 3, -1 ) );            // rare above no
-				Assert.False( dialog.MoveItem( 0, -1 ) );
 				Assert.True( dialog.DeleteItem( 1 ) );              // frequent
 			}, DialogResult.Cancel );
 			Assert.Equal( new string[] { "intermittent:0", "frequent:0", "no:3" }, ComboRows( "cboAlphaAmount" ) );
@@ -263,14 +261,13 @@ namespace EegReporter.Tests
 			System.Collections.Generic.List<string> asked = Editing( () => combo.ShowDialogEditComboItems(), dialog =>
 			{
 				Assert.True( dialog.AddItem( "rare", 1 ) );
-				Assert.True( dialog.MoveItem( 3, -1 ) );
 				Assert.True( dialog.DeleteItem( 1 ) );
 				Assert.False( dialog.ChangeItem( 0, "rare", 2 ) );   // would name another item
 				Assert.True( dialog.ChangeItem( 0, "intermittent", 2 ) );
 			}, DialogResult.OK );
 
-			Assert.Equal( new string[] { "intermittent:2", "rare:1", "no:3" }, ComboRows( "cboAlphaAmount" ) );
-			Assert.Equal( new object[] { "intermittent", "rare", "no" }, new System.Collections.ArrayList( combo.Items ).ToArray() );
+			Assert.Equal( new string[] { "intermittent:2", "no:3", "rare:1" }, ComboRows( "cboAlphaAmount" ) );
+			Assert.Equal( new object[] { "intermittent", "no", "rare" }, new System.Collections.ArrayList( combo.Items ).ToArray() );
 			// the current value's badness changed, so the user is asked to regenerate the report
 			Assert.Equal( new string[] { "Badness changed" }, asked.ToArray() );
 			Assert.Equal( 2, combo.TaskParam.Badness );

@@ -6,7 +6,7 @@ using System.Windows.Forms;
 namespace EEGReportControl.Tasks {
 
 	/// <summary>
-	/// Edits the item list of a TaskParamsComboBox: add, change, delete and move items with their
+	/// Edits the item list of a TaskParamsComboBox: add, change and delete items with their
 	/// badness. The edits go straight to the combo's DataView; the caller writes them to the
 	/// database on OK and rejects them on Cancel.
 	/// </summary>
@@ -23,8 +23,6 @@ namespace EEGReportControl.Tasks {
 		private System.Windows.Forms.Button buttonAdd;
 		private System.Windows.Forms.Button buttonChange;
 		private System.Windows.Forms.Button buttonDelete;
-		private System.Windows.Forms.Button buttonUp;
-		private System.Windows.Forms.Button buttonDown;
 		private System.Windows.Forms.Button buttonOK;
 		private System.Windows.Forms.Button buttonCancel;
 
@@ -66,8 +64,6 @@ namespace EEGReportControl.Tasks {
 			this.buttonAdd = new System.Windows.Forms.Button();
 			this.buttonChange = new System.Windows.Forms.Button();
 			this.buttonDelete = new System.Windows.Forms.Button();
-			this.buttonUp = new System.Windows.Forms.Button();
-			this.buttonDown = new System.Windows.Forms.Button();
 			this.buttonOK = new System.Windows.Forms.Button();
 			this.buttonCancel = new System.Windows.Forms.Button();
 			((System.ComponentModel.ISupportInitialize)(this.numericUpDownBadness)).BeginInit();
@@ -157,31 +153,13 @@ namespace EEGReportControl.Tasks {
 			this.buttonDelete.Text = "&Delete";
 			this.buttonDelete.Click += new System.EventHandler(this.buttonDelete_Click);
 			// 
-			// buttonUp
-			// 
-			this.buttonUp.Location = new System.Drawing.Point(312, 120);
-			this.buttonUp.Name = "buttonUp";
-			this.buttonUp.Size = new System.Drawing.Size(80, 24);
-			this.buttonUp.TabIndex = 8;
-			this.buttonUp.Text = "Move &Up";
-			this.buttonUp.Click += new System.EventHandler(this.buttonUp_Click);
-			// 
-			// buttonDown
-			// 
-			this.buttonDown.Location = new System.Drawing.Point(312, 152);
-			this.buttonDown.Name = "buttonDown";
-			this.buttonDown.Size = new System.Drawing.Size(80, 24);
-			this.buttonDown.TabIndex = 9;
-			this.buttonDown.Text = "Move Do&wn";
-			this.buttonDown.Click += new System.EventHandler(this.buttonDown_Click);
-			// 
 			// buttonOK
 			// 
 			this.buttonOK.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this.buttonOK.Location = new System.Drawing.Point(232, 296);
 			this.buttonOK.Name = "buttonOK";
 			this.buttonOK.Size = new System.Drawing.Size(75, 24);
-			this.buttonOK.TabIndex = 10;
+			this.buttonOK.TabIndex = 8;
 			this.buttonOK.Text = "OK";
 			// 
 			// buttonCancel
@@ -190,7 +168,7 @@ namespace EEGReportControl.Tasks {
 			this.buttonCancel.Location = new System.Drawing.Point(316, 296);
 			this.buttonCancel.Name = "buttonCancel";
 			this.buttonCancel.Size = new System.Drawing.Size(75, 24);
-			this.buttonCancel.TabIndex = 11;
+			this.buttonCancel.TabIndex = 9;
 			this.buttonCancel.Text = "Cancel";
 			// 
 			// DialogEditComboItems
@@ -206,8 +184,6 @@ namespace EEGReportControl.Tasks {
 			this.Controls.Add(this.buttonAdd);
 			this.Controls.Add(this.buttonChange);
 			this.Controls.Add(this.buttonDelete);
-			this.Controls.Add(this.buttonUp);
-			this.Controls.Add(this.buttonDown);
 			this.Controls.Add(this.buttonOK);
 			this.Controls.Add(this.buttonCancel);
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
@@ -272,32 +248,6 @@ namespace EEGReportControl.Tasks {
 			return true;
 		}
 
-		/// <summary>
-		/// Moves the item at index by offset places. The list has no order column, so the item and
-		/// badness of the two rows are swapped.
-		/// </summary>
-		public bool MoveItem(int index, int offset) {
-			int other = index + offset;
-			if (index < 0 || index >= DataView.Count || other < 0 || other >= DataView.Count)
-				return false;
-
-			DataRowView rowA = DataView[index];
-			DataRowView rowB = DataView[other];
-			object item = rowA["Item"];
-			object badness = rowA["Badness"];
-			rowA.BeginEdit();
-			rowA["Item"] = rowB["Item"];
-			rowA["Badness"] = rowB["Badness"];
-			rowA.EndEdit();
-			rowB.BeginEdit();
-			rowB["Item"] = item;
-			rowB["Badness"] = badness;
-			rowB.EndEdit();
-
-			FillList(other);
-			return true;
-		}
-
 		private int IndexOfItem(string item) {
 			for (int i = 0; i < DataView.Count; i++) {
 				if (DataView[i]["Item"].ToString() == item)
@@ -343,14 +293,6 @@ namespace EEGReportControl.Tasks {
 
 		private void buttonDelete_Click(object sender, EventArgs e) {
 			DeleteItem(SelectedIndex);
-		}
-
-		private void buttonUp_Click(object sender, EventArgs e) {
-			MoveItem(SelectedIndex, -1);
-		}
-
-		private void buttonDown_Click(object sender, EventArgs e) {
-			MoveItem(SelectedIndex, 1);
 		}
 		#endregion
 	}
