@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Windows.Forms;
 
 namespace EEGReportControl.Controls
@@ -133,28 +132,12 @@ namespace EEGReportControl.Controls
             OpenFileDialog dialog = new OpenFileDialog();
             dialog.Filter = "Database files (*.mdb)|*.mdb|All files (*.*)|*.*";
             dialog.CheckFileExists = true;
-            try
-            {
-                string dir = Path.GetDirectoryName(FileName);
-                if (Directory.Exists(dir)) dialog.InitialDirectory = dir;
-            }
-            catch (ArgumentException)
-            {
-            }
             if (dialog.ShowDialog(this) == DialogResult.OK)
                 textBoxFileName.Text = dialog.FileName;
         }
 
-        /// <summary>
-        /// Closes with OK only for a file that exists.
-        /// </summary>
         private void buttonOK_Click(object sender, System.EventArgs e)
         {
-            if (!File.Exists(FileName))
-            {
-                MessageBox.Show("The file '" + FileName + "' does not exist.", Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                return;
-            }
             DialogResult = DialogResult.OK;
         }
     }
