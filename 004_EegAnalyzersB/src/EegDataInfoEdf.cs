@@ -100,26 +100,25 @@ namespace EegAnalyzersB
 		public override ushort ReadDataPoint()
 		{
 
-			ulong	blockSize		=(ulong)NSAMPLES_IN_DATABLOCK*NChan;
+			ulong	blockSize		=(ulong)m_recordDesc.getMaxSamplesNum()*NChan;
 			ulong	remainder		=m_PointsRead%blockSize;
 			ushort	ret				=0;
-			int		dataRecordSize;
 			
 			// at the begining of each new block ? 
 			if(remainder==0)
 			{
-                                dataRecordSize		=(int)((NSAMPLES_IN_DATABLOCK+1)*NChan);
                                 if(m_record==null)
                                 {
-                                        m_record			=new byte[dataRecordSize][];
+                                        m_record			=new byte[NChan][];
+                                        for(int ch=0;ch<(long)NChan;ch++)
+                                                m_record[ch]	=new byte[m_recordDesc.samples_num[ch]*SIZEOF_RAW_EEG_DATA];
                                 }
-                                DataReader.Read(m_record[0],0,dataRecordSize);
+                                for(int ch=0;ch<(long)NChan;ch++)
+                                        DataReader.Read(m_record[ch],0,m_record[ch].Length);
 			}
-			if(remainder>=NChan)
-			{
-				ulong	chanIndex=remainder%NChan;
-				byte	data=m_record[remainder+NChan][0];
-			}
+			ulong	chanIndex=remainder%NChan;
+			ulong	sampleIndex=(ulong)((long)(remainder/NChan)*m_recordDesc.samples_num[chanIndex]/m_recordDesc.getMaxSamplesNum());
+			ret		=(ushort)EegAnalyzer.ReadInt16(m_record[chanIndex],sampleIndex*(ulong)SIZEOF_RAW_EEG_DATA);
 
 			m_PointsRead++;
 
@@ -318,7 +317,8 @@ namespace EegAnalyzersB
 					Eeg_number =Path.GetFileNameWithoutExtension(headerPath);
 	
 				// Get recording date and time
-				Date			=m_fileHeader.getRecStartDate().Replace(".","/");
+				string[]	recStartDate=m_fileHeader.getRecStartDate().Split('.');
+				Date			=recStartDate[1]+"/"+recStartDate[0]+"/"+recStartDate[2];
 				Time			=m_fileHeader.getRecStartTime().Replace(".",":");
 					
 				// Read channels parameters

@@ -179,6 +179,8 @@ namespace EegReporter.Tests
 			Assert.Equal(768, head.Length);
 			byte[] file = new byte[768 + (256 + 128) * 2];
 			head.CopyTo(file, 0);
+			for (int i = 0; i < 256; i++) BitConverter.GetBytes((short)(100 + i)).CopyTo(file, 768 + 2 * i);
+			for (int i = 0; i < 128; i++) BitConverter.GetBytes((short)(-1 - i)).CopyTo(file, 768 + 512 + 2 * i);
 			File.WriteAllBytes(PathOf("exam.edf"), file);
 			WriteRev("exam");
 
@@ -187,11 +189,19 @@ namespace EegReporter.Tests
 			Assert.Equal("Poe Edgar", info.PatientName);
 			Assert.Equal("X-1", info.PatientId);
 			Assert.Equal("F", info.Sex);
-			Assert.Equal("05/03/24", info.Date);
+			Assert.Equal("03/05/24", info.Date);
+			Assert.Equal(Begin.Date, EEGReportControl.Services.EEGServicesUtil.StringToDate(info.Date, DateTime.Now));
 			Assert.Equal(new string[] { "Cz", "Pz" }, info.Labels);
 			Assert.Equal(256, info.Rate);
 			Assert.Equal(0.1, info.UvPerBit[0], 6);
 			AssertComment(info, "Eyes closed", info.BeginDateTime.AddSeconds(2));
+			// scan by scan, channel by channel; Pz's 128 samples are held over Cz's 256 scans
+			info.DataReader = new BinaryReader(File.OpenRead(PathOf("exam.edf")));
+			info.DataReader.BaseStream.Seek((long)info.DataOffset, SeekOrigin.Begin);
+			ushort[] points = new ushort[6];
+			for (int i = 0; i < points.Length; i++) points[i] = info.ReadDataPoint();
+			info.DataReader.Close();
+			Assert.Equal(new ushort[] { 100, 65535, 101, 65535, 102, 65534 }, points);
 		}
 
 		[Fact]
