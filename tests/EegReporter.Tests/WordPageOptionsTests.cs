@@ -36,6 +36,11 @@ namespace EegReporter.Tests
 			return (EditorBackgroundParams)((TaskEditorImpl)m_control.EegReport.TasksArray.EditorByType(typeof(EditorBackground), NodeType.Leaf, 1, false)).CurrentParams;
 		}
 
+		EditorAbbrevs Abbrevs()
+		{
+			return (EditorAbbrevs)m_control.OptionsArray.EditorByType(typeof(EditorAbbrevs), NodeType.Leaf);
+		}
+
 		[Fact]
 		public void ArchiveOnTheWordPageKeepsTheReportAndOnlyALaterChangeAsksBeforeClosing()
 		{
@@ -67,7 +72,7 @@ namespace EegReporter.Tests
 		public void AbbreviationsAreSavedAndUnsavedEditsUndone()
 		{
 			Start();
-			EditorAbbrevs abbrevs = (EditorAbbrevs)m_control.OptionsArray.EditorByType(typeof(EditorAbbrevs), NodeType.Leaf);
+			EditorAbbrevs abbrevs = Abbrevs();
 			abbrevs.StartTransaction();
 			DataTable table = abbrevs.DataSet.Tables["Abbrevs"];
 			DataRow row = table.NewRow();
@@ -90,6 +95,62 @@ namespace EegReporter.Tests
 			QueryImpl query = m_reporter.Database.NewQuery("SELECT NewString FROM tblReplace WHERE OldString='HA'");
 			Assert.True(query.Open());
 			Assert.Equal("headache", query.Field(0));
+			query.Close();
+		}
+
+		[Fact]
+		public void AnEmptyRowLeftByTheAbbreviationsGridExpandsNothing()
+		{
+			Start();
+			EditorAbbrevs abbrevs = Abbrevs();
+			abbrevs.ShowEditor();
+			DataTable table = abbrevs.DataSet.Tables["Abbrevs"];
+			table.Rows.Add("hx", "history of");
+			// The cursor reaches the new-row position, where the page adds a row, and Save takes the focus from the grid,
+			// which ends the row's edit: the row is kept empty.
+			DataGrid grid = ((FormAbbrevs)abbrevs.EditorForm).DataGrid;
+			grid.CurrentCell = new DataGridCell(1, 0);
+			grid.BindingContext[grid.DataSource].EndCurrentEdit();
+			Assert.True(abbrevs.Save());
+
+			TextBox history = ((FormID)m_control.EegReport.EditorID.EditorForm).TextHistory;
+			history.Text = "pt with hx seizures";
+			m_control.EegReport.EditorID.ExpandHistory(false);
+			Assert.Equal("pt with history of seizures", history.Text);
+			abbrevs.ShutDownEditor();
+		}
+
+		[Fact]
+		public void AfterADeleteTheAbbreviationsGridEditsTheRowItShows()
+		{
+			Start();
+			EditorAbbrevs abbrevs = Abbrevs();
+			abbrevs.ShowEditor();
+			DataTable table = abbrevs.DataSet.Tables["Abbrevs"];
+			foreach (string abbrev in new[] { "aa", "bb", "cc" })
+				table.Rows.Add(abbrev, abbrev + " expanded");
+			Assert.True(abbrevs.Save());
+			// Left and opened again, the page reads the saved rows with their keys.
+			abbrevs.StopTransaction();
+			abbrevs.ShowEditor();
+			table = abbrevs.DataSet.Tables["Abbrevs"];
+
+			DataGrid grid = ((FormAbbrevs)abbrevs.EditorForm).DataGrid;
+			grid.CurrentCell = new DataGridCell(1, 0);
+			Field<MenuItem>(abbrevs.EditorForm, "menuItemDelete").PerformClick();
+			grid.CurrentCell = new DataGridCell(0, 0);
+			grid.CurrentCell = new DataGridCell(1, 0);
+			Assert.True(table.Select("OldString = 'cc'")[0].HasVersion(DataRowVersion.Proposed));
+			Assert.True(abbrevs.Save());
+			abbrevs.ShutDownEditor();
+
+			QueryImpl query = m_reporter.Database.NewQuery("SELECT OldString FROM tblReplace ORDER BY OldString");
+			Assert.True(query.Open());
+			Assert.Equal("aa", query.Field(0));
+			query.NextRow();
+			Assert.Equal("cc", query.Field(0));
+			query.NextRow();
+			Assert.True(query.EOF);
 			query.Close();
 		}
 

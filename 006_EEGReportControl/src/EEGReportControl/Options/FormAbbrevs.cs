@@ -327,19 +327,19 @@ namespace EEGReportControl.Options
                 }
 
                 /// <summary>
-                /// When the cursor reaches the new-row position (index equal to the row count), a
-                /// row is added through the view so the index lookup below has a row. Every cell
-                /// move then begins an edit on that row and pushes the form's changes to the parent
-                /// editor.
+                /// When the cursor reaches the new-row position (index equal to the view's row
+                /// count), a row is added through the view so the index lookup below has a row. Every
+                /// cell move then begins an edit on the view's row at that position and pushes the
+                /// form's changes to the parent editor.
                 /// </summary>
                 private void m_DataGrid_CurrentCellChanged(object sender, System.EventArgs e)
                 {
-                        if ( DataGrid.CurrentRowIndex >= EditorAbbrevs.AbbrevsTransaction.DataTable.Rows.Count )
+                        DataView dv = m_DataGrid.DataSource as DataView;
+                        if ( DataGrid.CurrentRowIndex >= dv.Count )
                         {
-                                DataView dv = m_DataGrid.DataSource as DataView;
                                 dv.AddNew();
                         }
-                        EditorAbbrevs.AbbrevsTransaction.DataTable.Rows[DataGrid.CurrentRowIndex].BeginEdit();
+                        dv[DataGrid.CurrentRowIndex].Row.BeginEdit();
                         m_ParentEditor.ApplyFormChanges();
                 }
         }

@@ -170,8 +170,10 @@ namespace EEGReportControl.Services
 			string strExpansion = null;
 			foreach( System.Data.DataRow row in dataTable.Rows )
 			{
-				// Column 0 is the abbreviation and column 1 its expansion. A DBNull in either
-				// column makes the cast throw.
+				// Column 0 is the abbreviation and column 1 its expansion. A row left empty in
+				// either column expands nothing.
+				if ( row.IsNull( 0 ) || row.IsNull( 1 ) )
+					continue;
 				strAbbrev = (string)row.ItemArray[0];
 				strExpansion = (string)row.ItemArray[1];
 				// Rows are applied in table order, so a later abbreviation can match text produced
