@@ -78,10 +78,10 @@ namespace FenreLin.AData
             get {return m_Writer;} 
             set 
             { 
+                if (m_Writer != null) OnNewDataAdded -= new NewDataAddedHandler(m_Writer.WriteData);
                 m_Writer = value;
-                // Each assignment adds another handler, so setting the writer twice makes every
-                // data block be written twice, and setting it to null throws.
-                OnNewDataAdded += new NewDataAddedHandler(m_Writer.WriteData);
+                // The handler of a previous writer is removed first, and null simply detaches it.
+                if (m_Writer != null) OnNewDataAdded += new NewDataAddedHandler(m_Writer.WriteData);
             } 
         }
 
