@@ -167,8 +167,10 @@ namespace FenreLin.AData
             // Equality uses only the scan and the first space-separated word of the text; source,
             // type and channels are ignored.
             ADataEvent ev2 = obj as ADataEvent;
-            string[] words = ev2.text.Split(' ');
-            string[] mywords = this.text.Split(' ');
+            if (ev2 == null)
+                return false;
+            string[] words = (ev2.text ?? "").Split(' ');
+            string[] mywords = (this.text ?? "").Split(' ');
             // Split always returns at least one element, so this comparison really comes down to
             // comparing the first words.
             return (ev2.scan == scan) && (words.Length == 0 && mywords.Length == 0 || words[0] == mywords[0]);
