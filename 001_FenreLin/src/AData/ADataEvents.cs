@@ -234,7 +234,7 @@ namespace FenreLin.AData
                 {
                     // An event is included when either its type contains eventType or its text
                     // contains eventTextTarget, so one hit on either field is enough.
-                    if (ev.type.IndexOf(eventType) != -1 || ev.text.IndexOf(eventTextTarget) != -1)
+                    if (ev.type != null && ev.type.IndexOf(eventType) != -1 || ev.text != null && ev.text.IndexOf(eventTextTarget) != -1)
                     {
                         foundEvents.Add(ev);
                     }
