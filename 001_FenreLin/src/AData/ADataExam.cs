@@ -75,7 +75,7 @@ namespace FenreLin.AData
 				if (!di.Exists) 
 					return false;													// if still an error
 			}
-			foreach (ADataBuffer ab in Buffers)
+			foreach (ADataBuffer ab in Buffers.Values)
 			{
 				if (ab.Writer != null)
 				{
@@ -178,7 +178,7 @@ namespace FenreLin.AData
 
 		public void Close()
 		{
-			foreach (ADataBuffer ab in this)
+			foreach (ADataBuffer ab in this.Values)
 			{
 				ab.CloseWriter();
 			}
