@@ -139,7 +139,7 @@ namespace FenreLin.AData
 				// Only the data file uses the caller's mode, so Append can continue a recording.
 				// Info is rewritten from the start each time.
 				m_dataFileStream = new FileStream(dataPath, fileMode, FileAccess.Write);
-				m_infoFileStream = new FileStream(infoPath, FileMode.OpenOrCreate, FileAccess.Write);
+				m_infoFileStream = new FileStream(infoPath, FileMode.Create, FileAccess.Write);
 				m_eventsFileStream = new FileStream(eventsPath, FileMode.OpenOrCreate, FileAccess.Write);
 				return true;
 			}
