@@ -31,9 +31,10 @@ namespace FenreLin.AData
 		public ADataWriter Writer {
 			get { return m_Writer; } 
 			set {
+				if (m_Writer != null) m_Buffer.OnNewDataAdded -= new NewDataAddedHandler(m_Writer.WriteData);
 				m_Writer=value;
 				// Hook up my buffer data event to my writer 
-				m_Buffer.OnNewDataAdded += new NewDataAddedHandler(m_Writer.WriteData);
+				if (m_Writer != null) m_Buffer.OnNewDataAdded += new NewDataAddedHandler(m_Writer.WriteData);
 			}
 		}
 		
@@ -168,7 +169,7 @@ namespace FenreLin.AData
 		}
 		
 		public void UpdateScreen() {
-			ADataGraph aDataGraph = Buffer.ADataView.ADataGraph;
+			ADataGraph aDataGraph = Buffer.ADataView != null ? Buffer.ADataView.ADataGraph : null;
 			if (aDataGraph != null)
 				aDataGraph.DrawData();
 		}
@@ -204,10 +205,11 @@ namespace FenreLin.AData
 			// Add data to buffer (also: check for threshold crossing, advance pointers, etc...)
 			m_Buffer.AddData(oneDataEpoch, numberOfScans, examScan);
 
-			ADataGraph aDataGraph = m_Buffer.ADataView.ADataGraph;
+			ADataGraph aDataGraph = m_Buffer.ADataView != null ? m_Buffer.ADataView.ADataGraph : null;
 			// Drawing is requested through Invoke because this method runs on the record's worker
 			// thread or on the master's thread.
-			aDataGraph.InvokeDrawData();
+			if (aDataGraph != null)
+				aDataGraph.InvokeDrawData();
 
 			// pass data to any sinks listening to me
 			foreach(IDataSink rs in m_DataSinks)
