@@ -142,11 +142,11 @@ namespace FenreLin.AData
 		/// <param name="examTimeSecWithBreaks"></param>
 		public bool IsItTimeBreak(ulong scan, double examTimeSecWithBreaks) {
 
-			// The value is one period in milliseconds but is compared against a difference in
-			// seconds.
-			double epochSizeInMS = 1000.0 / m_MasterSampleRate;
+			// The value is one period in seconds, the same unit as the difference it is
+			// compared against.
+			double epochSizeInSeconds = 1.0 / m_MasterSampleRate;
 			double myExamTimeSecWithBreaks = GetElapsedSecondsWithBreaks(scan);
-			return (examTimeSecWithBreaks - myExamTimeSecWithBreaks) > epochSizeInMS;
+			return (examTimeSecWithBreaks - myExamTimeSecWithBreaks) > epochSizeInSeconds;
 		}
 
 		public bool IsItTimeBreak(long scan, double examTimeSecWithBreaks) {
