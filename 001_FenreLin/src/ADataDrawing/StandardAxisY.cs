@@ -53,12 +53,12 @@ namespace FenreLin.ADataDrawing
 			double pixelsPerDataUnit;
 			double tickStep; // store - m_NumberOfSmallTicks-1 small ticks (in data scale)
 			
-			// Zero when min equals max; that case leaves the step at 0, so the tick loop would not
-			// end.
+			// Zero when min equals max; that case leaves the step at 0, so the tick loop is
+			// skipped.
 			pixelsPerDataUnit = Rectangle.Height / range;
 			tickStep = m_BigTickStep / nSmallTicksP1;
 			   
-			for(int i = 0; ; i++)
+			for(int i = 0; tickStep > 0; i++)
 			{
 				double dataTick = startBigTick - tickStep * i;
 				if(dataTick > this.m_ADataGraph.Settings.Scale.MaxValue)
