@@ -82,6 +82,7 @@ namespace DBRelations_VB
             // (null), so a second call never replaces it.
             if (!(rel is null))
             {
+                db.Close();
                 dbEngine = null;
                 return result;
             }
@@ -109,6 +110,7 @@ namespace DBRelations_VB
                 result = exception2;
                 ProjectData.ClearProjectError();
             }
+            db.Close();
             dbEngine = null;
             return result;
         }

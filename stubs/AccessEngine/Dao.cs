@@ -31,6 +31,8 @@ namespace dao
 
 		public Relations Relations { get { return new Relations( this ); } }
 		public Relation CreateRelation( object name, object table, object foreignTable, object attributes ) { return new Relation(); }
+		// Each use opens and closes its own connection, so nothing stays open to close.
+		public void Close() { }
 	}
 
 	public class Relations
