@@ -33,15 +33,12 @@ namespace EegAnalyzers
         }
     
         /// <summary>
-        /// Seeds two zeros so the first GetNext drops the last one and rebuilds from 0, giving
+        /// Empties the set so the first GetNext builds the first k indexes from 0, giving
         /// {0,1}.
         /// </summary>
         private void Initialize()
         {
-            System.Int16 zero = 0;
             m_Items.Clear();        
-            m_Items.Add(zero);
-            m_Items.Add(zero);
         }   
         
         /// <summary>
@@ -90,6 +87,10 @@ namespace EegAnalyzers
     
         public System.Int16[] GetNext()
         {
+            if(m_Items.Count == 0)
+            {
+                return (System.Int16[])GetCombinationSet(0).ToArray(typeof(System.Int16));
+            }
             System.Int16 val = ResetCombinationSet();   
     
             // After the last combination the set is reseeded, so the next call starts over from
