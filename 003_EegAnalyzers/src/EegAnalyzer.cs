@@ -126,7 +126,7 @@ namespace EegAnalyzers
 				short chInfo = m_examTechInfo.chChecked[iCh];
 				string chName = m_examTechInfo.channels[chInfo].name;
 				ADataChannelInfo channelInfo = new ADataChannelInfo(chName,
-					m_examTechInfo.channels[iCh].sampleRate, "uV", m_examTechInfo.channels[iCh].uvPerBit, typeof(float));
+					m_examTechInfo.channels[chInfo].sampleRate, "uV", m_examTechInfo.channels[chInfo].uvPerBit, typeof(float));
 				ADataChannel channel = new ADataChannel(m_eegBuffer, chInfo, channelInfo);
 				m_eegBuffer.AddDataChannel(channel);
 			}
@@ -231,7 +231,7 @@ namespace EegAnalyzers
 		//-------------------------------------------------------------------------
 		public static string GetAssemblyDirectory()
 		{
-			string assemblyFile = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+			string assemblyFile = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
 			return assemblyFile;
 		}
 
