@@ -21,6 +21,7 @@ namespace EegAnalyzers
 		private const long NSAMPLES_IN_DATABLOCK = 40L;
 
 		private ulong   m_PointsRead;				//readed points
+		private ulong   m_PointsToSkip;				//points to pass over before the next returned point
 		private ulong   m_SamplesCountToGo;			//file content - number of even samples
 		private int     m_zeroOffset;				//12->16bit voltage node etc.
 		private byte[]  m_DataBuffer = null;		//readed data into buffer
@@ -102,14 +103,15 @@ namespace EegAnalyzers
 		public override ulong GetDataOffset(ulong dataLength, ulong samplesCountToGo)
 		{
 			ulong dataBlockLength = 41 * NChan;
-			// Rewinds the point counter so that ReadDataPoint resumes at the sample that matches
-			// the returned byte offset.
-			m_PointsRead = (m_SamplesCountToGo - samplesCountToGo) * NChan;
+			// Rewinds the point counter to the start of the block that holds the requested sample;
+			// ReadDataPoint then passes over the points before that sample.
+			ulong blocksToGo = ( samplesCountToGo + 39 ) / 40;
+			m_PointsToSkip = ( blocksToGo * 40 - samplesCountToGo ) * NChan;
+			m_PointsRead = (m_SamplesCountToGo - blocksToGo * 40) * NChan;
 
-			// The tail is counted from the end: whole blocks at 41*NChan bytes each, plus the
-			// remaining samples at NChan bytes each. With 8 channels and 85 samples to go, this is
-			// 2*328+5*8 = 696 bytes before the end.
-			return dataLength -  ( ( samplesCountToGo / 40 ) * dataBlockLength + ( samplesCountToGo % 40 ) * NChan );
+			// The tail is counted from the end in whole blocks at 41*NChan bytes each. With 8
+			// channels and 85 samples to go, this is 3*328 = 984 bytes before the end.
+			return dataLength - blocksToGo * dataBlockLength;
 		}
 
 		/// <summary>
@@ -120,6 +122,14 @@ namespace EegAnalyzers
 		/// </returns>
 		public override ushort ReadDataPoint()
 		{
+			if( m_PointsToSkip != 0 )
+			{
+				ulong skip = m_PointsToSkip;
+				m_PointsToSkip = 0;
+				for( ulong k = 0; k < skip; k++ )
+					ReadDataPoint();
+			}
+
 			ulong eegBlockLength		= 40 * NChan;
 			// The position within the current 40-sample block, counted in points; zero means a new
 			// block must be loaded.
@@ -400,6 +410,7 @@ namespace EegAnalyzers
 			while (bContinue) 
 			{
 				string tagvalues;
+				Array.Clear(buf, 0, buf.Length);
 				TAGTYPE type = header.ReadNextTag(TAGTYPE.TAG_DONT_CARE, ref buf, br);
 				
 				if ( type == TAGTYPE.TAG_DONT_CARE )
