@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.IO;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
@@ -104,7 +105,7 @@ namespace EegAnalyzers
 
 			if (mod != 0)
 			{
-				fileStreamLength = fileStreamLength - mod;
+				fileStreamLength = fileStreamLength - mod * 2;
 			}
 
 			return dataCount / NChan;
@@ -132,8 +133,8 @@ namespace EegAnalyzers
 		//---------------------------------------------------------------------------------
 		public override bool ReplacePatientInfo(string propName, string propValue)
 		{
-			// The header is rewritten in place. The new text must not be longer than the old line,
-			// or it overwrites the bytes of the following line.
+			// The header is rewritten in place. New text longer than the old line is not written,
+			// so the bytes of the following line are kept.
 			FileStream strm = null;
 			string msg;
 			try
@@ -197,6 +198,10 @@ namespace EegAnalyzers
 					//write new contenet
 					lineLength = line.Length;
 					line = tagProp + propValue;
+                    if (line.Length > lineLength)
+                    {
+                        break;
+                    }
                     // A shorter value is padded with spaces to the old line length, so the bytes
                     // that follow stay where they were.
                     if (line.Length < lineLength)
@@ -719,7 +724,7 @@ namespace EegAnalyzers
 				else
 					if (line.StartsWith("UvPerBit = "))
 				{
-					double uvPerBit = double.Parse(line.Substring("UvPerBit = ".Length));
+					double uvPerBit = double.Parse(line.Substring("UvPerBit = ".Length), CultureInfo.InvariantCulture);
 					// NchanFile must come before UvPerBit, otherwise the array is sized 0 and is
 					// left empty.
 					this.UvPerBit = new double[this.NChan];
