@@ -1348,7 +1348,9 @@ namespace EegAnalyzers
 			FenreLin.AData.ADataClock examClock)
 		{
 			// get header file path
-			string headerFilePath = Path.Combine(Path.GetDirectoryName(inputFilePath), 
+			string inputExtension = Path.GetExtension(inputFilePath).ToLower();
+			string headerFilePath = (inputExtension == ".ref" || inputExtension == ".dif") ? inputFilePath :
+							Path.Combine(Path.GetDirectoryName(inputFilePath), 
 							Path.GetFileNameWithoutExtension(inputFilePath) + ".qqq");
 
 			// try and list if this is a qqq file
@@ -1873,10 +1875,17 @@ namespace EegAnalyzers
 			}
 			else
 			{
-				// Unpacked samples are always read as 2 bytes here, whatever width SampleLength
-				// assumes from NumberOfBits.
-				data = DataReader.ReadUInt16();
-				m_BytesRead+=2;
+				// Unpacked samples of up to 8 bits are read as 1 byte, otherwise as 2 bytes.
+				if (m_TelefactorFileHeaderBlock.NumberOfBits <= 8)
+				{
+					data = DataReader.ReadByte();
+					m_BytesRead+=1;
+				}
+				else
+				{
+					data = DataReader.ReadUInt16();
+					m_BytesRead+=2;
+				}
 			}
 
 			return data;
