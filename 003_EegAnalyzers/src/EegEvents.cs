@@ -108,6 +108,10 @@ namespace EegAnalyzers
         public override bool Equals(object obj)
         {
             EegEvent e = obj as EegEvent;
+            if (e == null)
+                return false;
+            if (e.text == null || this.text == null)
+                return (e.scan == this.scan) && (e.text == this.text);
             string[] tokens1 = e.text.Split(' ');
             string[] tokens2 = this.text.Split(' ');
  
@@ -197,7 +201,7 @@ namespace EegAnalyzers
 		{
 			foreach (EegEvent evt in m_eventList)
 			{
-				if (evt.type.IndexOf(eventType) != -1 ||  evt.text.IndexOf(eventTextTarget) != -1)
+				if (evt.type.IndexOf(eventType) != -1 ||  (evt.text != null && evt.text.IndexOf(eventTextTarget) != -1))
 					return evt;
 			}
 			return null;
