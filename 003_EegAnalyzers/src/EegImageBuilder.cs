@@ -119,13 +119,20 @@ namespace EegAnalyzers
 		{
 			if(newSize.Width <= 0 || newSize.Height <= 0)
 			{
-				m_graphics.Dispose();
-				m_bitmap.Dispose();
+				if(m_graphics != null)
+					m_graphics.Dispose();
+				if(m_bitmap != null)
+					m_bitmap.Dispose();
 				m_graphics = null;
 				m_bitmap = null;
 				return;
 			}
 
+			if(m_bitmap != null)
+			{
+				m_graphics.Dispose();
+				m_bitmap.Dispose();
+			}
 			m_bitmap = new Bitmap(newSize.Width,newSize.Height, g);
 			m_graphics = Graphics.FromImage(m_bitmap);
 			m_pictureRect = m_graphics.VisibleClipBounds;
