@@ -283,6 +283,7 @@ namespace EegAnalyzers
 					// case-sensitive comparison.
 					cb.Name = m_ElectPos[ i ].m_ButName;
 					cb.MouseEnter += new EventHandler( cb_MouseEnter );
+					cb.MouseHover += new EventHandler( cb_MouseHover );
 					Controls.Add( cb );
 				}
 			}
@@ -293,8 +294,9 @@ namespace EegAnalyzers
 		private Color InterpolateColor( double valToValMaxRatio )
 		{
 			// This is linear per channel: ratio 0 gives ColorLow and 1 gives ColorHigh. With the
-			// defaults, 0.5 gives (200, 127, 0, 127). A ratio outside 0..1 can push a channel
-			// outside 0..255, and FromArgb then throws ArgumentException.
+			// defaults, 0.5 gives (200, 127, 0, 127). A ratio outside 0..1 is first limited to
+			// that range, so every channel stays within 0..255.
+			valToValMaxRatio = Math.Max( 0.0, Math.Min( 1.0, valToValMaxRatio ) );
 			int alpha = (int)( m_ColorLow.A + ( m_ColorHigh.A - m_ColorLow.A ) * valToValMaxRatio );
 			int red = (int)( m_ColorLow.R + ( m_ColorHigh.R - m_ColorLow.R ) * valToValMaxRatio );
 			int green = (int)( m_ColorLow.G + ( m_ColorHigh.G - m_ColorLow.G ) * valToValMaxRatio );
