@@ -936,16 +936,15 @@ namespace EegAnalyzers
 				return;
 			}
 
-			// A null label means the edit ended with no change. The duplicate check stops before
-			// the last sibling, where BranchAdd_Clicked appends new nodes, so a new node is not
-			// compared with its own name.
+			// A null label means the edit ended with no change. The duplicate check skips the
+			// edited node itself, so a node is not compared with its own name.
 			if (e.Label != null && !e.CancelEdit)
 			{
 				// validate the name
-				for (int i = 0; i < node.Parent.Nodes.Count - 1; i++)
+				for (int i = 0; i < node.Parent.Nodes.Count; i++)
 				{
 					TreeNode n = node.Parent.Nodes[i];
-					if (n.Text == e.Label)
+					if (n != node && n.Text == e.Label)
 					{
 						e.CancelEdit = true;
 						Point p = node.TreeView.PointToScreen(new Point(node.Bounds.Left, node.Bounds.Bottom));
@@ -1055,11 +1054,18 @@ namespace EegAnalyzers
 			if (m_iOptionsProfiles == null)
 				return;
 
-			string oldLabel = profilesListView.SelectedItems[0].Text;
+			string oldLabel = profilesListView.Items[e.Item].Text;
 			string newLabel = e.Label;
 
 			if (newLabel == null)
 			{
+				// A new profile kept under its given name is stored as added.
+				if (m_addingProfile)
+				{
+					ProfileName = oldLabel;
+					m_iOptionsProfiles.AddProfile(this);
+					m_addingProfile = false;
+				}
 				profilesListView.LabelEdit = false;
 				return;
 			}
@@ -1072,12 +1078,11 @@ namespace EegAnalyzers
 				return;
 			}
 
-			// The loop stops before the last item. A profile from addProfileButton_Click is
-			// appended last, so it is not compared with its own label.
-			for (int i = 0; i < profilesListView.Items.Count - 1; i++)
+			// The loop skips the item being edited, so it is not compared with its own label.
+			for (int i = 0; i < profilesListView.Items.Count; i++)
 			{
 				ListViewItem item = profilesListView.Items[i];
-				if (item.Text == newLabel)
+				if (i != e.Item && item.Text == newLabel)
 				{
 					e.CancelEdit = true;
 					Point p = m_itemLabelEditing.ListView.PointToScreen(new Point(m_itemLabelEditing.Bounds.Left, m_itemLabelEditing.Bounds.Bottom));
@@ -1088,7 +1093,7 @@ namespace EegAnalyzers
 				}
 			}
 
-			// m_addingProfile is set by the Add button and cleared by Rename. For a new profile
+			// m_addingProfile is set by the Add button and cleared when a rename starts. For a new profile
 			// the name is set first, so AddProfile stores it under that name. For a rename the
 			// caption changes only after RenameProfile.
 			if (m_addingProfile)
@@ -1159,6 +1164,7 @@ namespace EegAnalyzers
 					if (item.Bounds.Contains(e.X, e.Y) && item == m_itemForLabelEdit)
 					{
 						profilesListView.LabelEdit = true;
+						m_addingProfile = false;
 						item.BeginEdit();
 						m_itemLabelEditing = item;
 					}
