@@ -132,9 +132,8 @@ namespace EegAnalyzers
 		}
  
 		/// <summary>
-		/// These are the colours the Reset state puts back on the Run button. Nothing here
-		/// reassigns them, so Reset always shows Control.DefaultForeColor, not the designer
-		/// gradient.
+		/// These are the colours the Reset state puts back on the Run button. The constructor
+		/// captures them from the designer gradient.
 		/// </summary>
 		private Color btRunInnerColor1 = Control.DefaultForeColor;
 		private Color btRunInnerColor2 = Control.DefaultForeColor;
@@ -142,6 +141,9 @@ namespace EegAnalyzers
 		public RunToolbar()
 		{
 			InitializeComponent();
+
+			btRunInnerColor1 = btRun.InnerColor1;
+			btRunInnerColor2 = btRun.InnerColor2;
 
 			// This must run after InitializeComponent because it touches the buttons. It also
 			// replaces the designer's "Analyzer state: Running" text, so a new toolbar starts in
