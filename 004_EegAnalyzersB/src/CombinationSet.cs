@@ -25,11 +25,12 @@ namespace EegAnalyzersB
     
 		void Initialize()
 		{
-			short iInit = 0;
+			short iInit = (short)(m_NumbChoose > 1 ? 0 : -1);
       
 			m_Items.Clear();
 			m_Items.Add(iInit);
-			m_Items.Add(iInit);
+			if (m_NumbChoose > 1)
+				m_Items.Add(iInit);
 		}
     
 		short ResetCombinationSet()
@@ -70,7 +71,7 @@ namespace EegAnalyzersB
 		{
 			short val = ResetCombinationSet();
       
-			if (val == -1)
+			if (val == -1 && m_Items.Count == m_NumbChoose)
 			{
 				Initialize();
 				return null;
