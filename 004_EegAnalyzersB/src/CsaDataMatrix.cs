@@ -142,14 +142,14 @@ namespace EegAnalyzersB
 				{
 					this.FreqRangeHz=freqRangeHz;
 					if(numberOfPointsInFFT!=0)
-					 this.NumberOfSecondsForFFT	=numberOfPointsInFFT;
+					 this.NumberOfSecondsForFFT	=(int)Math.Ceiling(numberOfPointsInFFT/(freqRangeHz*2));
 					else
 					 this.NumberOfSecondsForFFT	=c_numberOfSecondsForFFT;
 				}
 				else 
 				{
-					this.NumberOfSecondsForFFT	=numberOfPointsInFFT;
 					this.NumberOfSecondsForFFT	=c_numberOfSecondsForFFT;
+					this.NumberOfPointsInFFT	=numberOfPointsInFFT;
 				}
 			}
 			int		nrows			=examTechInfo.chChecked.Length;
