@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 
 namespace EegAnalyzersB
@@ -119,7 +120,7 @@ namespace EegAnalyzersB
             for (int i = 0; i < m_ns; i++)
             {
                 bytes = rdr.ReadChars(charArraySize);
-                phys_min[i] = float.Parse(new string(bytes));
+                phys_min[i] = float.Parse(new string(bytes), CultureInfo.InvariantCulture);
             }
 
             // read physical max
@@ -128,7 +129,7 @@ namespace EegAnalyzersB
             for (int i = 0; i < m_ns; i++)
             {
                 bytes = rdr.ReadChars(charArraySize);
-                phys_max[i] = float.Parse(new string(bytes));
+                phys_max[i] = float.Parse(new string(bytes), CultureInfo.InvariantCulture);
             }
 
             // read digital min
