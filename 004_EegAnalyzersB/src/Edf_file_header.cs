@@ -128,7 +128,7 @@ namespace EegAnalyzersB
         /// <returns>Duration of a data record.</returns>
         public double getDataRecDurSec()
         {
-            return double.Parse(new string(m_data_rec_dur_sec));
+            return double.Parse(new string(m_data_rec_dur_sec), System.Globalization.CultureInfo.InvariantCulture);
         }
         
         /// <summary>
