@@ -343,8 +343,10 @@ namespace EegAnalyzersB
 				double timeBreakSec = m_currentTimeSec - elapsedSecTimeBreaks;
 				m_dataSource.Clock.AddTimeBreak(m_currentScan, m_currentTimeSec);
 				DateTime scanTime = m_dataSource.Clock.ScanToDateTime(m_currentScan);
-				ArrayList timeBreaks = new ArrayList(new TimeBreak[] { new TimeBreak(m_node.Clock, scanTime, timeBreakSec) });
-				m_node.AddTimeBreaks(timeBreaks);
+				if (m_node != null) {
+					ArrayList timeBreaks = new ArrayList(new TimeBreak[] { new TimeBreak(m_node.Clock, scanTime, timeBreakSec) });
+					m_node.AddTimeBreaks(timeBreaks);
+				}
 			}
 
             if (m_rootExamComponent != null)
@@ -386,7 +388,7 @@ namespace EegAnalyzersB
         public static string GetAssemblyDirectory()
         {
             string codeBase = Assembly.GetExecutingAssembly().GetName().CodeBase;
-            string path = Path.GetDirectoryName(codeBase);
+            string path = Path.GetDirectoryName(new Uri(codeBase).LocalPath);
             return path;
         }
 
@@ -489,7 +491,7 @@ namespace EegAnalyzersB
 			// Little-endian 32-bit value, built unsigned into a long, so a high byte of 0xFF does
 			// not give a negative result.
 			long val = bytes[pos] + 256 * bytes[pos + 1] + 
-				256 * 256 * bytes[pos + 2] + 256 * 256 * 256 * bytes[pos + 3];
+				256 * 256 * bytes[pos + 2] + 256L * 256 * 256 * bytes[pos + 3];
 			return val;
 		}
 
