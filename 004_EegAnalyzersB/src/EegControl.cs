@@ -214,7 +214,7 @@ namespace EegAnalyzersB
 
 		private void panelEeg_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
-			if (LeftButtonUp != null)
+			if (e.Button == MouseButtons.Left && LeftButtonUp != null)
 				LeftButtonUp(sender, e);
 		}
 	}
