@@ -64,7 +64,7 @@ namespace EegAnalyzersB
             string hour = m_deviceBlockEEG.DateTime.Substring(8, 2);
             string minute = m_deviceBlockEEG.DateTime.Substring(10, 2);
             string second = m_deviceBlockEEG.DateTime.Substring(12, 2);
-            BeginDateTime = DateTime.Parse(string.Format("{1}/{2}/{0} {3}:{4}:{5}", year, month, day, hour, minute, second));
+            BeginDateTime = DateTime.Parse(string.Format("{1}/{2}/{0} {3}:{4}:{5}", year, month, day, hour, minute, second), System.Globalization.CultureInfo.InvariantCulture);
             Clock.StartDateTime = BeginDateTime;
 
             ReadPatientInfo(inputFilePath);
