@@ -72,6 +72,7 @@ namespace EegAnalyzersB
             
             System.Threading.Thread.Sleep(100);
             
+            UpdateHeaderInfo(FilePath);
             ulong l2 = GetSamplesCountToGo(ref stubLength);
             if(l1 != l2)
             {
