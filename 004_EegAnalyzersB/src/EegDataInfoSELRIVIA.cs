@@ -141,10 +141,12 @@ namespace EegAnalyzersB
 					int oldLen = line.Length;
 					line = lineToFind + propValue;
 					// The header is rewritten in place, so a shorter value is padded with spaces
-					// to the old length; a longer value overwrites the bytes of the following
-					// line.
+					// to the old length; a longer value is not written, since it would run into
+					// the following line.
 					if (line.Length < oldLen)
 						line = line + new string(' ', oldLen - line.Length);
+					else if (line.Length > oldLen)
+						break;
 
                     StreamWriter wr = new StreamWriter(fs);
 					// With NewLine empty, WriteLine writes no terminator, so the existing line
@@ -362,14 +364,16 @@ namespace EegAnalyzersB
 			string suffix = Path.GetExtension(currentSliceFilePath).ToLower();
 			
 			int i = 1;
-			// A ".eeg" or ".exe" file looks from ".001" upward; any other extension must be
-			// numeric, as with ".005", and the search starts at the next number, ".006". A
-			// non-numeric extension makes int.Parse throw.
+			// A ".eeg" or ".exe" file looks from ".001" upward; with a numeric extension, as
+			// with ".005", the search starts at the next number, ".006". Any other
+			// non-numeric extension also looks from ".001" upward.
 			if (suffix != ".eeg" && suffix != ".exe") // To workaround the case when source .selrivia and destination .eeg files 
 				                                      // reside in the same directory. In such cases, if there are more than one source file, the directory 
 													  // exhaustion wont work by simply incrementing the .eeg file index
 			{
-				i = int.Parse(suffix.Substring(1)) + 1;
+				int parsed;
+				if (int.TryParse(suffix.TrimStart('.'), out parsed))
+					i = parsed + 1;
 			}
 			// Numbers stop at 998, padded to three digits; the first existing file wins, so a gap
 			// in the numbering is skipped over.
