@@ -96,8 +96,8 @@ namespace EegAnalyzersB
 		{
 			if (newSize.Width <= 0 || newSize.Height <= 0)
 			{
-				m_graphics.Dispose();
-				m_bitmap.Dispose();
+				if (m_graphics != null) m_graphics.Dispose();
+				if (m_bitmap != null) m_bitmap.Dispose();
 				m_graphics = null;
 				m_bitmap = null;
 				return;
@@ -172,8 +172,9 @@ namespace EegAnalyzersB
 			if (!m_gridSec) return;
 
 			// One solid line per whole second with iSecs + 1 lines in total; a buffer shorter than
-			// one second makes iSecs zero, and the division fails.
+			// one second makes iSecs zero, and no grid is drawn.
 			int iSecs = (int)m_eegBuffer.SizeInSec;
+			if (iSecs <= 0) return;
 			for (int i = 0; i <= iSecs; i++)
 			{
 				int x = m_eegRect.Left + (m_eegRect.Width * i)/ iSecs;
