@@ -197,13 +197,14 @@ namespace EegAnalyzersB
 			// * 2 / 16.
 			data[0] = v * v / halfSquared / 4;
 			v = data[1];
-			data[half] = v * v / halfSquared / 4;
+			float nyquist = v * v / halfSquared / 4;
 			for (int i = 1; i < half; i++) 
 			{
 				float re = data[i * 2];
 				float im = data[i * 2 + 1];
 				data[i] = (re * re + im * im) * 2 / halfSquared;
 			}
+			data[half] = nyquist;
 		}
 
 		//=======================================================================
