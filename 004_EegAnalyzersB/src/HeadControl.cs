@@ -303,8 +303,9 @@ namespace EegAnalyzersB
 						// Disabled electrodes are shown white whatever their value.
 						if(el.Enabled)
 						{
-							b.InnerColor1 = InterpolateColor(el.Value/max);
-							b.InnerColor2 = InterpolateColor(el.Value/max);
+							double ratio = Math.Max(0.0, Math.Min(1.0, el.Value/max));
+							b.InnerColor1 = InterpolateColor(ratio);
+							b.InnerColor2 = InterpolateColor(ratio);
 						}
 						else
 						{
