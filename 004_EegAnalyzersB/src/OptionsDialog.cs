@@ -1163,12 +1163,12 @@ namespace EegAnalyzersB
         return;
       }
 
-      // The last item is left out of the duplicate check; a profile from addProfileButton_Click is
-      // always appended last, so it is not compared with itself. The comparison is case-sensitive.
-      for ( int i = 0; i < profilesListView.Items.Count - 1; i++ )
+      // The item being edited is left out of the duplicate check, so it is not compared with
+      // itself. The comparison is case-sensitive.
+      for ( int i = 0; i < profilesListView.Items.Count; i++ )
       {
         ListViewItem item = profilesListView.Items[ i ];
-        if ( item.Text == label )
+        if ( item != m_itemLabelEditing && item.Text == label )
         {
           e.CancelEdit = true;
           Point pos = m_itemLabelEditing.ListView.PointToScreen( new Point( m_itemLabelEditing.Bounds.Left, m_itemLabelEditing.Bounds.Bottom ) );
@@ -1187,6 +1187,7 @@ namespace EegAnalyzersB
         {
           ProfileName = label;
           m_iOptionsProfiles.AddProfile( this );
+          m_addingProfile = false;
         }
         else
         {
