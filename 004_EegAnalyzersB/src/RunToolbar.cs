@@ -107,14 +107,16 @@ namespace EegAnalyzersB {
         }
 
         /// <summary>
-        /// Colours restored on the Run button on Reset. They start as Control.DefaultForeColor, not
-        /// the light colours set in InitializeComponent.
+        /// Colours restored on the Run button on Reset. The constructor copies them from the light
+        /// colours set in InitializeComponent.
         /// </summary>
         private Color btRunInnerColor1 = Control.DefaultForeColor;
         private Color btRunInnerColor2 = Control.DefaultForeColor;
 
         public RunToolbar() {
             InitializeComponent();
+            btRunInnerColor1 = btRun.InnerColor1;
+            btRunInnerColor2 = btRun.InnerColor2;
             // This must follow InitializeComponent, which creates the buttons and status panel. It
             // also replaces the designer's "Running" status text with "Reset".
             SetRunState(RunAnalyzerState.Reset);
