@@ -278,6 +278,7 @@ namespace EEGDatabase
 			}
 			catch (Exception ex)
 			{
+				m_Exception = ex;
 				// Unlike ExecSQL, this requires an exact match of the whole message. It runs
 				// whatever command CreateCommand last built.
 				if (exToSkip == null || ex.Message != exToSkip.Message)
@@ -537,7 +538,8 @@ namespace EEGDatabase
 			if (offset >= 0)
 			{
 				MemoryStream stream = new MemoryStream(data, offset, data.Length - offset);
-				bitmap = new Bitmap((Stream)stream);
+				using (Bitmap source = new Bitmap((Stream)stream))
+					bitmap = new Bitmap(source);
 				stream.Close();
 				return bitmap;
 			}
