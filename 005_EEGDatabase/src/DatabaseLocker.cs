@@ -121,8 +121,8 @@ namespace EEGDatabase
 					case "System.Int32":
 						return m_fldValue.ToString ();
 					case "System.DateTime":
-						// The date text comes from ToString() in the current culture.
-						return "#" + m_fldValue.ToString() + "#";
+						// The date text is written month-first with the invariant culture.
+						return "#" + ( (DateTime)m_fldValue ).ToString( "MM/dd/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture ) + "#";
 				}
 				return "";
 			}
@@ -221,6 +221,7 @@ namespace EEGDatabase
 			// not the caller's copy.
 			currentRecordStatus = DatabaseLocker.GetRecordStatus( transaction, recordStatus.TableName, recordStatus.FieldName, recordStatus.FieldValue );
 			recordStatus.RecordStatusEnum = currentRecordStatus.RecordStatusEnum;
+			int oldCount = currentRecordStatus.AccessCount;
 			if( currentRecordStatus.RecordStatusEnum == RecordStatusEnum.NotExist
 				|| currentRecordStatus.RecordStatusEnum == RecordStatusEnum.DatabaseError )
 				return false;
@@ -270,9 +271,17 @@ namespace EEGDatabase
 
 			if( recordStatus.FieldName != null && recordStatus.FieldName != "" )
 				transaction.CommandText += " WHERE " + recordStatus.FieldName + "=" + recordStatus.FieldValueSQLString;
+			// The row is only updated if its count is still the one read above.
+			transaction.CommandText += ( recordStatus.FieldName != null && recordStatus.FieldName != "" ? " AND" : " WHERE" ) +
+				( oldCount == -1 ? " (AccessCount IS NULL OR AccessCount=-1)" : " AccessCount=" + oldCount );
 
 			System.Exception e = null;
 			int nModified = transaction.ExecuteNonQuery( DateTime.MinValue, ref e );
+
+			// No row matched the count read above: another client changed the lock in between,
+			// so the lock is decided again on what is stored now.
+			if( nModified == 0 )
+				return LockRecord( recordStatus, transaction, ref currentRecordStatus );
 
 			// -1 from ExecuteNonQuery means it failed. Only the read-only share error comes back
 			// in e; other errors were already shown inside ExecuteNonQuery.
