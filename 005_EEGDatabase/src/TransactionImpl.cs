@@ -275,6 +275,7 @@ namespace EEGDatabase
 
 			m_DataSet = null;
 			m_DataRows = null;
+			CloseReader();
 
 			bool b = false;
 			try
@@ -672,12 +673,16 @@ namespace EEGDatabase
 			{
 				if( m_DataReader != null )
 				{
-					// Counts by running the command a second time while the first reader is still
-					// open.
+					// Counts by running the command a second time, then reopens the reader on its
+					// first row.
+					m_DataReader.Close();
 					OleDbDataReader reader = m_Command.ExecuteReader();
 					int cnt = 0;
 					while( reader.Read() )
 						cnt++;
+					reader.Close();
+					m_DataReader = m_Command.ExecuteReader();
+					m_DataReader.Read();
 					return cnt;
 				}
 				if( m_DataSet != null && m_DataRows != null )
