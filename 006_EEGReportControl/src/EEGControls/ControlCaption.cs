@@ -300,6 +300,12 @@ namespace EEGControls
 			int drawY = (int)(Height / 2 - drawSize.Height / 2);
 
 			e.Graphics.DrawString(m_Caption ,drawFont ,drawBrush ,drawX,drawY);
+
+			drawFont.Dispose();
+			bgBrush.Dispose();
+			drawBrush.Dispose();
+			WhitePen.Dispose();
+			GrayPen.Dispose();
 		}
 
 		#endregion
