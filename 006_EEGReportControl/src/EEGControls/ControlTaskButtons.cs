@@ -244,6 +244,12 @@ namespace EEGControls
         /// </summary>
         public void Adjust()
         {
+            if (!this.Visible)
+            {
+                m_AdjustPending = true;
+                return;
+            }
+            m_AdjustPending = false;
             int nX = 8;
             MoveButton(ref nX, m_ButtonMore);
             MoveButton(ref nX, m_ButtonPrev);
@@ -253,6 +259,15 @@ namespace EEGControls
             // The width includes the trailing 8-pixel gap. The panel is docked right, so narrowing
             // it keeps the row flush with the right edge of the bar.
             m_PanelButtons.Width = nX;
+        }
+
+        private bool m_AdjustPending = false;
+
+        protected override void OnVisibleChanged(EventArgs e)
+        {
+            base.OnVisibleChanged(e);
+            if (m_AdjustPending && this.Visible)
+                Adjust();
         }
         #endregion
 
@@ -337,8 +352,8 @@ namespace EEGControls
         
         /// <summary>
         /// Advances left past the button plus an 8-pixel gap. Hidden buttons are skipped and take
-        /// no space. Visible also reads false while any parent is hidden, so if Adjust runs before
-        /// the bar is shown, nothing moves and the panel width becomes 8.
+        /// no space. Visible also reads false while any parent is hidden, so Adjust waits until
+        /// the bar is shown before laying out.
         /// </summary>
         private void MoveButton(ref int left, System.Windows.Forms.Button pButton)
         {
