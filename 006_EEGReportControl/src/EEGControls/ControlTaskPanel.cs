@@ -306,6 +306,8 @@ namespace EEGControls
 		{
 			// If this is the first time resizeing the control, do nothing.
 			if ( m_TreeHeight == 0 ) return;
+			// A minimized host reports a zero height; keep the stored values until it is restored.
+			if ( panel1.ClientSize.Height == 0 ) return;
 
 			// Store the values of the tree and splitter so that they stay the same.
 			int newSplitterPosition = panel1.ClientSize.Height*3/4;
