@@ -572,8 +572,8 @@ namespace EEGControls
 
         /// <summary>
         /// Expects a single-value query; returns the first field plus 1, and 1 when the query has
-        /// no row. int.Parse throws if the field is not numeric, including when MAX over no rows
-        /// gives an empty value.
+        /// no row. int.Parse throws if the field is not numeric; an empty value, as MAX over no rows
+        /// gives, counts as 0.
         /// </summary>
         private int GetFreeNumber(string strSQL)
         {
@@ -586,7 +586,11 @@ namespace EEGControls
             qrFreeNumber.Open();
             if ((qrFreeNumber.Status != TQueryStatus.qsEmpty) && !qrFreeNumber.EOF)
             {
-                iResult = int.Parse(qrFreeNumber.Field(0));
+                string strField = qrFreeNumber.Field(0);
+                if (strField != null && strField.Trim() != "")
+                {
+                    iResult = int.Parse(strField);
+                }
             }
             qrFreeNumber.Close();
             qrFreeNumber = null;
