@@ -181,6 +181,15 @@ namespace EEGControls
                             degree = firstName.Substring(0, "Mr.".Length).Trim();
                             firstName = firstName.Substring("Mr.".Length).Trim();
                         }
+                        if (firstName == "" && degree != "")
+                        {
+                            spaceIndex = lastName.IndexOf(' ');
+                            if (spaceIndex != -1)
+                            {
+                                firstName = lastName.Substring(0, spaceIndex).Trim();
+                                lastName = lastName.Substring(spaceIndex).Trim();
+                            }
+                        }
                     }
                 }
             }
@@ -216,8 +225,8 @@ namespace EEGControls
                         lastName = referMD.Substring(0, commaIndex).Trim(charactersToRemove);
                         referMD = referMD.Substring(commaIndex).Trim(charactersToRemove);
 
-                        // first character indicates initial
-                        if (referMD.StartsWith("I") || referMD.StartsWith("J"))
+                        // leading name suffix (such as II, III or Jr) before the first name
+                        if (StartsWithNameSuffix(referMD))
                         {
                             commaIndex = referMD.IndexOf(',');
                             if (commaIndex == -1)
@@ -293,6 +302,28 @@ namespace EEGControls
                 return false;
             }
 
+            return true;
+        }
+
+        private static bool StartsWithNameSuffix(string text)
+        {
+            int end = text.IndexOf(',');
+            string token = (end == -1 ? text : text.Substring(0, end)).Trim().TrimEnd('.');
+            if (token == "Jr" || token == "JR")
+            {
+                return true;
+            }
+            if (token.Length < 2)
+            {
+                return false;
+            }
+            foreach (char c in token)
+            {
+                if (c != 'I' && c != 'V')
+                {
+                    return false;
+                }
+            }
             return true;
         }
 
