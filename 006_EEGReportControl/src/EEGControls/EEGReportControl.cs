@@ -1977,7 +1977,8 @@ namespace EEGControls
                 }
                 System.Exception exception = null;
                 bSuccess = EegReporter.Database.CreateReplica(strReplicaPath, dlg.ReplicaType, dlg.ReportList, out exception);
-                if (!bSuccess || !EegReporter.StartTransactionPhysicians())
+                bool bRestarted = EegReporter.StartTransactionPhysicians();
+                if (!bSuccess || !bRestarted)
                 {
                     if (exception != null)
                     {
@@ -2029,13 +2030,13 @@ namespace EEGControls
                 }
                 System.Exception exception = null;
                 bSuccess = EegReporter.Database.CreateReplica(filePath, ReplicaTypeEnum.FullReplica, null, out exception);
-                if (!bSuccess || !EegReporter.StartTransactionPhysicians())
+                bool bRestarted = EegReporter.StartTransactionPhysicians();
+                if (!bSuccess || !bRestarted)
                 {
+                    string err = "Database replication failed.";
                     if (exception != null)
-                    {
-                        string err = "Database replication failed.\n\n" + exception.Message;
-                        MessageBox.Show(err, "EEG Reporter", MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                    }
+                        err += "\n\n" + exception.Message;
+                    MessageBox.Show(err, "EEG Reporter", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     return;
                 }
                 else
@@ -2658,9 +2659,9 @@ namespace EEGControls
                     condition = " WHERE Name like '" + escapedValue + "%'";
                     break;
                 case "DateTimeEEG":
-                    // The date is formatted by DateTime's current-culture ToString inside the #
-                    // literal.
-                    condition = " WHERE [DATE] >= #" + searchTime + "#";
+                    // The date, without its time of day, is formatted as month/day/year inside the
+                    // # literal.
+                    condition = " WHERE [DATE] >= #" + searchTime.Date.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture) + "#";
                     break;
             }
             string query = "SELECT " + m_EegReporter.FormSelectEEG.GetGridFields() + " FROM tblArchive";
@@ -2681,7 +2682,7 @@ namespace EEGControls
                     strEEG = m_EegReporter.FormSelectEEG.NewEEG[0];
 			}
 
-			if (strEEG != null && strEEG != "" && StartTransactionEEG(strEEG, true))
+			if (strEEG != null && strEEG != "" && ShowNonArchivedWarning(false) && StartTransactionEEG(strEEG, true))
 				LoadNewEEGFromDatabase(strEEG, m_DocID.EEGName);
 		}
 
