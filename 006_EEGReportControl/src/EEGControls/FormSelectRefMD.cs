@@ -204,7 +204,7 @@ namespace EEGControls
 				// If the edit is cancelled, the placeholder is removed and that removal is saved.
 				if(!EditSelectedReferringPhysician())
 				{
-				    dataSet.Tables["Physicians"].Rows.Remove(newRow);
+				    newRow.Delete();
 				    m_EegReportControl.EegReporter.TransactionPhysicians.UpdateDataSource("Physicians");
 				    dataSet.AcceptChanges();
 				    RefreshListView(-1);
@@ -605,8 +605,9 @@ namespace EEGControls
 		private void FormSelectRefMD_Activated(object sender, System.EventArgs e)
 		{
 			// The limit check is unhooked while the report's physicians are re-ticked, so
-			// restoring marks never shows the limit message. Activated runs again whenever the
-			// form regains focus.
+			// restoring marks never shows the limit message. This runs only on the first
+			// activation, so later focus changes keep the user's ticks.
+			this.Activated -= new System.EventHandler(this.FormSelectRefMD_Activated);
 			m_ListView.ItemCheck -= new System.Windows.Forms.ItemCheckEventHandler(this.m_ListView_ItemCheck);
 			SetCheckMarks();
 			m_ListView.ItemCheck += new System.Windows.Forms.ItemCheckEventHandler(this.m_ListView_ItemCheck);
