@@ -61,7 +61,7 @@ namespace EEGOptions
 		/// </summary>
 		public override void Undo()
 		{
-			m_PhrasesList = m_PhrasesListOri;
+			m_PhrasesList = (m_PhrasesListOri != null) ? (SortedList)m_PhrasesListOri.Clone() : null;
 			m_bPhrasesChanged = false;
 			RefreshPhrases();
 			base.Undo();
@@ -291,7 +291,7 @@ namespace EEGOptions
 					}
 				}
 				UpdatePhrasesList();
-				m_PhrasesListOri = m_PhrasesList;
+				m_PhrasesListOri = (SortedList)m_PhrasesList.Clone();
 				m_bPhrasesChanged = false;
 
 				DBComboBox cb = frm.m_ComboBoxReader;
@@ -421,6 +421,8 @@ namespace EEGOptions
 				}
 				m_ReaderID = readerID;
 				UpdatePhrasesList();
+				m_PhrasesListOri = (SortedList)m_PhrasesList.Clone();
+				m_bPhrasesChanged = false;
 				RefreshComboboxes();
 			}
 		}
