@@ -514,8 +514,9 @@ namespace EEGOptions
             combo.Items.Add(institution);
             // Placed before the try block, so an exception here leaves the combo between
             // BeginUpdate and EndUpdate.
-            foreach (CInstitution newInstitution in m_EegReportControl.EegReporter.InstitutionsArray.List)
-                combo.Items.Add(newInstitution);
+            if (m_EegReportControl.EegReporter.InstitutionsArray != null)
+                foreach (CInstitution newInstitution in m_EegReportControl.EegReporter.InstitutionsArray.List)
+                    combo.Items.Add(newInstitution);
 
             try
             {
