@@ -55,8 +55,10 @@ namespace EEGOptions
                 m_DataAdapter.Fill(m_DataSet, "Abbrevs");
                 m_DataGrid.DataSource       = m_DataSet.Tables["Abbrevs"].DefaultView;
             }
-            catch
+            catch (Exception ex)
             {
+                string s = "Cannot load the abbreviations.\n\n" + ex.Message;
+                MessageBox.Show(s, "EEG Reporter");
             }
         }
         //=====================================================================
@@ -270,6 +272,8 @@ namespace EEGOptions
             m_ColumnsOK = true;
 
             DataTable dataTable = m_DataSet.Tables["Abbrevs"];
+            if (dataTable == null)
+                return;
 
             // Leaves 20 pixels for a vertical scrollbar, but only when there are more rows than
             // fit in the grid.
@@ -295,8 +299,10 @@ namespace EEGOptions
             // Commit data
             try
             {
-                // Refresh is there so the grid's current edit reaches the DataSet before Update
+                // EndEdit and EndCurrentEdit are there so the grid's current edit reaches the DataSet before Update
                 // runs.
+                m_DataGrid.EndEdit(null, m_DataGrid.CurrentRowIndex, false);
+                m_DataGrid.BindingContext[m_DataGrid.DataSource, m_DataGrid.DataMember].EndCurrentEdit();
                 m_DataGrid.Refresh();
                 // Writes only the rows whose state changed. If it fails, those rows keep their
                 // changes and can be sent again on the next OK.
