@@ -563,7 +563,7 @@ namespace EEGOptions
 				UpdateControls();
 			}
 
-			else // An edited entity needs new name
+			else if(institution != null) // An edited entity needs new name
 			{
 				// Set edited/typed values to the selected institution
 				institution.Name = m_Name;
@@ -670,7 +670,7 @@ namespace EEGOptions
 							// Add to the list
 							institutionsArray.Add(newInstitution);
 							// Update contents of institutions list box
-							UpdateInstitutionsList(newInstitution.Name);
+							UpdateInstitutionsList(institution.Name);
 						}
 					}
 				}
@@ -825,9 +825,9 @@ namespace EEGOptions
 				return;
 			}
 			// Generate temp file for the template stream
-			string fileName = @"c:\" + Guid.NewGuid().ToString() + ".tmp";
+			string fileName = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString() + ".tmp");
 		
-			// The template bytes go to a new GUID-named file under c:\, and CreateNew throws if
+			// The template bytes go to a new GUID-named file in the temp folder, and CreateNew throws if
 			// that file exists. Both streams are closed before the preview so the file can be
 			// opened. The preview runs only when a Word engine reports a non-empty version.
 			System.IO.MemoryStream memoryStream = new System.IO.MemoryStream(m_ReportTemplate, 0, m_ReportTemplate.Length);			
