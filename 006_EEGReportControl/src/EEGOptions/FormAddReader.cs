@@ -551,7 +551,7 @@ namespace EEGOptions {
 							int firstUnusedID = readersArray.GetFirstUnusedID();
 							CReader newReader = new CReader(m_EegReportControl.EegReporter, firstUnusedID, m_FirstName, m_LastName, m_Degrees, m_Title, m_Photo);
 							readersArray.Add(newReader);
-							UpdateReadersList(newReader.ID);
+							UpdateReadersList(reader.ID);
 						}
 					}
 				}
