@@ -153,7 +153,8 @@ namespace EEGOptions
 		public virtual void ClickOk() 
 		{
 			// store information from window fields to database
-			SaveToDB();
+			if ( false == SaveToDB() )
+				return;
 
 			DialogResult = DialogResult.OK;
 			Close();
@@ -232,7 +233,7 @@ namespace EEGOptions
 					int firstIndex = readers.IndexByID( m_FirstID );
 					string firstReader = ( firstIndex >= 0 ) ? readers[firstIndex].FullNameFL : "(None)";
 					return SetChanged( formReaders.m_ComboBoxFirst.Text != firstReader );
-				case "m_ComboBoxSecond.Name":
+				case "m_ComboBoxSecond":
 					int secondIndex = readers.IndexByID( m_SecondID );
 					string secondReader = ( secondIndex >= 0 ) ? readers[secondIndex].FullNameFL : "(None)";
 					return SetChanged( formReaders.m_ComboBoxSecond.Text != secondReader );
