@@ -299,7 +299,7 @@ namespace EEGReportControl.Controls
                 if (!m_ShowArrow)
                     node.SelectedImageIndex = iconIndex*m_PicturesPerNode + (int)TIconIndex.Normal;
                 else
-                    node.SelectedImageIndex = iconIndex*m_PicturesPerNode + (int)TIconIndex.Selected;
+                    node.SelectedImageIndex = iconIndex*m_PicturesPerNode + (int)TIconIndex.SelectedWithCheck;
             }
             // The text turns blue whether the check is set or cleared.
             node.ForeColor = Color.Blue;
