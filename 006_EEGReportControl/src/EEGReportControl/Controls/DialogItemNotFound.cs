@@ -206,5 +206,12 @@ namespace EEGReportControl.Controls
 			}
 			catch {}
 		}
+
+		protected override void OnClosing(CancelEventArgs e)
+		{
+			// Take the spinner's score even when focus never left it.
+			numericUpDownBadness_Validating(numericUpDownBadness, e);
+			base.OnClosing(e);
+		}
     }
 }
