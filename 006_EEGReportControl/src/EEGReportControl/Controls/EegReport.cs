@@ -272,9 +272,10 @@ namespace EEGReportControl.Controls
           return exc;
         }
 
-        // filePath is empty on this branch, so the import directory is set from an empty path
-        // here.
-        this.EegReporter.Options.EegImportDirectory = Path.GetDirectoryName(filePath);
+        // filePath is empty on this branch, so the import directory is set only when a path is
+        // given.
+        if (filePath != "")
+          this.EegReporter.Options.EegImportDirectory = Path.GetDirectoryName(filePath);
       }
       else
       {
@@ -720,8 +721,8 @@ namespace EEGReportControl.Controls
         // copy in the app file
         if (File.Exists(appFileName))
         {
-          // File.Copy without overwrite throws if the target already exists.
-          File.Copy(appFileName, fileName);
+          // An existing target file is overwritten.
+          File.Copy(appFileName, fileName, true);
         }
         else
         {
