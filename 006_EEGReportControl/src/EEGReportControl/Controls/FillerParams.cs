@@ -283,11 +283,6 @@ namespace EEGReportControl.Controls
       {
          EegReport eegReport = m_Filler.EegReport;
          m_EegName = eegReport.EditorID.GetParams(paramsType).EEGName;
-         if (m_EegName != null && m_EegName != "")
-         {
-            // Single quote must be doubled in file name (because it is used in SQL commands)
-            m_EegName = m_EegName.Replace("'", "''");
-         }
          m_PatientName = eegReport.EditorID.GetParams(paramsType).PatientName;
          DateTime dob = eegReport.EditorID.GetParams(paramsType).DOB;
          // DateTime.MinValue marks an unset birth date, and the shared default text is shown in
