@@ -980,6 +980,10 @@ namespace EEGReportControl.Controls
 				    // Must run before the members are overwritten, because they still hold the
 				    // previous entry's edits that the prompt saves.
 				    UpdateInstitutionInfoInDatabase();
+				    if(m_ListBoxExistingInstitutions.SelectedItem != institution)
+				        {
+				        m_ListBoxExistingInstitutions.SelectedItem = institution;
+				        }
 				    
 					m_Name = institution.Name;
 					m_Street = institution.Street;
@@ -1012,10 +1016,10 @@ namespace EEGReportControl.Controls
 	    		    return;
 			    	}
 
-				// The copy goes to the root of C: when a report plugin exists, otherwise to the
+				// The copy goes to the temporary folder when a report plugin exists, otherwise to the
 				// user's application data folder. The GUID name makes each copy unique, and
 				// CreateNew throws if the file already exists.
-				string filename = "c:\\";
+				string filename = Path.GetTempPath();
 				if(null == m_EegReportControl.ReportPlugin)
 					{
 					filename = Application.UserAppDataPath + "\\";
