@@ -800,7 +800,7 @@ namespace EEGReportControl.Controls
             // Update existing reader
             if (reader != null
                  && reader.LastName.Trim() == m_TextBoxLName.Text.Trim()
-                 && reader.FirstName.Trim() == m_TextBoxFName.Text.Trim())
+                 && reader.FirstName.Trim() == m_FirstName)
             {
                 reader.Degree = m_Degrees;
                 reader.Title = m_Title;
