@@ -722,11 +722,14 @@ namespace EEGReportControl.Controls
 		{
 			if ( m_EegReportControl.EegReport.GenerateDerivatives() == true )
 			{
-				RefreshReport();
+				if ( RefreshReport() )
+				{
+					buttonAccept_MouseUp( sender, e );
+				}
+				// Cleared after RefreshReport because the refresh's own text edits raise TextChanged
+				// and set the flag.
+				this.m_bTextChanged = false;
 			}
-			// Cleared after RefreshReport because the refresh's own text edits raise TextChanged
-			// and set the flag.
-			this.m_bTextChanged = false;
 			SetupEditorToolbar();
 		}
 
@@ -753,8 +756,8 @@ namespace EEGReportControl.Controls
 			string text = this.textBoxEEGReport.Text;
 
 			string strFindings = "FINDINGS:";
-			// Sections are located by their last occurrence. FINDINGS: and CONCLUSION: must both
-			// exist, with FINDINGS first, or the Substring calls below throw.
+			// Sections are located by their last occurrence. A missing label gives an empty
+			// section, and each section ends at the next label found.
 			int nFindingsPosition = text.LastIndexOf( strFindings );
 
 			string strConclusion = "CONCLUSION:";
@@ -770,7 +773,8 @@ namespace EEGReportControl.Controls
 			char[] charsToTrim = { ' ', '\r', '\n', '\u0007', '\t', '-' };
 
 			// find Findings in text and trim them
-			this.m_Findings = text.Substring( nFindingsPosition + strFindings.Length , nConclusionPosition - (nFindingsPosition + strFindings.Length) );
+			int nFindingsEnd = nConclusionPosition != -1 ? nConclusionPosition : nCommentPosition != -1 ? nCommentPosition : nComparisonPosition != -1 ? nComparisonPosition : text.Length;
+			this.m_Findings = nFindingsPosition == -1 ? "" : text.Substring( nFindingsPosition + strFindings.Length , nFindingsEnd - (nFindingsPosition + strFindings.Length) );
 			// A non-empty section gets a trailing blank line, and every "\n\n" becomes "\r\n\r\n".
 			// Example: "Normal\n\nawake" becomes "Normal\r\n\r\nawake\r\n\r\n".
 			this.m_Findings = this.m_Findings.Trim( charsToTrim );
@@ -784,7 +788,11 @@ namespace EEGReportControl.Controls
 			this.m_FreeText = "";
 
 			// find Conclusion in text and trim them
-			if ( nCommentPosition != -1 )
+			if ( nConclusionPosition == -1 )
+			{
+				this.m_Conclusion = "";
+			}
+			else if ( nCommentPosition != -1 )
 			{
 				// Conclusion ends at COMMENT:, else at COMPARISON:, else at the end of the text.
 				this.m_Conclusion = text.Substring( nConclusionPosition + strConclusion.Length , nCommentPosition - (nConclusionPosition + strConclusion.Length) );
