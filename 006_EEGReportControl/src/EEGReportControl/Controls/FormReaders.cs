@@ -454,6 +454,10 @@ namespace EEGReportControl.Controls
 		{
 			ComboBox institutionCombo = m_ComboBoxInstitution;
 
+			InstitutionsArray institutionsArray = m_EegReportControl.EegReporter.InstitutionsArray;
+			if( institutionsArray == null )
+				return;
+
 			// Same rebuild scheme as the readers, with the institution matched and shown by Name.
 			CInstitution noneInstitution = new CInstitution( m_EegReportControl.EegReporter, "(None)" ); 
 
@@ -464,7 +468,7 @@ namespace EEGReportControl.Controls
 			institutionCombo.Items.Clear();
 			institutionCombo.Items.Add( noneInstitution );
 
-			foreach( CInstitution institution in m_EegReportControl.EegReporter.InstitutionsArray.List )
+			foreach( CInstitution institution in institutionsArray.List )
 				institutionCombo.Items.Add( institution );
 
 			try
