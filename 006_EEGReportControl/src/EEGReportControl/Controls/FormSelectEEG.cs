@@ -1157,10 +1157,10 @@ namespace EEGReportControl.Controls
 			string s13SqlFrom = "FROM tblArchive" + sTemp + sTemp2;
 			s13SqlFrom = RemoveIdentical(s13SqlFrom, ",");
 			//	 merge SQLWheres
-			string s13SqlWhere = s1SqlWhere != "" ? s1SqlWhere + " AND " : "WHERE ";
-			// The new condition loses its leading "WHERE " so it can follow the AND; this expects
-			// the new query to have a WHERE part.
-			string s2SqlWhereTemp = s2SqlWhere.Remove(0, "WHERE ".Length);
+			string s13SqlWhere = s2SqlWhere == "" ? s1SqlWhere : (s1SqlWhere != "" ? s1SqlWhere + " AND " : "WHERE ");
+			// The new condition loses its leading "WHERE " so it can follow the AND; a new query
+			// without a WHERE part keeps the old condition alone.
+			string s2SqlWhereTemp = s2SqlWhere != "" ? s2SqlWhere.Remove(0, "WHERE ".Length) : "";
 			s13SqlWhere = s13SqlWhere + s2SqlWhereTemp;
 			s13SqlWhere = RemoveIdentical(s13SqlWhere, " AND");
 
@@ -1281,7 +1281,7 @@ namespace EEGReportControl.Controls
 				}
 				else	// neither WHERE nor ORDER
 				{
-					sqlFrom = query.TrimEnd(trailingChars);
+					sqlFrom = query.Substring(ndx).TrimEnd(trailingChars);
 					sqlOrder = "";
 				}
 			}
@@ -1426,6 +1426,14 @@ namespace EEGReportControl.Controls
 		}
 
 		/// <summary>
+		/// Format a date as the month-first body of a #...# date literal
+		/// </summary>
+		private static string SqlDate(DateTime d)
+		{
+			return d.ToString("MM'/'dd'/'yyyy", System.Globalization.CultureInfo.InvariantCulture);
+		}
+
+		/// <summary>
 		/// Create an SQL query string using search criteria fields
 		/// </summary>
 		private string CreateQueryID()
@@ -1469,15 +1477,15 @@ namespace EEGReportControl.Controls
 			{
 				if (addSql != "")
 					addSql = addSql + " AND ";
-				// Dates are written as #...# literals in the current culture's short date pattern,
+				// Dates are written as month-first #...# literals,
 				// so the picker's time of day is dropped.
-				addSql = addSql + "[DATE] BETWEEN #" + m_EEGDateFrom.ToShortDateString() + "# AND #" + m_EEGDateTo.ToShortDateString() + "#";
+				addSql = addSql + "[DATE] BETWEEN #" + SqlDate(m_EEGDateFrom) + "# AND #" + SqlDate(m_EEGDateTo) + "#";
 			}
 			else if (m_EEGDateFrom != DateTime.MinValue && m_EEGDateTo == DateTime.MaxValue)
 			{
 				if (addSql != "")
 					addSql = addSql + " AND ";
-				addSql = addSql + "[DATE] >= #" + m_EEGDateFrom.ToShortDateString() + "#";
+				addSql = addSql + "[DATE] >= #" + SqlDate(m_EEGDateFrom) + "#";
 			}
 			else if (m_EEGDateFrom == DateTime.MinValue && m_EEGDateTo != DateTime.MaxValue)
 			{
@@ -1485,26 +1493,26 @@ namespace EEGReportControl.Controls
 					addSql = addSql + " AND ";
 				// With only an upper bound, the test is "earlier than the day after To", so rows
 				// stamped at any time on the To day still match.
-				addSql = addSql + "[DATE] < #" + m_EEGDateTo.AddDays(1).ToShortDateString() + "#";
+				addSql = addSql + "[DATE] < #" + SqlDate(m_EEGDateTo.AddDays(1)) + "#";
 			}
 			// report date
 			if (m_ReportDateFrom != DateTime.MinValue && m_ReportDateTo != DateTime.MaxValue)
 			{
 				if (addSql != "")
 					addSql = addSql + " AND ";
-				addSql = addSql + "DateModified BETWEEN #" + m_ReportDateFrom.ToShortDateString() + "# AND #" + m_ReportDateTo.ToShortDateString() + "#";
+				addSql = addSql + "DateModified >= #" + SqlDate(m_ReportDateFrom) + "# AND DateModified < #" + SqlDate(m_ReportDateTo.AddDays(1)) + "#";
 			}
 			else if (m_ReportDateFrom != DateTime.MinValue && m_ReportDateTo == DateTime.MaxValue)
 			{
 				if (addSql != "")
 					addSql = addSql + " AND ";
-				addSql = addSql + "DateModified >= #" + m_ReportDateFrom.ToShortDateString() + "#";
+				addSql = addSql + "DateModified >= #" + SqlDate(m_ReportDateFrom) + "#";
 			}
 			else if (m_ReportDateFrom == DateTime.MinValue && m_ReportDateTo != DateTime.MaxValue)
 			{
 				if (addSql != "")
 					addSql = addSql + " AND ";
-				addSql = addSql + "DateModified < #" + m_ReportDateTo.AddDays(1).ToShortDateString() + "#";
+				addSql = addSql + "DateModified < #" + SqlDate(m_ReportDateTo.AddDays(1)) + "#";
 			}
 
 			// DOB
@@ -1512,7 +1520,7 @@ namespace EEGReportControl.Controls
 			{
 				if (addSql != "")
 					addSql = addSql + " AND ";
-				addSql = addSql + "DOB = #" + m_DOB.ToShortDateString() + "#";
+				addSql = addSql + "DOB = #" + SqlDate(m_DOB) + "#";
 			}
 
 			// Account
@@ -1856,11 +1864,14 @@ namespace EEGReportControl.Controls
 					return false;
 
 				// verify if this name already exists
-				if (QueryArchiveEntryByNameFromListBox(na, listBoxSQLArchive) != null)
+				QueryArchiveEntry qn = QueryArchiveEntryByNameFromListBox(na, listBoxSQLArchive);
+				if (qn != null)
 				{
 					res = MessageBox.Show("SQL statements archive already contains\nstatement with name '" + na + "'.\n\nDo youwant to replace it?", "EEG Reporter", MessageBoxButtons.YesNo);
 					if (res != DialogResult.Yes)
 						return false;
+					if (qn != qh && !EEGDatabase.DatabaseUtil.DeleteFromTable(m_EegReporter.Database, "tblQueries", "Name='" + na.Replace("'", "''") + "'"))
+						MessageBox.Show("Cannot delete item: " + na, "EEG Reporter");
 				}
 
 				// if Name changed, delete rename item
@@ -2161,7 +2172,8 @@ namespace EEGReportControl.Controls
 				comboBoxFieldValue1.Items.Add("0");
 			}
 			comboBoxFieldValue1.EndUpdate();
-			comboBoxFieldValue1.SelectedIndex = 0;
+			if (comboBoxFieldValue1.Items.Count > 0)
+				comboBoxFieldValue1.SelectedIndex = 0;
 
 			// setup relation string according with the table and column selected
 			SetupRelationCombo(sq.Type);
@@ -2187,7 +2199,7 @@ namespace EEGReportControl.Controls
 			m_DOB = DateTimePickerDOB.Checked ? DateTimePickerDOB.Value : DateTime.MinValue;
 			m_Account = TextAccount.Text;
 			m_Sex = ComboBoxSex.Text;
-			int domain = comboBoxDomainSQL.SelectedIndex;
+			int domain = comboBoxDomain.SelectedIndex;
 
 			Initialize(0, domain, CreateQueryID());
 
