@@ -50,6 +50,7 @@ namespace EEGReportControl.Controls
 		private ArrayList m_PhysicianList = null;
 		private int m_CheckedLimit = 3;
 		private int m_PhysicianSelectedIndex = -1;
+		private bool m_CheckMarksApplied = false;
 
 		/// <summary>
 		/// Check marks are not restored here. They are applied on Activated, once the form is
@@ -229,8 +230,8 @@ namespace EEGReportControl.Controls
 				if (EditSelectedReferringPhysician() == false)
 				{
 					// user cancled edit
-					dataSet.Tables["Physicians"].Rows.Remove(dataRow);
-					// The edit was cancelled and the new row has been taken out of the table. The
+					dataRow.Delete();
+					// The edit was cancelled and the new row has been marked deleted. The
 					// table is saved and the list is rebuilt with no selection.
 					m_EegReportControl.EegReporter.TransactionPhysicians.UpdateDataSource("Physicians");
 					dataSet.AcceptChanges();
@@ -644,13 +645,17 @@ namespace EEGReportControl.Controls
 
 		/// <summary>
 		/// Runs on every activation, including when focus returns from the edit dialog or a message
-		/// box, so the report's physicians are checked again each time. On the first activation the
+		/// box, but the report's physicians are checked only on the first one. On the first activation the
 		/// handler is hooked after SetCheckMarks, so restoring marks is not blocked by the limit.
 		/// Removing before adding keeps a single subscription.
 		/// </summary>
 		private void FormSelectRefMD_Activated(object sender, System.EventArgs e)
 		{
-			SetCheckMarks();
+			if (!m_CheckMarksApplied)
+			{
+				SetCheckMarks();
+				m_CheckMarksApplied = true;
+			}
 			m_ListView.ItemCheck -= new ItemCheckEventHandler(this.m_ListView_ItemCheck);
 			m_ListView.ItemCheck += new ItemCheckEventHandler(this.m_ListView_ItemCheck);
 		}
