@@ -16,6 +16,7 @@ namespace EEGReportControl.Controls
 		const string c_tblArchive = "tblArchive";
 
 		string m_ReplicaPath = "";
+		string m_OverwritePath = null;
 		EegReportControl m_EegReportControl = null;
 
 		private System.Windows.Forms.Label label1;
@@ -389,29 +390,29 @@ namespace EEGReportControl.Controls
 
 			// try to delete existing file
 			string fileName = saveFileDialog1.FileName;
-			// An existing file is deleted as soon as it is chosen, before OK, so cancelling the
-			// dialog afterwards does not bring it back. If the delete fails, the path box keeps
-			// its old value.
-			if (File.Exists(fileName))
-			{
-				try
-				{
-					File.Delete(fileName);
-					textBoxReplicaPath.Text = fileName;
-				}
-				catch(Exception ex)
-				{
-					MessageBox.Show(ex.Message, "EEG Reporter", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
-				}
-			}
-			else
-				textBoxReplicaPath.Text = fileName;
+			// An existing file chosen here is deleted only when OK is pressed, so cancelling the
+			// dialog afterwards leaves it in place.
+			m_OverwritePath = fileName;
+			textBoxReplicaPath.Text = fileName;
 		}
 
 		private void buttonOk_Click(object sender, System.EventArgs e)
 		{
 			// The text box wins over the browse result, so a hand-edited path is used as typed.
 			m_ReplicaPath = textBoxReplicaPath.Text;
+			if (m_ReplicaPath == m_OverwritePath && File.Exists(m_ReplicaPath))
+			{
+				try
+				{
+					File.Delete(m_ReplicaPath);
+				}
+				catch(Exception ex)
+				{
+					MessageBox.Show(ex.Message, "EEG Reporter", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+					this.DialogResult = DialogResult.None;
+					return;
+				}
+			}
 			// The full query result is replaced by the checked rows only. With nothing checked,
 			// ReportList ends up empty whatever the replica type.
 			m_ReportList.Clear();
