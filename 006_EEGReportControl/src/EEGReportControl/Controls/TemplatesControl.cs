@@ -419,10 +419,6 @@ namespace EEGReportControl.Controls
             TextWriter writer = null;
             try
             {
-                // StreamWriter creates or truncates the file here, so a failure during
-                // serialization can leave it empty or partial.
-                writer = new StreamWriter(filename);
-
                 // Render serialization and attribute overrides
                 XmlAttributes attrs = new XmlAttributes();
                 // Every node's Tag must be an EditorParams array or null. Any other Tag makes the
@@ -447,6 +443,9 @@ namespace EEGReportControl.Controls
                     }
                 }
 
+                // Params types held by any other node are registered as well.
+                AddParamsElements(treeView.Nodes, attrs);
+
                 XmlAttributeOverrides xOver = new XmlAttributeOverrides();
                 // Maps each listed params type to its own element name inside Template.Params, so
                 // derived EditorParams objects are written and read by their concrete type.
@@ -458,6 +457,9 @@ namespace EEGReportControl.Controls
                 TemplateSettings setts = new
                     TemplateSettings(treeView, textBoxDefault.Text.Replace(c_PathSeparator, treeView.PathSeparator));
 
+                // StreamWriter creates or truncates the file here, so a failure during
+                // serialization can leave it empty or partial.
+                writer = new StreamWriter(filename);
                 ser.Serialize(writer, setts);
             }
             catch (System.InvalidOperationException invOpEx)
@@ -846,6 +848,36 @@ namespace EEGReportControl.Controls
                 }
             }
             return null;
+        }
+
+        /// <summary>
+        /// Adds an element mapping for the params type of every param held by the given nodes
+        /// and their children
+        /// </summary>
+        private void AddParamsElements(TreeNodeCollection nodes, XmlAttributes attrs)
+        {
+            foreach (TreeNode tn in nodes)
+            {
+                EditorParams[] pams = (EditorParams[])tn.Tag;
+                if (pams != null)
+                {
+                    foreach (EditorParams par in pams)
+                    {
+                        string parname = par.GetType().ToString();
+                        int i = parname.LastIndexOf('.');
+                        if (i != -1)
+                        {
+                            parname = parname.Substring(i).Trim('.');
+                        }
+                        XmlElementAttribute xeAtt = new XmlElementAttribute(parname, par.GetType());
+                        if (attrs.XmlElements.IndexOf(xeAtt) == -1)
+                        {
+                            attrs.XmlElements.Add(xeAtt);
+                        }
+                    }
+                }
+                AddParamsElements(tn.Nodes, attrs);
+            }
         }
 
         /// <summary>
