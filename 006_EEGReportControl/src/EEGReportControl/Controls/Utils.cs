@@ -191,6 +191,7 @@ namespace EEGReportControl.Controls
                     valueOfSymbol = dcGraphics.MeasureString(itemText.Substring(i, 1), newFont);
 
                 dcGraphics.DrawString(itemText.Substring(i, 1), newFont, brushText, left, top);
+                newFont.Dispose();
                 // MeasureString pads each measured string, so 4 is taken off per character.
                 // Without this, characters drawn one at a time spread apart.
                 left += valueOfSymbol.Width - 4;
