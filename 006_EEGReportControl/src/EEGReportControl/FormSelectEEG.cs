@@ -1006,9 +1006,8 @@ namespace EEGReportControl {
             string sqlFrom2merged = "FROM tblArchive" + sqlFromTableColumns + sqlFrom2TableColumns ;
             sqlFrom2merged = this.RemoveIdentical (sqlFrom2merged, ",") ;
 
-            // The new query must have a WHERE clause, because its first "WHERE ".Length characters
-            // are cut off without a check.
-            string sqlWhereMerged = (sqlWhere!="" ? sqlWhere + " AND " : "WHERE ") + sqlWhere2.Remove(0, "WHERE ".Length) ;
+            // A new query without a WHERE clause keeps the current WHERE clause as it is.
+            string sqlWhereMerged = sqlWhere2=="" ? sqlWhere : (sqlWhere!="" ? sqlWhere + " AND " : "WHERE ") + sqlWhere2.Remove(0, "WHERE ".Length) ;
             sqlWhereMerged = this.RemoveIdentical (sqlWhereMerged, " AND") ; 
             mergedQuery = sqlSelectMerged.Trim () + " " + sqlFrom2merged.Trim () + " " + sqlWhereMerged.Trim () ;
             return mergedQuery ;
@@ -1327,37 +1326,37 @@ namespace EEGReportControl {
                 if (szCond != "")
                     szCond += " AND " ;
                 // BETWEEN uses both days as given, unlike the lone upper bound below.
-                szCond += "[DATE] BETWEEN #" + m_EEGDateFrom.ToShortDateString() + "# AND #"+ m_EEGDateTo.ToShortDateString() + "#" ;
+                szCond += "[DATE] BETWEEN #" + m_EEGDateFrom.ToString("MM/dd/yyyy", DateTimeFormatInfo.InvariantInfo) + "# AND #"+ m_EEGDateTo.ToString("MM/dd/yyyy", DateTimeFormatInfo.InvariantInfo) + "#" ;
             } else if ( ( m_EEGDateFrom != DateTime.MinValue ) && ( m_EEGDateTo == DateTime.MaxValue ) ) {
                 if (szCond != "")
                     szCond += " AND " ;
-                szCond += "[DATE] >= #" + m_EEGDateFrom.ToShortDateString() + "#" ;
+                szCond += "[DATE] >= #" + m_EEGDateFrom.ToString("MM/dd/yyyy", DateTimeFormatInfo.InvariantInfo) + "#" ;
             } else if ( ( m_EEGDateFrom == DateTime.MinValue ) && ( m_EEGDateTo != DateTime.MaxValue ) ) {
                 if (szCond != "")
                     szCond += " AND " ;
                 // A lone upper bound compares with the following day so that the whole last day is
                 // included. An upper bound on the 5th becomes "< the 6th".
-                szCond += "[DATE] < #" + m_EEGDateTo.AddDays(1).ToShortDateString() + "#" ;
+                szCond += "[DATE] < #" + m_EEGDateTo.AddDays(1).ToString("MM/dd/yyyy", DateTimeFormatInfo.InvariantInfo) + "#" ;
             } 
             // Date modified range
             if ( ( m_ReportDateFrom != DateTime.MinValue ) && ( m_ReportDateTo != DateTime.MaxValue ) ) {
                 if (szCond != "")
                     szCond += " AND " ;
-                szCond += "DateModified BETWEEN #" + m_ReportDateFrom.ToShortDateString() + "# AND #"+ m_ReportDateTo.ToShortDateString() + "#" ;
+                szCond += "DateModified >= #" + m_ReportDateFrom.ToString("MM/dd/yyyy", DateTimeFormatInfo.InvariantInfo) + "# AND DateModified < #"+ m_ReportDateTo.AddDays(1).ToString("MM/dd/yyyy", DateTimeFormatInfo.InvariantInfo) + "#" ;
             } else if ( ( m_ReportDateFrom != DateTime.MinValue ) && ( m_ReportDateTo == DateTime.MaxValue ) ) {
                 if (szCond != "")
                     szCond += " AND " ;
-                szCond += "DateModified >= #" + m_ReportDateFrom.ToShortDateString() + "#" ;
+                szCond += "DateModified >= #" + m_ReportDateFrom.ToString("MM/dd/yyyy", DateTimeFormatInfo.InvariantInfo) + "#" ;
             } else if ( ( m_ReportDateFrom == DateTime.MinValue ) && ( m_ReportDateTo != DateTime.MaxValue ) ) {
                 if (szCond != "")
                     szCond += " AND " ;
-                szCond += "DateModified < #" + m_ReportDateTo.AddDays(1).ToShortDateString() + "#" ;
+                szCond += "DateModified < #" + m_ReportDateTo.AddDays(1).ToString("MM/dd/yyyy", DateTimeFormatInfo.InvariantInfo) + "#" ;
             } 
             // DOB
             if ( m_DOB != DateTime.MinValue ) {
                 if (szCond != "")
                     szCond += " AND " ;
-                szCond += "DOB = #" + m_DOB.ToShortDateString() + "#" ;
+                szCond += "DOB = #" + m_DOB.ToString("MM/dd/yyyy", DateTimeFormatInfo.InvariantInfo) + "#" ;
             }
             // Account like
             if ( m_Account  != "" ) {
@@ -1577,7 +1576,7 @@ namespace EEGReportControl {
 
             m_Sex = this.ComboBoxSex.Text ;
 
-            int domain = comboBoxDomainSQL.SelectedIndex;
+            int domain = comboBoxDomain.SelectedIndex;
 
             Initialize (0, domain, CreateQueryID());
         }
@@ -1991,6 +1990,12 @@ namespace EEGReportControl {
                     res = MessageBox.Show ("SQL statements archive already contains\nstatement with name '" + nameSQL + "'.\n\nDo youwant to replace it?", "EEG Reporter", MessageBoxButtons.YesNo) ;
                     if (res != DialogResult.Yes) {
                         return false;
+                    }
+                    if (nameSQL != currentName) {
+                        string criteriaName = "Name='" + nameSQL.Replace ("'", "''") + "'" ;
+                        if ( ! DatabaseUtil.DeleteFromTable (m_EegReporter.Database, "tblQueries", criteriaName)) {
+                            System.Windows.Forms.MessageBox.Show("Cannot delete item: " + nameSQL, "EEG Reporter");
+                        }
                     }
                 }    
                 // delete current item with this name
