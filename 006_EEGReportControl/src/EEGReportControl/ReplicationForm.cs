@@ -71,9 +71,12 @@ namespace EEGReportControl
 
 			// The default replica sits beside the database with a prefix on its file name, so
 			// C:\Data\eeg.mdb becomes C:\Data\Full replica of eeg.mdb.
-			string strFilename = m_EegReportControl.EegReporter.Database.DBaseName;
-			string name = fullEnabled ? "Full replica of " : "Partial replica of ";
-			m_ReplicaPath = Path.Combine(Path.GetDirectoryName(strFilename), name + Path.GetFileName(strFilename));
+			if (m_EegReportControl.EegReporter.Database != null)
+			{
+				string strFilename = m_EegReportControl.EegReporter.Database.DBaseName;
+				string name = fullEnabled ? "Full replica of " : "Partial replica of ";
+				m_ReplicaPath = Path.Combine(Path.GetDirectoryName(strFilename), name + Path.GetFileName(strFilename));
+			}
 			textBoxReplicaPath.Text = m_ReplicaPath;
 
 			// Starts sorted by exam date (column 1), newest first; Order -1 means descending.
