@@ -86,9 +86,8 @@ namespace EEGReportControl.Services
 			i.m_Phone = m_Phone;
 			i.m_Fax = m_Fax;
 			i.m_Email = m_Email;
-			// This chained assignment sets the template to null on both this object and the
-			// target.
-			i.m_ReportTemplate = m_ReportTemplate = null; // Don't copy report template
+			// The target's template is set to null; this object's template is kept.
+			i.m_ReportTemplate = null; // Don't copy report template
 		}
 
 		//--------------------------------------------
