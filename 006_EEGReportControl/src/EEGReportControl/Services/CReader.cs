@@ -196,11 +196,26 @@ namespace EEGReportControl.Services
 
             set
             {
-                // Uses the same parser as the FullNameFLDT setter.
-                EEGReportControl.Controls.EEGControlsUtils.ParseFullNameFL(value,
-                        ref this.m_FName, ref this.m_LName, ref this.m_Degree, ref this.m_Title);
+                // Parses the same last-name-first form that the getter returns.
+                ParseFullNameLFDT(value);
             }
        }
+
+        private void ParseFullNameLFDT(string value)
+        {
+            string s = value ?? "";
+            m_Title = "";
+            int nl = s.IndexOf('\n');
+            if (nl >= 0)
+            {
+                m_Title = s.Substring(nl + 1).Trim(s_charsToTrim);
+                s = s.Substring(0, nl);
+            }
+            string[] parts = s.Split(',');
+            m_LName = parts[0].Trim(s_charsToTrim);
+            m_FName = parts.Length > 1 ? parts[1].Trim(s_charsToTrim) : "";
+            m_Degree = parts.Length > 2 ? String.Join(",", parts, 2, parts.Length - 2).Trim(s_charsToTrim) : "";
+        }
         public string FullNameFL
         {
             get
