@@ -229,8 +229,8 @@ namespace EEGReportControl.Services
 			if(s == "(None)")
 				s = "";
 			q.Add("  Reader='" + s + "'");
-			q.Add(", ReaderDegree='" + m_FirstReader.Degree.Replace("'", "''") + "'");
-			q.Add(", ReaderTitle='" +  m_FirstReader.Title.Replace("'", "''") + "'");
+			q.Add(", ReaderDegree='" + (m_FirstReader != null ? m_FirstReader.Degree.Replace("'", "''") : "") + "'");
+			q.Add(", ReaderTitle='" +  (m_FirstReader != null ? m_FirstReader.Title.Replace("'", "''") : "") + "'");
 			if(m_SecondReader != null)
 				s = m_SecondReader.FullNameLF.Replace("'", "''");
 			if(s == "(None)")
@@ -238,6 +238,7 @@ namespace EEGReportControl.Services
 			q.Add(", SecondReader='" + s + "'");
 			q.Add(", SecondReaderDegree='" + m_SecondReader.Degree.Replace("'", "''") + "'");
 			q.Add(", SecondReaderTitle='" + m_SecondReader.Title.Replace("'", "''") + "'");
+			s = "";
 			if(m_Institution != null)
 				s = m_Institution.Name.Replace("'", "''");
 			if(s == "(None)")
