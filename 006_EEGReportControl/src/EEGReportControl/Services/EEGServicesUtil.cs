@@ -143,9 +143,13 @@ namespace EEGReportControl.Services
 			if ( trgPos >= 0 )
 			{
 				MemoryStream stream = new MemoryStream( memBuf, trgPos, memBuf.Length - trgPos );
-				Bitmap bitmap = new Bitmap( stream );
+				Bitmap bitmap;
+				using ( Bitmap streamBitmap = new Bitmap( stream ) )
+				{
+					bitmap = new Bitmap( streamBitmap );
+				}
 				// Bitmap built from a stream expects the stream to stay open for its lifetime, so
-				// closing it here rests on MemoryStream keeping its buffer usable after Close.
+				// the image is copied into an independent bitmap before the stream is closed.
 				stream.Close();
 				return bitmap;
 			}
