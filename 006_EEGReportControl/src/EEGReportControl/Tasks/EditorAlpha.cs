@@ -143,8 +143,8 @@ namespace EEGReportControl.Tasks
             DateTime dateModified = DateTime.Now;
 
             // Every quoted value doubles its single quotes so it stays inside the SQL string
-            // literal. The date goes between # marks and uses DateTime.ToString(), so its format
-            // follows the current culture.
+            // literal. The date goes between # marks in a fixed month/day/year form, so its
+            // format does not depend on the current culture.
             m_EegReport.TransactionEEG.CommandText = "INSERT INTO " + tableName + " (" + keyField + ", " +
 								                                "AlphaAmount, AlphaAmplitude, AlphaFrequency, AlphaLaterality, AlphaLocation, DateModified)" +
 								                                "VALUES('" + eegName.Replace("'", "''") + "', '" + 
@@ -153,7 +153,7 @@ namespace EEGReportControl.Tasks
                                                                                 Params.Frequency.ToString().Replace("'", "''") + "', '" +									
                                                                                 Params.Laterality.ToString().Replace("'", "''") + "', '" +									
                                                                                 Params.Location.ToString().Replace("'", "''") + "', #" +									
-                                                                                dateModified.ToString() + "#);"
+                                                                                dateModified.ToString("MM/dd/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + "#);"
                                                                                                                                 ;
             Exception exception = null;
             int count = m_EegReport.TransactionEEG.ExecuteNonQuery(DateTime.MinValue, ref exception);
@@ -176,7 +176,7 @@ namespace EEGReportControl.Tasks
                                 "AlphaFrequency='" + Params.Frequency.ToString().Replace("'", "''") + "', " +
                                 "AlphaLaterality='" + Params.Laterality.ToString().Replace("'", "''") + "', " +
                                 "AlphaLocation='" + Params.Location.ToString().Replace("'", "''") + "', " +
-                                "DateModified=#" + dateModified.ToString() + "#"
+                                "DateModified=#" + dateModified.ToString("MM/dd/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + "#"
                                                                                 ;
             // With a key field the update is limited to this EEG's row.
             if (keyFieldName != null && keyFieldName != "")
