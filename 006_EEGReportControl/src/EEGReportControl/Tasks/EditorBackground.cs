@@ -112,7 +112,7 @@ namespace EEGReportControl.Tasks
             // NoWakingEEG is written unquoted as True or False. The text values have their single
             // quotes doubled.
             transaction.CommandText = "INSERT INTO " + tableName + " (" +fieldName +  ", BackgroundAmplitude, BackgroundSymmetry, BackgroundContinuity, NoWakingEEG, DateModified)VALUES('" + eegName.Replace("'", "''") + "', '" + 
-                Params.Amplitude.Replace("'", "''") + "', '" + Params.Symmetry.Replace("'", "''") + "', '" +  Params.Continuity.Replace("'", "''") + "', " + Params.NoWakingEEG.ToString() +", #"+time+"#);";
+                Params.Amplitude.Replace("'", "''") + "', '" + Params.Symmetry.Replace("'", "''") + "', '" +  Params.Continuity.Replace("'", "''") + "', " + Params.NoWakingEEG.ToString() +", #"+time.ToString("MM/dd/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture)+"#);";
 
             Exception exc = null;
             int retVal = m_EegReport.TransactionEEG.ExecuteNonQuery(DateTime.MinValue, ref exc);
@@ -131,7 +131,7 @@ namespace EEGReportControl.Tasks
             
             TransactionEEG transaction = m_EegReport.TransactionEEG;
             transaction.CommandText = "UPDATE " + tblName + " SET  BackgroundAmplitude" + "='" + Params.Amplitude.Replace("'", "''") + "', BackgroundSymmetry" + "='" + Params.Symmetry.Replace("'", "''") + 
-                    "', BackgroundContinuity" + "='" + Params.Continuity.Replace("'", "''") + "', NoWakingEEG" + "=" + Params.NoWakingEEG.ToString() + ", DateModified=#"+time+"#";
+                    "', BackgroundContinuity" + "='" + Params.Continuity.Replace("'", "''") + "', NoWakingEEG" + "=" + Params.NoWakingEEG.ToString() + ", DateModified=#"+time.ToString("MM/dd/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture)+"#";
             // Without a key field, no WHERE clause is added. The default column is set to eegName
             // as one more SET assignment.
             if (keyFieldName != null && keyFieldName != "") 
