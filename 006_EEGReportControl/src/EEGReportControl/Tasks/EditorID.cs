@@ -6,6 +6,7 @@ using EEGDatabase;
 using EEGReportControl.Controls;
 using EEGReportControl.Services;
 using System.Data;
+using System.Globalization;
 
 namespace EEGReportControl.Tasks
 {
@@ -142,6 +143,8 @@ namespace EEGReportControl.Tasks
 
                 Params.ReadersAndInstitution.LoadFromArchive(eegName);
 
+                Params.ReferringPhysicians.AddPhysicians(m_EegReport.TransactionEEG.StringByName("ReferMD"), true);
+
                 bRes = true;
             }
             else if (tableName == "tblArchive")
@@ -149,7 +152,6 @@ namespace EEGReportControl.Tasks
 
             m_EegReport.TransactionEEG.CloseReader();
 
-            Params.ReferringPhysicians.AddPhysicians(m_EegReport.TransactionEEG.StringByName("ReferMD"), true);
             ResetToDefaultsIfEmpty();
 
             // Important !!! Reset archived backup
@@ -297,13 +299,13 @@ namespace EEGReportControl.Tasks
                     + ", LNAME='" + Params.LastName.Replace("'", "''") + "'"
                     + ", FNAME='" + Params.FirstName.Replace("'", "''") + "'"
                     + ", NAME='" + Params.PatientName.Replace("'", "''") + "'"
-                    + ", DOB=" + ((Params.DOB == DateTime.MinValue) ? "NULL" : ("#" + Params.DOB + "#"))
+                    + ", DOB=" + ((Params.DOB == DateTime.MinValue) ? "NULL" : ("#" + Params.DOB.ToString("MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture) + "#"))
                     + ", Age='" + Params.Age.DBString().Replace("'", "''") + "'"
                     + ", Sex='" + EegReport.NormalizeSexForDB(Params.Sex).Replace("'", "''") + "'"
                     + ", Account='" + Params.Account.Replace("'", "''") + "'"
                     + ", MedRec='" + Params.MedRecord.Replace("'", "''") + "'"
                     + ", Location='" + Params.Location.Replace("'", "''") + "'"
-                    + ", [DATE]=" + ((Params.EEGDateTime == DateTime.MinValue) ? "NULL" : ("#" + Params.EEGDateTime + "#"))
+                    + ", [DATE]=" + ((Params.EEGDateTime == DateTime.MinValue) ? "NULL" : ("#" + Params.EEGDateTime.ToString("MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture) + "#"))
                     + ", ReferMD='" + s1.Replace("'", "''") + "'"
                     + ", Technical='" + Params.Technical.Replace("'", "''") + "'"
                     + ", Alertness='" + Params.Alertness.Replace("'", "''") + "'"
@@ -312,11 +314,11 @@ namespace EEGReportControl.Tasks
                     + ", Indication='" + Params.Indication.Replace("'", "''") + "'"
                     + ", History='" + Params.History.Replace("'", "''") + "'"
                     + ", Medications='" + Params.Medications.Replace("'", "''") + "'"
-                    + ", DateModified=#" + Params.DateModified + "#";
+                    + ", DateModified=#" + Params.DateModified.ToString("MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture) + "#";
                 if (keyFieldName != null && keyFieldName != "")
                     m_EegReport.TransactionEEG.CommandText += " WHERE " + keyFieldName + "='" + eegName.Replace("'", "''") + "';";
                 else
-                    m_EegReport.TransactionEEG.CommandText += ",  "
+                    m_EegReport.TransactionEEG.CommandText += " WHERE "
                         + m_EegReportControl.EegReporter.Defaults.EEG_or_EMU
                         + "='" + eegName.Replace("'", "''") + "';";
 
@@ -326,7 +328,8 @@ namespace EEGReportControl.Tasks
                 if (nRes > 0)
                     bRes = true;
             }
-            Params.ReadersAndInstitution.Save(eegName);
+            if (!isReadonly)
+                Params.ReadersAndInstitution.Save(eegName);
             if (bRes)
                 SaveItemsToArchived();
             return bRes;
@@ -400,7 +403,7 @@ namespace EEGReportControl.Tasks
                 int nRes = m_EegReport.TransactionEEG.ExecuteNonQuery(dt, ref Err);
 
                 if (nRes > 0)
-                    bRes = m_EegReport.StartTransactionEEG(eegName.Replace("'", "''"));
+                    bRes = m_EegReport.StartTransactionEEG(eegName);
             }
             Params.ReadersAndInstitution.Save(eegName);
             if (bRes)
