@@ -276,9 +276,9 @@ namespace EEGReportControl.Tasks
                 m_LastName = "";
             if (whatToSet == ParametersToSet.All)
                 m_FirstName = "";
-            // DateTime.Now includes the time of day, so this equality only holds for an exact
-            // match and an existing DOB is almost never cleared in Empty mode.
-            if ((m_DOB == DateTime.Now) || (whatToSet == ParametersToSet.All))
+            // DateTime.MinValue is the empty value set by ResetParamsToEmpty, so in Empty mode it
+            // is treated as an unset DOB.
+            if ((m_DOB == DateTime.MinValue) || (whatToSet == ParametersToSet.All))
             {
                 // DateTime.MinValue marks an unknown date of birth; CalcAge skips calculation for
                 // it.
@@ -353,8 +353,7 @@ namespace EEGReportControl.Tasks
         }
 
         /// <summary>
-        /// Unlike the defaults, this leaves text fields empty and DOB at today rather than at the
-        /// unknown sentinel.
+        /// Unlike the defaults, this leaves text fields empty; DOB is at the unknown sentinel.
         /// </summary>
         public override void ResetParamsToEmpty()
         {
@@ -363,7 +362,7 @@ namespace EEGReportControl.Tasks
             m_EEGName = "";
             m_LastName = "";
             m_FirstName = "";
-            m_DOB = DateTime.Today;
+            m_DOB = DateTime.MinValue;
             m_Age = new CAge();
             m_Sex = TSex.Unknown;
             m_EEGDateTime = DateTime.Now;
