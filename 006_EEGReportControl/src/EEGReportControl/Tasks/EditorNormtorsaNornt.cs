@@ -176,7 +176,7 @@ namespace EEGReportControl.Tasks
 			TransactionEEG trans = m_EegReport.TransactionEEG;
 
 			// Text values go through SqlText, which doubles single quotes. The time is written as
-			// a #...# date literal, formatted with the current culture.
+			// a #...# date literal, formatted month-first with the invariant culture.
 			trans.CommandText = "INSERT INTO " + tableName + " (" + 
 				eegKeyName + ", " +
 				m_FieldName + "Amount, " +
@@ -190,7 +190,7 @@ namespace EEGReportControl.Tasks
 				SqlText(Params.Character) + "', '" + 
 				SqlText(Params.Laterality) + "', '" + 
 				SqlText(Params.Location) + "', #" +
-				currTime + "#);";
+				currTime.ToString("MM/dd/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + "#);";
 
 			//------------------------------------------------
 			System.Exception exception = null;
