@@ -195,7 +195,7 @@ namespace EEGReportControl.Tasks
                         }
                         else
                         {
-                                transaction.CommandText += ",  " + m_EegReportControl.EegReporter.Defaults.EEG_or_EMU + "='" + eegName.Replace("'", "''") + "';";
+                                transaction.CommandText += " WHERE " + m_EegReportControl.EegReporter.Defaults.EEG_or_EMU + "='" + eegName.Replace("'", "''") + "';";
                         }
 
                         Exception exc = null ;
