@@ -176,7 +176,7 @@ namespace EEGReportControl.Tasks
 			TransactionEEG trans = m_EegReport.TransactionEEG;
 
 			// Text values go through SqlText, which doubles single quotes. The time is written as
-			// a #...# date literal, formatted with the current culture.
+			// a #...# date literal in month/day/year form, independent of the current culture.
 			trans.CommandText = "INSERT INTO " + tableName + " (" + 
 									eegKeyName + ", " +
 									m_FieldName + "Amount, " +
@@ -190,7 +190,7 @@ namespace EEGReportControl.Tasks
 									SqlText(Params.Character) + "', '" + 
 									SqlText(Params.Laterality) + "', '" + 
 									SqlText(Params.Location) + "', #" +
-									currTime + "#);";
+									currTime.ToString("MM/dd/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + "#);";
 
 			//------------------------------------------------
 			System.Exception exception = null;
@@ -220,7 +220,7 @@ namespace EEGReportControl.Tasks
 								m_FieldName + "Amplitude='" + SqlText(Params.Amplitude) + "', " + 
 								m_FieldName + "Character='" + SqlText(Params.Character) + "', " + 
 								m_FieldName + "Laterality='" + SqlText(Params.Laterality) + "', " + 
-								m_FieldName + "Location='" + SqlText(Params.Location) + "', DateModified=#" + currTime + "#";
+								m_FieldName + "Location='" + SqlText(Params.Location) + "', DateModified=#" + currTime.ToString("MM/dd/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + "#";
 
 			// A non-empty key name limits the update to the row for this EEG name.
 			if(keyFieldName != null && keyFieldName != "")
