@@ -570,6 +570,8 @@ namespace EEGReportControl.Tasks
 
         public void RefreshNewBorn()
         {
+            if (m_ParentEditor == null)
+                return;
             double months = m_ParentEditor.EegReport.EditorID.Params.Age.ToYears();
             // Newborn means a value in (0, 0.25] from ToYears. Zero or a negative value counts as
             // not newborn.
