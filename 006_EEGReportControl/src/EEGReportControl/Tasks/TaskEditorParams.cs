@@ -36,12 +36,12 @@ namespace EEGReportControl.Tasks
             {
                 if (prm.Name == "Amount")
                 {
-                    string val_str = GetParam("Amount").Value.ToString();
+                    string val_str = GetParam("Amount").Value?.ToString() ?? "";
                     if (val_str != "none" && val_str != "")
                         return false;
                     return true;
                 }
-                string tmp = GetParam(prm.Name).Value.ToString();
+                string tmp = GetParam(prm.Name).Value?.ToString() ?? "";
                 if (tmp != "")
                     return false;
             }
