@@ -70,7 +70,7 @@ namespace EEGReportControl.Tasks
 		{
 			if (Name != p.Name)
 				return false;
-			if (Value.ToString() != p.Value.ToString())
+			if ((Value == null ? null : Value.ToString()) != (p.Value == null ? null : p.Value.ToString()))
 				return false;
 			return true;
 		}
@@ -121,8 +121,8 @@ namespace EEGReportControl.Tasks
 				{
 					// Boolean.ToString gives "True" or "False", so a Boolean value is lower-cased
 					// before it is matched against Item. The first matching row wins.
-					string val = Value.ToString();
-					if (Value.GetType() == typeof(Boolean))
+					string val = Value == null ? null : Value.ToString();
+					if (Value is Boolean)
 						val = val.ToLower();
 					if (dataRowView["Item"].ToString() == val)
 					{
@@ -139,7 +139,10 @@ namespace EEGReportControl.Tasks
 
 				foreach(DataRowView dataRowView in m_DataView)
 				{
-					if (dataRowView["Item"].ToString() == Value.ToString())
+					string val = Value == null ? null : Value.ToString();
+					if (Value is Boolean)
+						val = val.ToLower();
+					if (dataRowView["Item"].ToString() == val)
 						dataRowView["Badness"] = value;
 				}
 
