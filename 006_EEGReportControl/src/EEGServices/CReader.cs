@@ -373,7 +373,7 @@ namespace EEGServices
 		private void FirstLastNameBugFix()
 		{
 			// Check last name for ", " and move the FName tool over to Degree
-			if ( m_Degree == "" && m_FName != "" && m_LName != "" )
+			if ( m_Degree == "" && m_FName != "" && m_LName != "" && m_LName.IndexOf (",") != -1 )
 			{
 				m_Degree = m_FName;
 				m_FName = "";
