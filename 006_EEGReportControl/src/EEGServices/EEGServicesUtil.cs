@@ -152,7 +152,9 @@ namespace EEGServices
 				MemoryStream photoStream = new MemoryStream(memBuf, i, memBuf.Length - i);
 
 				// get the bitmap
-				Bitmap bmp = new Bitmap(photoStream);
+				Bitmap bmp;
+				using (Bitmap streamBmp = new Bitmap(photoStream))
+					bmp = new Bitmap(streamBmp);
 					 
 				// Close the stream...
 				photoStream.Close();
