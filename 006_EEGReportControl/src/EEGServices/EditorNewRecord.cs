@@ -754,12 +754,12 @@ namespace EEGServices
 				return false;
 
 			bool		res = false;
-			string		filter = m_EegReporter.Defaults.EEG_or_EMU + "='" + newEEGName.Replace( "'", "''" ) + "'";
+			string		filter = m_EegReporter.Defaults.EEG_or_EMU + "='" + m_EEGName.Replace( "'", "''" ) + "'";
 			bool		exists;
 			DialogResult	result;
 
 			exists = DatabaseUtil.RecordExists( m_EegReporter.Database, c_tblArchive, filter );
-			// The UPDATE runs only when the new name already has an archive row and the user
+			// The UPDATE runs only when the old name already has an archive row and the user
 			// confirms; it then renames rows under the old name.
 			if( exists )
 			{
@@ -778,7 +778,7 @@ namespace EEGServices
 				return res;
 			}
 
-			// When no row exists for the new name the text box is reset to the old name and the
+			// When no row exists for the old name the text box is reset to the old name and the
 			// change is reported as not made.
 			ControlID		form = m_FormNewRecord.Control_ID;
 			form.TextEEG.Text = m_EEGName;
