@@ -36,6 +36,8 @@ namespace EEGServices
 			// The list is created before the query, so a failed query leaves it empty rather than
 			// null.
 			s_PhrasesMapList = new ArrayList();
+			if (m_EegReporter.Database == null)
+				return;
 			
 			QueryImpl query = m_EegReporter.Database.NewQuery();
 			if (query == null)
