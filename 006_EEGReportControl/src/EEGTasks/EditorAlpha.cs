@@ -478,7 +478,7 @@ namespace EEGTasks
 				}
 				else
 				{
-					query.Add(",  "+m_EegReportControl.EegReporter.Defaults.EEG_or_EMU
+					query.Add(" WHERE "+m_EegReportControl.EegReporter.Defaults.EEG_or_EMU
 						+"='"+eegName.Replace("'", "''")+"'");
 				}
 
@@ -502,7 +502,7 @@ namespace EEGTasks
 				else
 				{
 					m_EegReportControl.TransactionEEG.CommandText = m_EegReportControl.TransactionEEG.CommandText + 
-						",  "+m_EegReportControl.EegReporter.Defaults.EEG_or_EMU
+						" WHERE "+m_EegReportControl.EegReporter.Defaults.EEG_or_EMU
 						+"='"+eegName.Replace("'", "''")+"'";
 				}
 				m_EegReportControl.TransactionEEG.CommandText = m_EegReportControl.TransactionEEG.CommandText + ";";
