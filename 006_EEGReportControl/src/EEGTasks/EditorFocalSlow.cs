@@ -427,8 +427,8 @@ namespace EEGTasks
         //--------------------------------------------------------------------
         protected override bool Insert(string tableName, string keyFieldName, string eegName)
         {
-            // ?? falls back only on null. An empty key field name is kept as it stands.
-            string eegFieldOrEmu = keyFieldName??m_EegReportControl.EegReporter.Defaults.EEG_or_EMU;
+            // A null or empty key field name falls back to the default key column.
+            string eegFieldOrEmu = string.IsNullOrEmpty(keyFieldName) ? m_EegReportControl.EegReporter.Defaults.EEG_or_EMU : keyFieldName;
             
             bool rtn = false;
 
@@ -512,7 +512,7 @@ namespace EEGTasks
                 }
                 else
                 {
-                    qry.Add(",  " + m_EegReportControl.EegReporter.Defaults.EEG_or_EMU + "='" + 
+                    qry.Add(" WHERE " + m_EegReportControl.EegReporter.Defaults.EEG_or_EMU + "='" + 
                         eegName.Replace("'", "''") + "'");
                 }
 
@@ -532,7 +532,7 @@ namespace EEGTasks
                     m_EegReportControl.TransactionEEG.CommandText += " WHERE " + keyFieldName + "='" + eegName.Replace("'", "''") + "';";
                 }
                 else {
-                    m_EegReportControl.TransactionEEG.CommandText += ",  " + m_EegReportControl.EegReporter.Defaults.EEG_or_EMU + "='" +
+                    m_EegReportControl.TransactionEEG.CommandText += " WHERE " + m_EegReportControl.EegReporter.Defaults.EEG_or_EMU + "='" +
                         eegName.Replace("'", "''") + "';";
                 }
 
