@@ -491,7 +491,7 @@ namespace EEGTasks
 				if(keyFieldName!=null && keyFieldName!="")
 					query.Add(" WHERE "+keyFieldName+"='"+eegName.Replace("'","''")+"'");
 				else
-					query.Add(",  "+m_EegReportControl.EegReporter.Defaults.EEG_or_EMU+"='"+eegName.Replace("'","''")+"'");
+					query.Add(" WHERE "+m_EegReportControl.EegReporter.Defaults.EEG_or_EMU+"='"+eegName.Replace("'","''")+"'");
 
 				retVal=query.ExecSQL();
 				query.Close();
@@ -513,7 +513,7 @@ namespace EEGTasks
 						" WHERE "+keyFieldName+"='"+ eegName.Replace("'","''") + "';";
 				else
 					m_EegReportControl.TransactionEEG.CommandText +=
-						",  "+m_EegReportControl.EegReporter.Defaults.EEG_or_EMU+
+						" WHERE "+m_EegReportControl.EegReporter.Defaults.EEG_or_EMU+
 						"='"+eegName.Replace("'","''") + "';";
 				Exception exc=null;
 				int nchanged=m_EegReportControl.TransactionEEG.ExecuteNonQuery(DateTime.MinValue,ref exc);
