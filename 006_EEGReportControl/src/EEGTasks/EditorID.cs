@@ -392,7 +392,7 @@ namespace EEGTasks
 			{
 				// The name is quoted with single quotes doubled, so a name like O'Neil becomes
 				// 'O''Neil' in the lookup.
-				if (m_EegReportControl.TransactionEEG.ExistsInDataSet(m_tblArchive, m_EegReportControl.EegReporter.Defaults.EEG_or_EMU, @"'" + eegName.Replace("'", "''") + @"'"))
+				if (m_EegReportControl.TransactionEEG == null || m_EegReportControl.TransactionEEG.ExistsInDataSet(m_tblArchive, m_EegReportControl.EegReporter.Defaults.EEG_or_EMU, @"'" + eegName.Replace("'", "''") + @"'"))
 					bRes = LoadRecord(m_tblArchive, eegName);
 				else
 				{
@@ -1014,8 +1014,8 @@ namespace EEGTasks
 			m_FName = ptn.firstName.Trim();
 			m_DOB = EEGServicesUtil.StringToDate(ptn.birthDate, DateTime.Now);
 			m_Sex = EEGServicesUtil.DBStringToSex(ptn.gender);
-			m_Account = exmptn.medRecordNumber.Trim();
-			m_MedRecord = exmptn.accountNumber.Trim();
+			m_Account = exmptn.accountNumber.Trim();
+			m_MedRecord = exmptn.medRecordNumber.Trim();
 			m_Location = exmptn.location.Trim();
 			m_EEGDateTime = EEGServicesUtil.StringToDate(nfo.date, DateTime.Now);
 			m_ReferMD = ptn.refPhy.Trim();
@@ -1157,7 +1157,7 @@ namespace EEGTasks
 				if ((keyFieldName != null) && (keyFieldName != ""))
 					qry.Add(@" WHERE " + keyFieldName + @"='" + eegName.Replace("'", "''") + @"'");
 				else
-					qry.Add(@",  " + m_EegReportControl.EegReporter.Defaults.EEG_or_EMU + @"='" + eegName.Replace("'", "''") + @"'");
+					qry.Add(@" WHERE " + m_EegReportControl.EegReporter.Defaults.EEG_or_EMU + @"='" + eegName.Replace("'", "''") + @"'");
 
 				bRes = qry.ExecSQL();
 
@@ -1207,14 +1207,12 @@ namespace EEGTasks
 						+ @"', Medications='" + m_Medications.Replace("'", "''")
 						+ @"', DateModified=#" + m_DateModified + @"#";
 
-					// With no key field, the name is appended as one more SET assignment instead
-					// of a WHERE clause. The statement then has no WHERE and applies to every row
-					// of the table.
+					// With no key field, the configured EEG_or_EMU column keys the WHERE clause.
 					if ((keyFieldName != null) && (keyFieldName != ""))
 						m_EegReportControl.TransactionEEG.CommandText += @" WHERE " + keyFieldName + "='"
 							+ eegName.Replace("'", "''") + "';";
 					else
-						m_EegReportControl.TransactionEEG.CommandText += @",  "
+						m_EegReportControl.TransactionEEG.CommandText += @" WHERE "
 							+ m_EegReportControl.EegReporter.Defaults.EEG_or_EMU + "='" + eegName.Replace("'", "''") + "';";
 
 					Exception ex = null;
@@ -1427,7 +1425,7 @@ namespace EEGTasks
 			if (newEegName != "")
 				if (newEegName != m_EEGName)
 				{
-					if (m_EegReportControl.TransactionEEG.ExistsInDataSet(m_tblArchive, m_EegReportControl.EegReporter.Defaults.EEG_or_EMU, @"'" + newEegName.Replace("'", "''") + @"'"))
+					if (m_EegReportControl.TransactionEEG != null && m_EegReportControl.TransactionEEG.ExistsInDataSet(m_tblArchive, m_EegReportControl.EegReporter.Defaults.EEG_or_EMU, @"'" + newEegName.Replace("'", "''") + @"'"))
 					{
 						MessageBox.Show("Record with required field EEG name = '" + newEegName + @"' already exists in the database."
 							+ "\n\nChange the name, please.", "EEG Reporter", MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -1436,10 +1434,11 @@ namespace EEGTasks
 						return false;
 					}
 					bChanged = ChangeEEGName(newEegName);
+					newEegName = ctl.TextEEG.Text.Trim();
 				}
 
 			// A rename that ChangeEEGName accepted has already set the name. Otherwise the trimmed
-			// box text is taken over, so a refused rename there stores the box text anyway.
+			// box text is taken over; a refused rename has already put the old name back there.
 			if (!bChanged)
 				m_EEGName = newEegName;
 			m_ID = ctl.TextID.Text.Trim();
