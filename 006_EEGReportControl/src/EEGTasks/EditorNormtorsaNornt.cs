@@ -669,9 +669,7 @@ namespace EEGTasks
             m_Location      = wndEditor.ComboBoxLocation.DBCombo.Text;
 
             // call base class
-            base.Store();
-
-            return true;
+            return base.Store();
         }
 
     }   //  end EditorNormtorsaNornt
