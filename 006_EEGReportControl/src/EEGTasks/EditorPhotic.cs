@@ -472,9 +472,9 @@ namespace EEGTasks
 				}
 				else
 				{
-					// Without a key field name this branch appends the key as one more SET
-					// assignment, so the statement carries no WHERE clause.
-					q.Add(  ",  " + m_EegReportControl.EegReporter.Defaults.EEG_or_EMU + "='" +  eegName.Replace( "'", "''" ) +  "'"  );
+					// Without a key field name this branch matches the row on the default key
+					// column.
+					q.Add(  " WHERE " + m_EegReportControl.EegReporter.Defaults.EEG_or_EMU + "='" +  eegName.Replace( "'", "''" ) +  "'"  );
 				}
 				bSuccess = q.ExecSQL();
 				q.Close();
@@ -496,7 +496,7 @@ namespace EEGTasks
 				}
 				else
 				{
-					m_EegReportControl.TransactionEEG.CommandText += ",  " + m_EegReportControl.EegReporter.Defaults.EEG_or_EMU + "='" + eegName.Replace( "'", "''" ) +  "';"; 
+					m_EegReportControl.TransactionEEG.CommandText += " WHERE " + m_EegReportControl.EegReporter.Defaults.EEG_or_EMU + "='" + eegName.Replace( "'", "''" ) +  "';"; 
 				}
 				Exception e = null;
 				int aff = m_EegReportControl.TransactionEEG.ExecuteNonQuery( System.DateTime.MinValue, ref e);
