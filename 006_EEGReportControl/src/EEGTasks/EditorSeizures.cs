@@ -476,7 +476,7 @@ namespace EEGTasks
                 }
                 else
                 {
-                    query.Add(",  " + m_EegReportControl.EegReporter.Defaults.EEG_or_EMU +
+                    query.Add(" WHERE " + m_EegReportControl.EegReporter.Defaults.EEG_or_EMU +
                               "='" + eegName.Replace("'", "''") + "'");
                 }
                 isSaved = query.ExecSQL();
@@ -499,7 +499,7 @@ namespace EEGTasks
                 else
                 {
                     m_EegReportControl.TransactionEEG.CommandText +=
-                        ",  " + m_EegReportControl.EegReporter.Defaults.EEG_or_EMU +
+                        " WHERE " + m_EegReportControl.EegReporter.Defaults.EEG_or_EMU +
                         "='" + eegName.Replace("'", "''") + "';";
                 }
                 Exception ex = null;
