@@ -461,7 +461,7 @@ namespace EEGTasks
 				if(keyFieldName != null && keyFieldName != "")
 					query.Add(" WHERE " + keyFieldName + "='" + eegName.Replace("'", "''") + "'");
 				else
-					query.Add(",  " + m_EegReportControl.EegReporter.Defaults.EEG_or_EMU + "='" + eegName.Replace("'", "''") + "'");
+					query.Add(" WHERE " + m_EegReportControl.EegReporter.Defaults.EEG_or_EMU + "='" + eegName.Replace("'", "''") + "'");
 
 				bSuccess = query.ExecSQL();
 				query.Close();
@@ -480,7 +480,7 @@ namespace EEGTasks
 				if(keyFieldName != null && keyFieldName != "")
 					m_EegReportControl.TransactionEEG.CommandText += " WHERE " + keyFieldName + "='" + eegName.Replace("'", "''") + "';";
 				else
-					m_EegReportControl.TransactionEEG.CommandText += ",  " + m_EegReportControl.EegReporter.Defaults.EEG_or_EMU + "='" + eegName.Replace("'", "''") + "';";
+					m_EegReportControl.TransactionEEG.CommandText += " WHERE " + m_EegReportControl.EegReporter.Defaults.EEG_or_EMU + "='" + eegName.Replace("'", "''") + "';";
 
 				Exception exc = null;
 				int recordsAffected = m_EegReportControl.TransactionEEG.ExecuteNonQuery(System.DateTime.MinValue, ref exc);
