@@ -48,6 +48,7 @@ namespace EEGTasks
 
         private bool m_bTextChanged = false;
         private bool m_bReadersChanged = false;
+        private bool m_bSectionsParsed = false;
 
         private string m_Findings = "";
         private string m_Conclusion = "";
@@ -490,7 +491,7 @@ namespace EEGTasks
             key = "FINDINGS:";
             if ((startPos = textBoxEEGReport.Text.IndexOf(key, startPos)) != -1)
             {
-                if (pParentEEGDoc.m_Findings.Trim(s_charsToTrim) != "")
+                if (pParentEEGDoc.m_Findings.Trim(s_charsToTrim) != "" || pParentEEGDoc.m_FreeText.Trim(s_charsToTrim) != "")
                 {
                     textBoxEEGReport.Select(startPos + key.Length - 1, 1);
                     // Free text is written under FINDINGS after a blank line, which is why Accept
@@ -499,8 +500,8 @@ namespace EEGTasks
                 }
                 else
                 {
-                    // With no findings, the FINDINGS: label itself is deleted so the report shows
-                    // no empty heading.
+                    // With no findings and no free text, the FINDINGS: label itself is deleted so
+                    // the report shows no empty heading.
                     textBoxEEGReport.Select(startPos, key.Length);
                     textBoxEEGReport.SelectedText = "";
                 }
@@ -779,6 +780,7 @@ namespace EEGTasks
             // RefreshReport; otherwise Accept would be enabled with no user edit. It is also
             // cleared when generation fails.
             m_bTextChanged = false;
+            m_bSectionsParsed = false;
             SetupButtons();
         }
 
@@ -814,12 +816,16 @@ namespace EEGTasks
             char[] charsToTrim = new char[] { ' ', '\r', '\n', '\a', '\t', '-' };
 
             // Sections are expected in the order FINDINGS, CONCLUSION, COMMENT, COMPARISON.
-            // Findings end at CONCLUSION only if it comes later; otherwise they run to the end of
-            // the text, including any later sections.
+            // Findings end at the first of CONCLUSION, COMMENT or COMPARISON that comes later;
+            // otherwise they run to the end of the text.
             if (findFindings == -1)
                 m_Findings = "";
             else if (findConclusion > findFindings)
                 m_Findings = StrText.Substring(findFindings + keyFind.Length, findConclusion - (findFindings + keyFind.Length));
+            else if (findComment > findFindings)
+                m_Findings = StrText.Substring(findFindings + keyFind.Length, findComment - (findFindings + keyFind.Length));
+            else if (findComparison > findFindings)
+                m_Findings = StrText.Substring(findFindings + keyFind.Length, findComparison - (findFindings + keyFind.Length));
             else
                 m_Findings = StrText.Substring(findFindings + keyFind.Length);
             
@@ -897,6 +903,7 @@ namespace EEGTasks
                 m_EegReportControl.TasksArray.ReportDataChanged = true;
             }
             m_bTextChanged = false;
+            m_bSectionsParsed = true;
             SetupButtons();
         }
 
@@ -904,7 +911,7 @@ namespace EEGTasks
         {
             // Unaccepted edits are parsed first so that the fields copied below match the text on
             // screen.
-            if (m_bTextChanged)
+            if (m_bTextChanged || !m_bSectionsParsed)
                 buttonAccept_MouseUp(sender, e);
 
             EditorEEGReport pParentEEGDoc = m_ParentDoc as EditorEEGReport;
