@@ -494,7 +494,10 @@ namespace EEGTasks
 						checkBoxHypnopompic.Select();
 						return;
 					case "checkBoxHypnopompic":
-						checkBoxDeltaBrushes.Select();
+						if (checkBoxDeltaBrushes.Enabled)
+							checkBoxDeltaBrushes.Select();
+						else
+							checkBoxAbnormalCycling.Select();
 						return;
 					case "checkBoxDeltaBrushes":
 						checkBoxTraceAlternant.Select();
@@ -524,7 +527,10 @@ namespace EEGTasks
 						checkBoxSpindlesShifting.Select();
 						return;
 					case "checkBoxSpindlesShifting":
-						checkBoxTraceDiscontinu.Select();
+						if (checkBoxTraceDiscontinu.Enabled)
+							checkBoxTraceDiscontinu.Select();
+						else if (m_ParentDoc != null)
+							m_ParentDoc.LastControlLeave();
 						return;
 					case "checkBoxTraceDiscontinu":
 						checkBoxDynamicPattern.Select();
