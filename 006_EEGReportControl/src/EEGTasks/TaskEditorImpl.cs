@@ -111,7 +111,10 @@ namespace EEGTasks
                 // Single quotes are doubled so the name can sit inside a quoted SQL literal.
                 if (m_EegReportControl.TransactionEEG.ExistsInDataSet (m_tblArchive, 
                         m_EegReportControl.EegReporter.Defaults.EEG_or_EMU, "'" + eegName.Replace("'", "''") + "'"))
+                {
+                    m_IsEmptyRecord = false;
                     bResult = LoadRecord(eegName);
+                }
                 else
                     m_IsEmptyRecord = true;
             } 
@@ -137,6 +140,8 @@ namespace EEGTasks
                 bResult = Insert(m_tblArchive, keyFieldName, eegName);
             else
                 bResult = Update(m_tblArchive, keyFieldName, eegName);
+            if (bResult && Visible)
+                m_IsEmptyRecord = false;
 
             SaveFinalize();
             return bResult;
