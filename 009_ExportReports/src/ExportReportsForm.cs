@@ -1131,15 +1131,15 @@ namespace ExportReports
 			// With both pickers unchecked there is no WHERE clause.
 			if(m_DateFrom == DateTime.MinValue && m_DateTo != DateTime.MaxValue)
 				query.Add(" WHERE (DateModified < #"
-					+ m_DateTo.AddDays(1.0).ToShortDateString() + "#)");
+					+ m_DateTo.AddDays(1.0).ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) + "#)");
 			else if(m_DateTo == DateTime.MaxValue && m_DateFrom != DateTime.MinValue)
 				query.Add(" WHERE (DateModified >= #"
-					+ m_DateFrom.ToShortDateString() + "#)");
+					+ m_DateFrom.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) + "#)");
 			else if(m_DateFrom != DateTime.MinValue && m_DateTo != DateTime.MaxValue)
 			{
 				query.Add(" WHERE (DateModified >= #"
-					+ m_DateFrom.ToShortDateString() + "#)");
-				query.Add(" AND (DateModified < #" + m_DateTo.AddDays(1.0).ToShortDateString()
+					+ m_DateFrom.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) + "#)");
+				query.Add(" AND (DateModified < #" + m_DateTo.AddDays(1.0).ToString("MM/dd/yyyy", CultureInfo.InvariantCulture)
 					+ "#)");
 			}
 
@@ -1456,10 +1456,11 @@ namespace ExportReports
 
 		private void m_DatabasePathTextBox_KeyUp(object sender, System.Windows.Forms.KeyEventArgs e)
 		{
-			if(e.KeyCode == Keys.Enter && e.Modifiers == 0)
+			if(e.KeyCode == Keys.Enter && e.Modifiers == 0 && OpenDatabase(((TextBox)sender).Text))
 			{
 				m_EegReporter.Options.DBPath = ((TextBox)sender).Text;
 				RefreshListView();
+				UpdateCaption();
 			}
 		}		
 
@@ -1467,6 +1468,8 @@ namespace ExportReports
 		{
 			// Runs on every key release, so the folder follows each edit. Whether it exists is
 			// only checked when exporting.
+			if(m_OutputFolder != ((TextBox)sender).Text)
+				m_bWasCreated = false;
 			m_OutputFolder = ((TextBox)sender).Text;
 			RefreshStatusBar();
 		}
@@ -1492,6 +1495,8 @@ namespace ExportReports
 			DialogResult dr = folderBrowserDialog1.ShowDialog();
 			if(dr == DialogResult.OK)
 			{
+				DeleteFolder();
+				m_bWasCreated = false;
 				m_OutputFolder = folderBrowserDialog1.SelectedPath;
 				m_OutputFolderTextBox.Text = m_OutputFolder;
 			}
