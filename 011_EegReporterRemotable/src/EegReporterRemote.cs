@@ -99,6 +99,10 @@ namespace EegReporterRemotable
                     }
                 }
             }
+            else
+            {
+                bStarted = true;
+            }
 
             String strConfigPath;
             strConfigPath = Path.Combine(Application.StartupPath, "EegReporterRemoteClient.config");

@@ -16,7 +16,7 @@ namespace ViewerExample
             string linkName = args.Length > 1 ? args[1] : "BWAnalysis";
 
             EegReporterAdapter adapter = new EegReporterAdapter();
-            // True only when this call started the reporter
+            // True when the reporter runs (started here or already running) and the link attached
             Console.WriteLine("StartEegPluginRemote: " + adapter.StartEegPluginRemote(linkName));
             if (args[0] == "--exit")
             {
