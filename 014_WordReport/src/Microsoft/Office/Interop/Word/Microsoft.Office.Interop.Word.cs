@@ -123,7 +123,7 @@ namespace Microsoft.Office.Interop.Word
 	{
 		System.Int32 Count
 		{
-			[System.Runtime.InteropServices.DispId(5)]
+			[System.Runtime.InteropServices.DispId(1)]
 			
 			get;
 		}
