@@ -227,7 +227,8 @@ namespace WordReport
                     }
                     lock (this)
                     {
-                        m_queue.Dequeue();
+                        if (m_queue.Count > 0 && m_queue.Peek() == obj)
+                            m_queue.Dequeue();
                     }
                 }
             }
