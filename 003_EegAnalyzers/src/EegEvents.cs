@@ -215,7 +215,7 @@ namespace EegAnalyzers
 				// ranges never report the same event twice.
 				if (startTime <= evt.time && evt.time < endTime)
 				{
-					if (evt.type.IndexOf(eventType) != -1 || evt.text.IndexOf(eventTextTarget) != -1)
+					if (evt.type.IndexOf(eventType) != -1 || (evt.text != null && evt.text.IndexOf(eventTextTarget) != -1))
 						 events.Add(evt);
 				}
 			}

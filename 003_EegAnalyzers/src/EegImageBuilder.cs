@@ -227,11 +227,13 @@ namespace EegAnalyzers
 				return;
 
 			int gridSize = (int)m_eegBuffer.SizeInSec; //Every second a line
+			if (gridSize <= 0)
+				return;
 
 			for (int i = 0; i <= gridSize; i++)
 			{
 				// One solid line per whole second, including both edges. A buffer shorter than one
-				// second makes gridSize 0, and the division throws.
+				// second makes gridSize 0, and no grid is drawn.
 				int x = m_eegRect.Left + m_eegRect.Width * i / gridSize;
 				m_graphics.DrawLine(new Pen(m_gridColor), 
 					x, 

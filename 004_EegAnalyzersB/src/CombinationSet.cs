@@ -25,12 +25,10 @@ namespace EegAnalyzersB
     
 		void Initialize()
 		{
-			short iInit = (short)(m_NumbChoose > 1 ? 0 : -1);
+			short iInit = -1;
       
 			m_Items.Clear();
 			m_Items.Add(iInit);
-			if (m_NumbChoose > 1)
-				m_Items.Add(iInit);
 		}
     
 		short ResetCombinationSet()

@@ -254,8 +254,9 @@ namespace EegAnalyzersB
 			string	fileExt		=Path.GetExtension(currentSliceFilePath).ToLower();
 			int		sliceIndex	=1;
 			
-			if(fileExt!=".edf")
-				sliceIndex=int.Parse(fileExt.Substring(1))+1;
+			int		parsed;
+			if(fileExt!=".edf" && int.TryParse(fileExt.TrimStart('.'),out parsed))
+				sliceIndex=parsed+1;
 
 			while(sliceIndex<999)
 			{

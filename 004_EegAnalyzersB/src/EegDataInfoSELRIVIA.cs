@@ -69,7 +69,7 @@ namespace EegAnalyzersB
             ulong rem = dataPointsLength % NChan;
 			if (rem != 0)
 			{
-				fileStreamLength -= rem;
+				fileStreamLength -= rem * 2;
 			}
 			return dataPointsLength / NChan;
 		}
@@ -551,7 +551,7 @@ namespace EegAnalyzersB
 				}
 				else if (line.StartsWith("UvPerBit = "))
 				{
-					double uvperbit = double.Parse(line.Substring("UvPerBit = ".Length));
+					double uvperbit = double.Parse(line.Substring("UvPerBit = ".Length), System.Globalization.CultureInfo.InvariantCulture);
 					// UvPerBit gets its size from NChan, so "NchanFile = " must come first in the
 					// header, or the array is empty.
 					UvPerBit = new double[NChan];

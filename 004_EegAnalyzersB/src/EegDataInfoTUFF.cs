@@ -1134,8 +1134,10 @@ namespace EegAnalyzersB
 		public EegDataInfoTUFF(string inputFilePath, ulong sliceStartScan, FenreLin.AData.ADataClock examClock, bool allExamDoctorComments) 
 		{
 			// init TUFF header
-			// first we try output .qqq file
-			string inputPath = Path.Combine(Path.GetDirectoryName(inputFilePath), Path.GetFileNameWithoutExtension(inputFilePath) + ".qqq");
+			// first we try a .ref or .dif input file itself, otherwise output .qqq file
+			string inputExtension = Path.GetExtension(inputFilePath).ToLower();
+			string inputPath = (inputExtension == ".ref" || inputExtension == ".dif") ? inputFilePath :
+				Path.Combine(Path.GetDirectoryName(inputFilePath), Path.GetFileNameWithoutExtension(inputFilePath) + ".qqq");
 			TelefactorFileHeaderBlock telefactorFileHeaderBlock = null;
 			Exception exceptionResult = IsTUFFFile(inputPath, ref telefactorFileHeaderBlock);
 			if( exceptionResult != null)
@@ -1641,6 +1643,11 @@ namespace EegAnalyzersB
 					sample += (ushort)(LSB & 0xF);
 				}
 				m_EvenByte = !(m_EvenByte);
+			}
+			else if (m_TelefactorFileHeaderBlock.NumberOfBits <= 8)  // not packed, 1 byte per sample
+			{
+				sample = DataReader.ReadByte();
+				m_BytesRead += 1;
 			}
 			else  // not packed
 			{

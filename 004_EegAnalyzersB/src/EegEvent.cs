@@ -59,12 +59,16 @@ namespace EegAnalyzersB
 
 		/// <summary>
 		/// Two events are equal when they share a scan and the first space-separated word of their
-		/// text, so scan 100 "EyesClose 3s" equals scan 100 "EyesClose now". Both texts must be
-		/// non-null.
+		/// text, so scan 100 "EyesClose 3s" equals scan 100 "EyesClose now". A null text equals
+		/// only another null text.
 		/// </summary>
 		public override bool Equals(object obj)
 		{
 			EegEvent r = obj as EegEvent;
+			if (r == null)
+				return false;
+			if (r.text == null || text == null)
+				return r.scan == scan && r.text == text;
 			// Comparison made in terms of events > scan and text
 			string[] rText = r.text.Split(' ');
 			string[] tText = text.Split(' ');

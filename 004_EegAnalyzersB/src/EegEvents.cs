@@ -111,7 +111,7 @@ namespace EegAnalyzersB
 		public EegEvent FindFirstEventOfType( string eventType, string eventTextTarget )
 		{
 			foreach( EegEvent e in m_eventList )
-				if( e.type.IndexOf( eventType ) != -1 || e.text.IndexOf( eventTextTarget ) != -1 )
+				if( e.type.IndexOf( eventType ) != -1 || ( e.text != null && e.text.IndexOf( eventTextTarget ) != -1 ) )
 					return e;
 
 			return null;
@@ -126,7 +126,7 @@ namespace EegAnalyzersB
 			ArrayList events = new ArrayList();
 			foreach( EegEvent e in m_eventList )
 				if( startTime <= e.time && e.time < endTime )
-					if( e.type.IndexOf( eventType ) != -1 || e.text.IndexOf( eventTextTarget ) != -1 )
+					if( e.type.IndexOf( eventType ) != -1 || ( e.text != null && e.text.IndexOf( eventTextTarget ) != -1 ) )
 						events.Add( e );
 
 			return (EegEvent[])events.ToArray(typeof(EegEvent));

@@ -103,6 +103,11 @@ namespace EegAnalyzersB
 				return;
 			}
 
+			if (m_bitmap != null)
+			{
+				m_graphics.Dispose();
+				m_bitmap.Dispose();
+			}
 			m_bitmap = new Bitmap(newSize.Width, newSize.Height, g);
 			m_graphics = Graphics.FromImage(m_bitmap);
 			m_pictureRect = m_graphics.VisibleClipBounds;

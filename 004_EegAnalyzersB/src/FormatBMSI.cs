@@ -62,6 +62,7 @@ namespace EegAnalyzersB
 		#region ======= Private Variables =======
 
 		ulong m_PointsRead		= 0;
+		ulong m_PointsToSkip	= 0;
 		ulong m_SamplesCountToGo= 0;
 		int  m_zeroOffset	= 0;
 		byte[] m_DataBuffer				= null;
@@ -113,17 +114,25 @@ namespace EegAnalyzersB
 		public override ulong GetDataOffset(ulong dataLength, ulong samplesCountToGo)
 		{		
 			ulong dataBlockLength = (ulong)(NSAMPLES_IN_DATABLOCK + 1)*NChan;
-			// Sets the point counter to the points already passed, so ReadDataPoint's position
-			// within the block agrees with the returned offset.
-			m_PointsRead = (m_SamplesCountToGo - samplesCountToGo) * NChan;
-			// Counts back from dataLength: whole remaining blocks at 41*NChan bytes each, plus the
-			// leftover samples at NChan bytes each. Example: NChan = 32 and 85 samples to go gives
-			// 2*1312 + 5*32 = 2784 bytes.
-			return dataLength - ((samplesCountToGo/NSAMPLES_IN_DATABLOCK)*dataBlockLength + (samplesCountToGo % NSAMPLES_IN_DATABLOCK) * NChan);
+			// Sets the point counter to the start of the block that holds the requested sample;
+			// ReadDataPoint then passes over the points before that sample.
+			ulong blocksToGo = (samplesCountToGo + NSAMPLES_IN_DATABLOCK - 1)/NSAMPLES_IN_DATABLOCK;
+			m_PointsToSkip = (blocksToGo*NSAMPLES_IN_DATABLOCK - samplesCountToGo) * NChan;
+			m_PointsRead = (m_SamplesCountToGo - blocksToGo*NSAMPLES_IN_DATABLOCK) * NChan;
+			// Counts back from dataLength in whole blocks at 41*NChan bytes each. Example: NChan = 32
+			// and 85 samples to go gives 3*1312 = 3936 bytes.
+			return dataLength - blocksToGo*dataBlockLength;
 		}
 
 		public override ushort ReadDataPoint() //read the next channel value
 		{
+			if (m_PointsToSkip != 0)
+			{
+				ulong skip = m_PointsToSkip;
+				m_PointsToSkip = 0;
+				for (ulong k = 0; k < skip; k++)
+					ReadDataPoint();
+			}
 			// Unlike the other methods, this length is in points (40*NChan), not bytes.
 			ulong datablockLength = (ulong)NSAMPLES_IN_DATABLOCK*NChan;
 			ulong readChnNum = m_PointsRead % datablockLength;

@@ -253,6 +253,7 @@ namespace EegAnalyzersB
 					cb.Text = m_ElectPos[i].m_ButName;
 					cb.Name = m_ElectPos[i].m_ButName;
 					cb.MouseEnter+=new EventHandler(cb_MouseEnter);
+					cb.MouseHover+=new EventHandler(cb_MouseHover);
 					this.Controls.Add(cb);
 				}
 			}			

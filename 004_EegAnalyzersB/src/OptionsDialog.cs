@@ -1143,11 +1143,18 @@ namespace EegAnalyzersB
     private void profilesListView_AfterLabelEdit( object sender, System.Windows.Forms.LabelEditEventArgs e )
     {
       // Read before the edit commits, so this is the text as it was before the rename.
-      string oldName = profilesListView.SelectedItems[ 0 ].Text;
+      string oldName = profilesListView.Items[ e.Item ].Text;
       string label = e.Label;
 
       if ( label == null )
       {
+        // A new profile kept under its given name is stored as added.
+        if ( m_addingProfile && m_iOptionsProfiles != null )
+        {
+          ProfileName = oldName;
+          m_iOptionsProfiles.AddProfile( this );
+          m_addingProfile = false;
+        }
         profilesListView.LabelEdit = false;
         return;
       }
