@@ -899,8 +899,8 @@ namespace WordReport
 
       private string generateFilenameFromName()
       {
-         // A null m_name concatenates as empty, giving "c:\$Temp_.doc".
-         string filename = "c:\\$Temp_";
+         // A null m_name concatenates as empty, giving "$Temp_.doc" in the temporary folder.
+         string filename = Path.GetTempPath() + "$Temp_";
          filename += m_name;
          filename += ".doc";
 

@@ -280,6 +280,12 @@ namespace EEGReportControl.Controls
             int y = (int)(this.Height / 2 - size.Height / 2);
 
             e.Graphics.DrawString( m_Caption, f, sb, x, y );
+
+            f.Dispose();
+            brushBlue.Dispose();
+            brushGray.Dispose();
+            brushActive.Dispose();
+            brushInactive.Dispose();
         }
 
         private void m_ButtonClose_MouseEnter(object sender, System.EventArgs e)

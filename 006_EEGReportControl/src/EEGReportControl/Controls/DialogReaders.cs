@@ -169,8 +169,13 @@ namespace EEGReportControl.Controls
 
         public virtual void ClickOk()
         {
-            // The dialog closes with OK whatever SaveToDB returns.
-            SaveToDB();
+            // buttonOK has already set DialogResult to OK, so a failed save sets it back to keep
+            // the dialog open.
+            if (!SaveToDB())
+            {
+                DialogResult = DialogResult.None;
+                return;
+            }
 
             DialogResult = DialogResult.OK;
             Close();
@@ -232,7 +237,7 @@ namespace EEGReportControl.Controls
                     return SetChanged(formReaders.m_ComboBoxFirst.Text != name);
                 }
 
-                case "m_ComboBoxSecond.Name":
+                case "m_ComboBoxSecond":
                 {
                     var index = readersArray.IndexByID(m_SecondID);
                     var name = index < 0 ? "(None)" : readersArray[index].FullNameFL;

@@ -676,8 +676,8 @@ namespace EEGReportControl.Controls
       }
 
       // try to save off the doc using the user's defined name format
-      string path = @"c:\";
-      // A plugin host writes to the drive root, while the standalone app writes to the user's
+      string path = Path.GetTempPath();
+      // A plugin host writes to the temporary folder, while the standalone app writes to the user's
       // application data folder.
       if (m_EegReportControl.ReportPlugin == null)
       {

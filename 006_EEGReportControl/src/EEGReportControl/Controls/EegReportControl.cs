@@ -1337,7 +1337,8 @@ namespace EEGReportControl.Controls
 													partialReplicationDialog.ReportList, out exception);
 
 			// Return EEG Reporter into normal state
-			if(status == false || m_EegReporter.StartAllTransactions() == false)
+			bool restarted = m_EegReporter.StartAllTransactions();
+			if(status == false || restarted == false)
 			{
 				// A failure without an exception shows no message.
 				if(exception != null)
@@ -1390,12 +1391,11 @@ namespace EEGReportControl.Controls
 			// normal even when replication failed.
 			if(m_EegReporter.StartAllTransactions() == false || status == false)
 			{
+				string message = "Database replication failed.";
 				if(exception != null)
-				{
-					string message = "Database replication failed.\n\n" + exception.Message;
-					MessageBox.Show(message, "EEG Reporter", MessageBoxButtons.OK, MessageBoxIcon.Warning);
-					return;
-				}
+					message += "\n\n" + exception.Message;
+				MessageBox.Show(message, "EEG Reporter", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+				return;
 			}
 			else
 			{
@@ -1849,7 +1849,7 @@ namespace EEGReportControl.Controls
 					break;
 				case "DateTimeEEG":
 					// # delimits a date literal in Access SQL; all exams from the picked day on match.
-					strWhere = " WHERE [DATE] >= #" + searchTime.Date + "#";
+					strWhere = " WHERE [DATE] >= #" + searchTime.Date.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture) + "#";
 					break;
 			}
 			string strSql = "SELECT " + this.EegReporter.FormSelectEEG.GetGridFields() + " FROM tblArchive";

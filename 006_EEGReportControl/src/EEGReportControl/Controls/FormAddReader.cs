@@ -895,6 +895,10 @@ namespace EEGReportControl.Controls
                 // prompt runs before they are overwritten. It looks the reader up by name, not by
                 // the new selection.
                 this.UpdateReadersInfoInDatabase();
+                if (m_ListBoxExistingReaders.SelectedItem != reader)
+                {
+                    m_ListBoxExistingReaders.SelectedItem = reader;
+                }
 
                 m_FirstName = reader.FirstName;
                 m_LastName = reader.LastName;

@@ -526,17 +526,17 @@ namespace EEGReportControl.Controls
 			nElementPosition = this.textBoxEEGReport.Text.IndexOf( strSearch, nElementPosition);
 			if ( nElementPosition != -1 )
 			{
-				// Free text is placed only under a non-empty FINDINGS, separated by a blank line.
-				// If Findings trims to empty, the free text is not shown.
-				if ( derivativesGenerator.Findings.Trim(s_charsToTrim) != "" )
+				// Free text is placed under FINDINGS, separated by a blank line, also when
+				// Findings trims to empty.
+				if ( derivativesGenerator.Findings.Trim(s_charsToTrim) != "" || derivativesGenerator.FreeText.Trim(s_charsToTrim) != "" )
 				{
 					this.textBoxEEGReport.Select ( nElementPosition + strSearch.Length - 1, 1 ); 
 					this.textBoxEEGReport.SelectedText = ": " + derivativesGenerator.Findings.Trim(s_charsToTrim) + "\n\n" + derivativesGenerator.FreeText.Trim(s_charsToTrim);
 				} 
 				else
 				{
-					// With no generated text the label itself is deleted, so the report shows no
-					// empty heading.
+					// With no findings and no free text the label itself is deleted, so the report
+					// shows no empty heading.
 					this.textBoxEEGReport.Select ( nElementPosition, strSearch.Length ); 
 					this.textBoxEEGReport.SelectedText = "";
 				}

@@ -1479,7 +1479,7 @@ namespace EEGReportControl.Controls
 					addSql = addSql + " AND ";
 				// Dates are written as month-first #...# literals,
 				// so the picker's time of day is dropped.
-				addSql = addSql + "[DATE] BETWEEN #" + SqlDate(m_EEGDateFrom) + "# AND #" + SqlDate(m_EEGDateTo) + "#";
+				addSql = addSql + "[DATE] >= #" + SqlDate(m_EEGDateFrom) + "# AND [DATE] < #" + SqlDate(m_EEGDateTo.AddDays(1)) + "#";
 			}
 			else if (m_EEGDateFrom != DateTime.MinValue && m_EEGDateTo == DateTime.MaxValue)
 			{

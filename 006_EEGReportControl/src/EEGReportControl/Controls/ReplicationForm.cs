@@ -79,11 +79,14 @@ namespace EEGReportControl.Controls
 			bool fFull = (replicaType == ReplicaTypeEnum.FullReplica);
 			SetupRadioButtons(fFull);
 			
-			string dbFile = m_EegReportControl.EegReporter.Database.DBaseName;
-			string type = (fFull == true) ? "Full replica of " : "Partial replica of ";
-			string suggestedFileName = type + Path.GetFileName(dbFile);
-			// For example, C:\Data\eeg.mdb suggests C:\Data\Full replica of eeg.mdb.
-			m_ReplicaPath = Path.Combine(Path.GetDirectoryName(dbFile),suggestedFileName);
+			if (m_EegReportControl.EegReporter.Database != null)
+			{
+				string dbFile = m_EegReportControl.EegReporter.Database.DBaseName;
+				string type = (fFull == true) ? "Full replica of " : "Partial replica of ";
+				string suggestedFileName = type + Path.GetFileName(dbFile);
+				// For example, C:\Data\eeg.mdb suggests C:\Data\Full replica of eeg.mdb.
+				m_ReplicaPath = Path.Combine(Path.GetDirectoryName(dbFile),suggestedFileName);
+			}
 			textBoxReplicaPath.Text = m_ReplicaPath;
 			
 			ListViewExamsItemComparer cmp = new ListViewExamsItemComparer();

@@ -144,8 +144,10 @@ namespace EEGReportControl.Controls
             // fill background
             e.DrawBackground();
             // fill menu item
-            e.Graphics.FillRectangle(new SolidBrush(backColor), e.Bounds.Left, e.Bounds.Top,
+            SolidBrush brushBack = new SolidBrush(backColor);
+            e.Graphics.FillRectangle(brushBack, e.Bounds.Left, e.Bounds.Top,
                 e.Bounds.Width, e.Bounds.Height);
+            brushBack.Dispose();
 
             // draw menu item bitmap
             if (itemBitmap != null)
@@ -155,7 +157,7 @@ namespace EEGReportControl.Controls
                 e.Bounds.X + sizeBitmap.Width + 8, e.Bounds.Y + 2);
             // draw a frame around menu item if need
             if ((e.State & DrawItemState.Selected) == DrawItemState.Selected)
-                e.Graphics.DrawRectangle(new Pen(Color.Black, 1), e.Bounds.Left, e.Bounds.Top,
+                e.Graphics.DrawRectangle(Pens.Black, e.Bounds.Left, e.Bounds.Top,
                     e.Bounds.Width - 1, e.Bounds.Height - 1);
         }
 
@@ -168,6 +170,7 @@ namespace EEGReportControl.Controls
             if (itemText.IndexOf('&') == -1)
             {
                 dcGraphics.DrawString(itemText, menuFont, brushText, left, top);
+                brushText.Dispose();
                 return;
             }
             int iLength = itemText.Length;
@@ -197,6 +200,7 @@ namespace EEGReportControl.Controls
                 left += valueOfSymbol.Width - 4;
                 bNextUnderLine = false;
             }
+            brushText.Dispose();
         }
         #endregion
 
@@ -333,9 +337,9 @@ namespace EEGReportControl.Controls
                     {
                         lastName = physicianNameDegreeTitle.Substring(0, comma).Trim(trimChars);
                         physicianNameDegreeTitle = physicianNameDegreeTitle.Substring(comma).Trim(trimChars);
-                        // Text after the first comma that starts with capital "I" or "J" (e.g.
-                        // "Jr", "III") is taken as a suffix and appended to the last name.
-                        if (physicianNameDegreeTitle.StartsWith("I") || physicianNameDegreeTitle.StartsWith("J"))
+                        // A name suffix (e.g. "Jr", "III") after the first comma is appended to
+                        // the last name.
+                        if (StartsWithNameSuffix(physicianNameDegreeTitle))
                         {
                             comma = physicianNameDegreeTitle.IndexOf(',');
                             if (comma == -1)
@@ -410,6 +414,28 @@ namespace EEGReportControl.Controls
                 }
             }                        
 
+            return true;
+        }
+
+        private static bool StartsWithNameSuffix(string text)
+        {
+            int end = text.IndexOf(',');
+            string token = (end == -1 ? text : text.Substring(0, end)).Trim().TrimEnd('.');
+            if (token == "Jr" || token == "JR")
+            {
+                return true;
+            }
+            if (token.Length < 2)
+            {
+                return false;
+            }
+            foreach (char c in token)
+            {
+                if (c != 'I' && c != 'V')
+                {
+                    return false;
+                }
+            }
             return true;
         }
 

@@ -231,13 +231,14 @@ namespace EEGReportControl.Services
 			q.Add("  Reader='" + s + "'");
 			q.Add(", ReaderDegree='" + (m_FirstReader != null ? m_FirstReader.Degree.Replace("'", "''") : "") + "'");
 			q.Add(", ReaderTitle='" +  (m_FirstReader != null ? m_FirstReader.Title.Replace("'", "''") : "") + "'");
+			s = "";
 			if(m_SecondReader != null)
 				s = m_SecondReader.FullNameLF.Replace("'", "''");
 			if(s == "(None)")
 				s = "";
 			q.Add(", SecondReader='" + s + "'");
-			q.Add(", SecondReaderDegree='" + m_SecondReader.Degree.Replace("'", "''") + "'");
-			q.Add(", SecondReaderTitle='" + m_SecondReader.Title.Replace("'", "''") + "'");
+			q.Add(", SecondReaderDegree='" + (m_SecondReader != null ? m_SecondReader.Degree.Replace("'", "''") : "") + "'");
+			q.Add(", SecondReaderTitle='" + (m_SecondReader != null ? m_SecondReader.Title.Replace("'", "''") : "") + "'");
 			s = "";
 			if(m_Institution != null)
 				s = m_Institution.Name.Replace("'", "''");
