@@ -386,8 +386,8 @@ namespace AccessEngine.OleDb
 					sb.Append( sql, i, end + 1 - i );
 					i = end + 1;
 				}
-				else if( end > i && (DateTime.TryParse( sql.Substring( i + 1, end - i - 1 ), CultureInfo.CurrentCulture, DateTimeStyles.None, out date )
-					|| DateTime.TryParse( sql.Substring( i + 1, end - i - 1 ), CultureInfo.InvariantCulture, DateTimeStyles.None, out date )) )
+				else if( end > i && (DateTime.TryParse( sql.Substring( i + 1, end - i - 1 ), CultureInfo.InvariantCulture, DateTimeStyles.None, out date )
+					|| DateTime.TryParse( sql.Substring( i + 1, end - i - 1 ), CultureInfo.CurrentCulture, DateTimeStyles.None, out date )) )
 				{
 					sb.Append( "'" + date.ToString( "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture ) + "'" );
 					i = end + 1;

@@ -267,8 +267,8 @@ namespace EEGReportControl.Tasks
 			System.DateTime testTime = System.DateTime.Now;
 
 			// Single quotes are doubled so that text containing apostrophes stays inside its SQL
-			// literal. Dates are wrapped in # as date literals, formatted by DateTime.ToString
-			// under the current culture.
+			// literal. Dates are wrapped in # as date literals, formatted month-first with the
+			// invariant culture.
 			m_EegReport.TransactionEEG.CommandText = 
 				"UPDATE " + tableName
 				+ " SET  Findings='"		+ Findings.Replace("'", "''")
@@ -277,7 +277,7 @@ namespace EEGReportControl.Tasks
 				+ "', Comment='"			+ Comment.Replace("'", "''")
 				+ "', Comparison='"			+ Comparison.Replace("'", "''")
 				+ "', Badness="				+ m_Badness
-				+ ", DateModified=#"		+ testTime + "#";
+				+ ", DateModified=#"		+ testTime.ToString("MM/dd/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + "#";
 
 			if(keyFieldName != null && keyFieldName != "")
 			{
@@ -286,10 +286,8 @@ namespace EEGReportControl.Tasks
 			}
 			else
 			{
-				// When no key name is given, the record number is appended to the SET list instead
-				// and the statement has no WHERE clause.
 				m_EegReport.TransactionEEG.CommandText += 
-					",  " + m_EegReport.EegReporter.Defaults.EEG_or_EMU + "='" 
+					" WHERE " + m_EegReport.EegReporter.Defaults.EEG_or_EMU + "='" 
 					+ eegName.Replace("'", "''") + "';";
 			}
 
@@ -3032,8 +3030,8 @@ namespace EEGReportControl.Tasks
 			// oldest first. Quotes are doubled for the SQL literals.
 			second.Add(" MedRec='" + (strMedRecord ?? "").Replace("'", "''") + "'");
 			second.Add(" AND LName like '" + (strLName ?? "").Replace("'", "''") + "%'");
-			second.Add(" AND DOB = #" + dob + "#");
-			second.Add(" AND [DATE] <  #" + currDate + "#");
+			second.Add(" AND DOB = #" + dob.ToString("MM/dd/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + "#");
+			second.Add(" AND [DATE] <  #" + currDate.ToString("MM/dd/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + "#");
 			second.Add(" ORDER BY [DATE]");
 
 			second.Open();

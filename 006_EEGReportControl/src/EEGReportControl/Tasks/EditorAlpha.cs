@@ -182,7 +182,7 @@ namespace EEGReportControl.Tasks
             if (keyFieldName != null && keyFieldName != "")
                 m_EegReport.TransactionEEG.CommandText += " WHERE " + keyFieldName + "='" + eegName.Replace("'", "''") + "';";
             else
-                m_EegReport.TransactionEEG.CommandText += ",  " + m_EegReportControl.EegReporter.Defaults.EEG_or_EMU + "='" + eegName.Replace("'", "''") + "';";
+                m_EegReport.TransactionEEG.CommandText += " WHERE " + m_EegReportControl.EegReporter.Defaults.EEG_or_EMU + "='" + eegName.Replace("'", "''") + "';";
 
             Exception exception = null;
             int count = m_EegReport.TransactionEEG.ExecuteNonQuery(DateTime.MinValue, ref exception);

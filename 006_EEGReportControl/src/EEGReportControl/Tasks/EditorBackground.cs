@@ -132,12 +132,10 @@ namespace EEGReportControl.Tasks
             TransactionEEG transaction = m_EegReport.TransactionEEG;
             transaction.CommandText = "UPDATE " + tblName + " SET  BackgroundAmplitude" + "='" + Params.Amplitude.Replace("'", "''") + "', BackgroundSymmetry" + "='" + Params.Symmetry.Replace("'", "''") + 
                     "', BackgroundContinuity" + "='" + Params.Continuity.Replace("'", "''") + "', NoWakingEEG" + "=" + Params.NoWakingEEG.ToString() + ", DateModified=#"+time.ToString("MM/dd/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture)+"#";
-            // Without a key field, no WHERE clause is added. The default column is set to eegName
-            // as one more SET assignment.
             if (keyFieldName != null && keyFieldName != "") 
                 transaction.CommandText += " WHERE " + keyFieldName + "='" + eegName.Replace("'", "''") + "';";
             else
-                transaction.CommandText += ",  " + m_EegReportControl.EegReporter.Defaults.EEG_or_EMU + "='" + eegName.Replace("'", "''") + "';";
+                transaction.CommandText += " WHERE " + m_EegReportControl.EegReporter.Defaults.EEG_or_EMU + "='" + eegName.Replace("'", "''") + "';";
 
             Exception exc = null;
             int retVal = m_EegReport.TransactionEEG.ExecuteNonQuery(DateTime.MinValue, ref exc);

@@ -173,7 +173,7 @@ namespace EEGReportControl.Tasks
 			m_EegReport.TransactionEEG.CommandText = "INSERT INTO " + tableName + " (" + keyID + ", " 
 				+ m_FieldName + "Amount, " + m_FieldName + "Amplitude, " + m_FieldName + "Laterality, " + m_FieldName + "Location, " + m_FieldName + "Duration, DateModified)"
 				+ "VALUES('" + eegName.Replace("'","''") + "', '" + Params.Amount.Replace("'","''")  + "', '" + Params.Amplitude.Replace("'","''")  + "', '" + Params.Laterality.Replace("'","''") + "', '" 
-				+ Params.Location.Replace("'","''") + "', '" + Params.Duration.Replace("'","''") + "', #" + now + "#);";
+				+ Params.Location.Replace("'","''") + "', '" + Params.Duration.Replace("'","''") + "', #" + now.ToString("MM/dd/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + "#);";
 
 			Exception ex = null;
 			int result =  m_EegReport.TransactionEEG.ExecuteNonQuery(System.DateTime.MinValue, ref ex);
@@ -198,15 +198,15 @@ namespace EEGReportControl.Tasks
 				+ m_FieldName  + "Amplitude='" + Params.Amplitude.Replace("'","''") + "', " 
 				+ m_FieldName  + "Duration='" + Params.Duration.Replace("'","''") + "', " 
 				+ m_FieldName  + "Laterality='" + Params.Laterality.Replace("'","''") + "', " 
-				+ m_FieldName  + "Location='" + Params.Location.Replace("'","''") + "', DateModified=#" + now + "#";
+				+ m_FieldName  + "Location='" + Params.Location.Replace("'","''") + "', DateModified=#" + now.ToString("MM/dd/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + "#";
             
 	
 			// With a key field, the update is limited by WHERE to eegName; otherwise the
-			// EEG_or_EMU column joins the SET list.
+			// EEG_or_EMU column keys the WHERE clause.
 			if( keyFieldName != null && keyFieldName != "" )
 				m_EegReport.TransactionEEG.CommandText += " WHERE " + keyFieldName + "='" + eegName.Replace("'","''") + "';";
 			else
-				m_EegReport.TransactionEEG.CommandText += ",  " + m_EegReportControl.EegReporter.Defaults.EEG_or_EMU + "='" + eegName.Replace("'","''") + "';";
+				m_EegReport.TransactionEEG.CommandText += " WHERE " + m_EegReportControl.EegReporter.Defaults.EEG_or_EMU + "='" + eegName.Replace("'","''") + "';";
 			
             
 

@@ -150,7 +150,7 @@ namespace EEGReportControl.Tasks
 				"', '" +  
 				Params.Location.Replace("'","''") + 
 				"', #" +  
-				now +  // format/culture sensitive
+				now.ToString("MM/dd/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) +
 				"#);"; 
 			exception = null;
 			int nRows = m_EegReport.TransactionEEG.ExecuteNonQuery(DateTime.MinValue, ref exception);
@@ -184,7 +184,7 @@ namespace EEGReportControl.Tasks
 				"', HyperventilationLocation='" +
 				Params.Location.Replace("'","''") +
 				"', DateModified=#" +
-				now + 
+				now.ToString("MM/dd/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + 
 				"#";
 			// Here an empty keyFieldName is treated like null and uses the default key column.
 			if (keyFieldName != null && keyFieldName != "")

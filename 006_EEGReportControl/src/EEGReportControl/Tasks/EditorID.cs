@@ -216,8 +216,8 @@ namespace EEGReportControl.Tasks
             Params.FirstName = patientInfo.firstName.Trim();
             Params.DOB = EEGServicesUtil.StringToDate(patientInfo.birthDate, DateTime.MinValue);
             Params.Sex = EegReport.NormalizeSexFromDB(patientInfo.gender);
-            Params.Account = examPatientInfo.medRecordNumber.Trim();
-            Params.MedRecord = examPatientInfo.accountNumber.Trim();
+            Params.Account = examPatientInfo.accountNumber.Trim();
+            Params.MedRecord = examPatientInfo.medRecordNumber.Trim();
             Params.Location = examPatientInfo.location.Trim();
 
             Params.EEGDateTime = EEGServicesUtil.StringToDate(examTechInfo.date, DateTime.Now);
@@ -378,12 +378,12 @@ namespace EEGReportControl.Tasks
                 m_EegReport.TransactionEEG.CommandText = "INSERT INTO " + tableName
                     + " (" + keyField + ", [DATE], ID, LNAME, FNAME, NAME, DOB, Age, Sex, Account, MedRec, Location, ReferMD, Technical, Alertness, Sedation, Activation, Indication, History, Medications, DateModified)"
                     + "VALUES('" + eegName.Replace("'", "''")
-                    + "', " + ((Params.EEGDateTime == DateTime.MinValue) ? "NULL" : ("#" + Params.EEGDateTime + "#"))
+                    + "', " + ((Params.EEGDateTime == DateTime.MinValue) ? "NULL" : ("#" + Params.EEGDateTime.ToString("MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture) + "#"))
                     + ", '" + Params.Protocol.Replace("'", "''")
                     + "', '" + Params.LastName.Replace("'", "''")
                     + "', '" + Params.FirstName.Replace("'", "''")
                     + "', '" + Params.PatientName.Replace("'", "''")
-                    + "', " + ((Params.DOB == DateTime.MinValue) ? "NULL" : ("#" + Params.DOB + "#"))
+                    + "', " + ((Params.DOB == DateTime.MinValue) ? "NULL" : ("#" + Params.DOB.ToString("MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture) + "#"))
                     + ", '" + Params.Age.DBString().Replace("'", "''")
                     + "', '" + EegReport.NormalizeSexForDB(Params.Sex).Replace("'", "''")
                     + "', '" + Params.Account.Replace("'", "''")
@@ -397,7 +397,7 @@ namespace EEGReportControl.Tasks
                     + "', '" + Params.Indication.Replace("'", "''")
                     + "', '" + Params.History.Replace("'", "''")
                     + "', '" + Params.Medications.Replace("'", "''")
-                    + "', #" + Params.DateModified + "#);";
+                    + "', #" + Params.DateModified.ToString("MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture) + "#);";
 
                 Exception Err = null;
                 int nRes = m_EegReport.TransactionEEG.ExecuteNonQuery(dt, ref Err);
@@ -405,7 +405,8 @@ namespace EEGReportControl.Tasks
                 if (nRes > 0)
                     bRes = m_EegReport.StartTransactionEEG(eegName);
             }
-            Params.ReadersAndInstitution.Save(eegName);
+            if (!isReadonly)
+                Params.ReadersAndInstitution.Save(eegName);
             if (bRes)
                 SaveItemsToArchived(); 
             return bRes;

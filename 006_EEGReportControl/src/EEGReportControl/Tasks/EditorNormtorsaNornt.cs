@@ -220,13 +220,13 @@ namespace EEGReportControl.Tasks
 				m_FieldName + "Amplitude='" + SqlText(Params.Amplitude) + "', " + 
 				m_FieldName + "Character='" + SqlText(Params.Character) + "', " + 
 				m_FieldName + "Laterality='" + SqlText(Params.Laterality) + "', " + 
-				m_FieldName + "Location='" + SqlText(Params.Location) + "', DateModified=#" + currTime + "#";
+				m_FieldName + "Location='" + SqlText(Params.Location) + "', DateModified=#" + currTime.ToString("MM/dd/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + "#";
 
 			// A non-empty key name limits the update to the row for this EEG name.
 			if(keyFieldName != null && keyFieldName != "")
 				trans.CommandText += " WHERE " + keyFieldName + "='" + eegName.Replace("'", "''") + "';";
 			else
-				trans.CommandText += ",  " + m_EegReportControl.EegReporter.Defaults.EEG_or_EMU + "='" + eegName.Replace("'", "''") + "';";
+				trans.CommandText += " WHERE " + m_EegReportControl.EegReporter.Defaults.EEG_or_EMU + "='" + eegName.Replace("'", "''") + "';";
 
 
 			//------------------------------------------------

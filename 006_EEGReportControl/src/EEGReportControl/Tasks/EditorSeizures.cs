@@ -152,7 +152,7 @@ namespace EEGReportControl.Tasks
             // Single quotes are doubled inside the literals, so spike 'n' wave is written as
             // 'spike ''n'' wave'. The time is wrapped in # as a date literal.
             transaction.CommandText = "INSERT INTO " + tableName + " (" + fieldName + ", " + m_FieldName + "Amount" + ", " + m_FieldName + "Character" + ", " + m_FieldName + "Laterality" + ", " + m_FieldName + "Location"+", DateModified)VALUES('" + eegName.Replace("'", "''") + "', '" + 
-                Params.Amount.Replace("'", "''") + "', '" + Params.Character.Replace("'", "''") + "', '" + Params.Laterality.Replace("'", "''") + "', '" + Params.Location.Replace("'", "''") + "', #"+time+"#);";
+                Params.Amount.Replace("'", "''") + "', '" + Params.Character.Replace("'", "''") + "', '" + Params.Laterality.Replace("'", "''") + "', '" + Params.Location.Replace("'", "''") + "', #"+time.ToString("MM/dd/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture)+"#);";
 
             Exception exc = null;
             int retVal = m_EegReport.TransactionEEG.ExecuteNonQuery(DateTime.MinValue, ref exc);
@@ -175,13 +175,11 @@ namespace EEGReportControl.Tasks
             TransactionEEG transaction = m_EegReport.TransactionEEG;
             transaction.CommandText = "UPDATE " + tableName + " SET  " + m_FieldName + "Amount" + "='" + Params.Amount.Replace("'", "''") + 
                     "', " + m_FieldName + "Character" + "='" + Params.Character.Replace("'", "''") + "', " + m_FieldName + "Laterality" + "='" + Params.Laterality.Replace("'", "''") + 
-                    "', " + m_FieldName + "Location" + "='" + Params.Location.Replace("'", "''") + "', DateModified=#"+time+"#";
-            // Without a key field, no WHERE clause is added. The default column is set to eegName
-            // as one more SET assignment.
+                    "', " + m_FieldName + "Location" + "='" + Params.Location.Replace("'", "''") + "', DateModified=#"+time.ToString("MM/dd/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture)+"#";
             if (keyFieldName != null && keyFieldName != "")
                 transaction.CommandText += " WHERE " + keyFieldName + "='" + eegName.Replace("'", "''") + "';";
             else
-                transaction.CommandText += ",  " + m_EegReportControl.EegReporter.Defaults.EEG_or_EMU + "='" + eegName.Replace("'", "''") + "';";
+                transaction.CommandText += " WHERE " + m_EegReportControl.EegReporter.Defaults.EEG_or_EMU + "='" + eegName.Replace("'", "''") + "';";
 
             Exception exc = null;
             int retVal = m_EegReport.TransactionEEG.ExecuteNonQuery(DateTime.MinValue , ref exc);

@@ -163,7 +163,7 @@ namespace EEGReportControl.Tasks
 
             // The column list and the value list must stay in the same order: the key, 21 flags,
             // then DateModified. bool.ToString gives "True" or "False", which go in unquoted. The
-            // time uses # delimiters and is formatted by the current culture. Single quotes in
+            // time uses # delimiters and is formatted month-first, invariant. Single quotes in
             // eegName are doubled.
             m_EegReport.TransactionEEG.CommandText =
                 "INSERT INTO "
@@ -196,7 +196,7 @@ namespace EEGReportControl.Tasks
                 + Params.ActiveSleep.ToString() + ", "
                 + Params.TraceDiscontinu.ToString() + ", "
                 + Params.Dysmature.ToString() + ", #"
-                + curTm + "#);";
+                + curTm.ToString("MM/dd/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + "#);";
 
             Exception exc = null;
             // Success means at least one affected row. Any error is returned through exc and is
@@ -245,12 +245,12 @@ namespace EEGReportControl.Tasks
                 + ", ActiveSleep=" + Params.ActiveSleep.ToString()
                 + ", TraceDiscontinu=" + Params.TraceDiscontinu.ToString()
                 + ", Dysmature=" + Params.Dysmature.ToString()
-                + ", DateModified=#" + curTm + "#";
+                + ", DateModified=#" + curTm.ToString("MM/dd/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + "#";
 
             if (keyFieldName != null && keyFieldName != "")
                 m_EegReport.TransactionEEG.CommandText += " WHERE " + keyFieldName + "='" + eegName.Replace("'", "''") + "';";
             else
-                m_EegReport.TransactionEEG.CommandText += ",  " + m_EegReportControl.EegReporter.Defaults.EEG_or_EMU + "='"
+                m_EegReport.TransactionEEG.CommandText += " WHERE " + m_EegReportControl.EegReporter.Defaults.EEG_or_EMU + "='"
                     + eegName.Replace("'", "''") + "';";
 
             Exception exc = null;

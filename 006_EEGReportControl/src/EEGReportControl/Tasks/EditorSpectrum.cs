@@ -161,7 +161,7 @@ namespace EEGReportControl.Tasks
                                 + Params.Theta.Replace("'", "''") + "', '"
                                 + Params.Delta.Replace("'", "''") + "', '"
                                 + Params.SpecialSlowForms.Replace("'", "''") + "', #"
-                                + now + "#);";
+                                + now.ToString("MM/dd/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + "#);";
                         Exception exc = null;
                         int catchHandled = m_EegReport.TransactionEEG.ExecuteNonQuery(new DateTime(), ref exc);
                         
@@ -188,7 +188,7 @@ namespace EEGReportControl.Tasks
                                 + " " + "SpectrumTheta" + "='" + Params.Theta.Replace("'", "''") + "', "
                                 + " " + "SpectrumDelta" + "='" + Params.Delta.Replace("'", "''") + "', "
                                 + " " + "SpectrumSpecialSlowForms" + "='" + Params.SpecialSlowForms.Replace("'", "''") + "', "
-                                + " DateModified=#" + now + "#";
+                                + " DateModified=#" + now.ToString("MM/dd/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + "#";
                         if (keyFieldName != null && keyFieldName != "")
                         {
                                 transaction.CommandText += " WHERE " + keyFieldName + "='" + eegName.Replace("'", "''") + "';";

@@ -226,7 +226,7 @@ namespace EEGReportControl.Tasks
 			if(keyFieldName != null && keyFieldName != "")
 				trans.CommandText += " WHERE " + keyFieldName + "='" + eegName.Replace("'", "''") + "';";
 			else
-				trans.CommandText += ",  " + m_EegReportControl.EegReporter.Defaults.EEG_or_EMU + "='" + eegName.Replace("'", "''") + "';";
+				trans.CommandText += " WHERE " + m_EegReportControl.EegReporter.Defaults.EEG_or_EMU + "='" + eegName.Replace("'", "''") + "';";
 
 			//------------------------------------------------
 			System.Exception exception = null;

@@ -140,7 +140,7 @@ namespace EEGReportControl.Tasks
       TransactionEEG t = m_EegReport.TransactionEEG;
 
       // Each value is wrapped in single quotes with any inner quote doubled, so O'Neil is written
-      // as 'O''Neil'. The time is written between # marks using DateTime's default ToString.
+      // as 'O''Neil'. The time is written between # marks, month-first and culture-independent.
       t.CommandText = 
 				"INSERT INTO " + 
 				tableName + 
@@ -159,7 +159,7 @@ namespace EEGReportControl.Tasks
 				"', '" + 
 				Params.Location.Replace( "'", "''" ) + 
 				"', #" +
-				timeNow +
+				timeNow.ToString("MM/dd/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) +
 				"#);";
       Exception exceptionThrown = null;
       // Errors are returned through exceptionThrown, which this method does not inspect. The
@@ -197,7 +197,7 @@ namespace EEGReportControl.Tasks
 					"', PhoticLocation='" + 
 					Params.Location.Replace( "'", "''" ) + 
 					"', DateModified=#" + 
-					timeNow + 
+					timeNow.ToString("MM/dd/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + 
 					"#";
 
 				// A non-empty key name limits the update to the row whose key equals eegName.
@@ -214,7 +214,7 @@ namespace EEGReportControl.Tasks
 				else
 				{
           t.CommandText +=
-					", " + 
+					" WHERE " + 
 					m_EegReportControl.EegReporter.Defaults.EEG_or_EMU + 
 					"='" + 
 					eegName.Replace( "'", "''" ) + 
