@@ -1980,11 +1980,10 @@ namespace EEGControls
                 bool bRestarted = EegReporter.StartTransactionPhysicians();
                 if (!bSuccess || !bRestarted)
                 {
+                    string err = "Database replication failed.";
                     if (exception != null)
-                    {
-                        string err = "Database replication failed.\n\n" + exception.Message;
-                        MessageBox.Show(err, "EEG Reporter", MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                    }
+                        err += "\n\n" + exception.Message;
+                    MessageBox.Show(err, "EEG Reporter", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     return;
                 }
                 else

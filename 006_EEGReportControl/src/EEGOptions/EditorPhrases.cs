@@ -163,8 +163,8 @@ namespace EEGOptions
 		}
 
 		/// <summary>
-		/// Adds a new CPhrases built from the working list. Afterwards the working list becomes the
-		/// original, so Undo returns to this saved state.
+		/// Adds a new CPhrases built from the working list. Afterwards a copy of the working list
+		/// becomes the original, so Undo returns to this saved state.
 		/// </summary>
 		private	bool SavePhrases()
 		{
@@ -180,7 +180,7 @@ namespace EEGOptions
 
 			CPhrases phrases = new CPhrases(m_ReaderID, m_PhrasesList, m_EegReportControl.EegReporter);
 			phrsArray.Add(phrases);
-			m_PhrasesListOri = m_PhrasesList;
+			m_PhrasesListOri = (SortedList)m_PhrasesList.Clone();
 			m_bPhrasesChanged = false;
 			return	true;
 		}

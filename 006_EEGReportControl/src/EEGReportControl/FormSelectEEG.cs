@@ -1095,7 +1095,7 @@ namespace EEGReportControl {
                 sqlFrom = query.Substring (indexFrom, indexOrder - indexFrom).TrimEnd (trimChar) ;
                 sqlOrder = query.Substring (indexOrder).TrimEnd (trimChar) ;
             } else {
-                sqlFrom = query.TrimEnd (trimChar);
+                sqlFrom = query.Substring (indexFrom).TrimEnd (trimChar);
                 sqlOrder = "" ;
             }
         }
@@ -1325,8 +1325,7 @@ namespace EEGReportControl {
             if ( ( m_EEGDateFrom != DateTime.MinValue ) && ( m_EEGDateTo != DateTime.MaxValue ) ) {
                 if (szCond != "")
                     szCond += " AND " ;
-                // BETWEEN uses both days as given, unlike the lone upper bound below.
-                szCond += "[DATE] BETWEEN #" + m_EEGDateFrom.ToString("MM/dd/yyyy", DateTimeFormatInfo.InvariantInfo) + "# AND #"+ m_EEGDateTo.ToString("MM/dd/yyyy", DateTimeFormatInfo.InvariantInfo) + "#" ;
+                szCond += "[DATE] >= #" + m_EEGDateFrom.ToString("MM/dd/yyyy", DateTimeFormatInfo.InvariantInfo) + "# AND [DATE] < #"+ m_EEGDateTo.AddDays(1).ToString("MM/dd/yyyy", DateTimeFormatInfo.InvariantInfo) + "#" ;
             } else if ( ( m_EEGDateFrom != DateTime.MinValue ) && ( m_EEGDateTo == DateTime.MaxValue ) ) {
                 if (szCond != "")
                     szCond += " AND " ;

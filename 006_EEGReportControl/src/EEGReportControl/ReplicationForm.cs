@@ -372,8 +372,8 @@ namespace EEGReportControl
 		#endregion
 		#region Event handlers
 		/// <summary>
-		/// A file that already exists at the chosen path is deleted straight away, before OK is
-		/// pressed. If the delete fails, the path box keeps its old text.
+		/// An existing file at the chosen path is not deleted here; the caller asks before it
+		/// replaces the file after OK.
 		/// </summary>
 		private void buttonBrowse_Click(object sender, System.EventArgs e)
 		{
@@ -381,24 +381,7 @@ namespace EEGReportControl
 			DialogResult dr = saveFileDialog1.ShowDialog();
 			if (dr != DialogResult.OK)
 				return;
-			string strFilePath = saveFileDialog1.FileName;
-			if (File.Exists(strFilePath))
-			{
-				try
-				{
-					File.Delete(strFilePath);
-					textBoxReplicaPath.Text = strFilePath;
-				}
-				catch (Exception ex)
-				{
-					MessageBox.Show(ex.Message, "EEG Reporter", MessageBoxButtons.OK,
-						MessageBoxIcon.Warning);
-				}
-			}
-			else
-			{
-				textBoxReplicaPath.Text = strFilePath;
-			}
+			textBoxReplicaPath.Text = saveFileDialog1.FileName;
 		}
 
 		private void buttonOk_Click(object sender, System.EventArgs e)

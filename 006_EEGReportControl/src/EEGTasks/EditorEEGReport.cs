@@ -316,15 +316,13 @@ namespace EEGTasks
         // delimiters.
         Q.Add( ", DateModified=#" + DateTime.Now + "#" );
 
-        // With a key field name, the row is selected by that column. Otherwise no WHERE is added,
-        // and the default key column is set as one more field instead.
         if (keyFieldName != null  &&  keyFieldName != "")
         {
           Q.Add( " WHERE " + keyFieldName + "='" + eegName.Replace( "'", "''" ) + "'" );
         }
         else
         {
-          Q.Add( ",  " + m_EegReportControl.EegReporter.Defaults.EEG_or_EMU + "='" + eegName.Replace( "'", "''" ) + "'" );
+          Q.Add( " WHERE " + m_EegReportControl.EegReporter.Defaults.EEG_or_EMU + "='" + eegName.Replace( "'", "''" ) + "'" );
         }
 
         bOK = Q.ExecSQL();
@@ -351,7 +349,7 @@ namespace EEGTasks
         }
         else
         {
-          m_EegReportControl.TransactionEEG.CommandText += ",  " + m_EegReportControl.EegReporter.Defaults.EEG_or_EMU + "='" + eegName.Replace( "'", "''" ) + "';";
+          m_EegReportControl.TransactionEEG.CommandText += " WHERE " + m_EegReportControl.EegReporter.Defaults.EEG_or_EMU + "='" + eegName.Replace( "'", "''" ) + "';";
         }
 
         System.Exception ex = null;

@@ -588,13 +588,10 @@ namespace EEGTasks
                     query.Add(", "+m_FieldName+"Location='"+EscapeSql(m_Location)+"'");
                     query.Add(", DateModified=#"+System.DateTime.Now+"#");
 
-                    // With a key field the update is limited to that EEG's row. Without one, the
-                    // key value is written as one more SET column and the statement has no WHERE
-                    // clause.
                     if (keyFieldName != null && keyFieldName != "")
                         query.Add(" WHERE "+keyFieldName+"='"+eegName.Replace("'", "''")+"'");
                     else
-                        query.Add(",  "+m_EegReportControl.EegReporter.Defaults.EEG_or_EMU+"='"+eegName.Replace("'", "''")+"'");
+                        query.Add(" WHERE "+m_EegReportControl.EegReporter.Defaults.EEG_or_EMU+"='"+eegName.Replace("'", "''")+"'");
                 
                     result      = query.ExecSQL();
                     query.Close();
@@ -620,7 +617,7 @@ namespace EEGTasks
 			    if (keyFieldName != null && keyFieldName != "")
                     m_EegReportControl.TransactionEEG.CommandText += " WHERE "+keyFieldName+"='"  + eegName.Replace("'", "''") + "';";
                 else
-                    m_EegReportControl.TransactionEEG.CommandText += ",  " + m_EegReportControl.EegReporter.Defaults.EEG_or_EMU + "='" + eegName.Replace("'", "''") + "';";
+                    m_EegReportControl.TransactionEEG.CommandText += " WHERE " + m_EegReportControl.EegReporter.Defaults.EEG_or_EMU + "='" + eegName.Replace("'", "''") + "';";
 
                 Exception   exception   = null;
 			    int         nRowsAffected = m_EegReportControl.TransactionEEG.ExecuteNonQuery(System.DateTime.MinValue, ref exception);

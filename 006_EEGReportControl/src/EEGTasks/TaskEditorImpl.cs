@@ -109,7 +109,7 @@ namespace EEGTasks
             if (bFromDB)
             {
                 // Single quotes are doubled so the name can sit inside a quoted SQL literal.
-                if (m_EegReportControl.TransactionEEG.ExistsInDataSet (m_tblArchive, 
+                if (m_EegReportControl.TransactionEEG == null || m_EegReportControl.TransactionEEG.ExistsInDataSet (m_tblArchive, 
                         m_EegReportControl.EegReporter.Defaults.EEG_or_EMU, "'" + eegName.Replace("'", "''") + "'"))
                 {
                     m_IsEmptyRecord = false;
