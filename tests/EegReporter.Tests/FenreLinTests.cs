@@ -100,6 +100,8 @@ namespace EegReporter.Tests
 			Assert.Equal(Start.AddSeconds(65), clock.GetDateTime(1500UL));
 			Assert.Equal(1500UL, clock.GetExamScan(Start.AddSeconds(65)));
 			Assert.Equal(Start.AddSeconds(-1), clock.GetDateTime(-100L));
+			// A reader's next time more than one sample period past the clock's is a break.
+			Assert.True(clock.IsItTimeBreak(1500UL, 66.0));
 		}
 
 		[Fact]

@@ -182,6 +182,15 @@ namespace EegReporter.Tests
 			Assert.Contains((object)"No reports found for date range specified", m_messages);
 			string folder = Path.Combine(Path.Combine(m_dir, "export"), DateTime.Now.ToShortDateString().Replace('/', '_'));
 			Assert.True(!Directory.Exists(folder) || Directory.GetFiles(folder).Length == 0);
+
+			// A folder of the user's typed in instead is left, with its subfolders, when the exporter closes.
+			string own = Directory.CreateDirectory(Path.Combine(Path.Combine(m_dir, "own"), "sub")).Parent.FullName;
+			TextBox output = (TextBox)Field(exporter, "m_OutputFolderTextBox");
+			output.Text = own;
+			Call(exporter.GetType(), exporter, "m_OutputFolderTextBox_KeyUp", output, new KeyEventArgs(Keys.D));
+			// What closing does first.
+			Call(exporter.GetType(), exporter, "DeleteFolder");
+			Assert.True(Directory.Exists(Path.Combine(own, "sub")));
 		}
 
 		[Fact]

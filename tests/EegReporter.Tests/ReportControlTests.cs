@@ -284,6 +284,12 @@ namespace EegReporter.Tests
 				institutions = new InstitutionsArray(reporter);
 				Assert.Equal("Chicago", institutions["City Hospital"].City);
 				Assert.Null(institutions["City Hospital"].ReportTemplate);
+				// Copied into a report's readers, as each report load does with the default one, it keeps its template.
+				institutions["City Hospital"].ReportTemplate = new byte[] { 1, 2, 3 };
+				CReadersAndInstitution defaults = new CReadersAndInstitution(reporter);
+				defaults.Institution = institutions["City Hospital"];
+				defaults.CopyTo(new CReadersAndInstitution(reporter));
+				Assert.NotNull(institutions["City Hospital"].ReportTemplate);
 				Assert.True(institutions.Remove(institutions["City Hospital"]));
 				Assert.Empty(new InstitutionsArray(reporter).List);
 			}

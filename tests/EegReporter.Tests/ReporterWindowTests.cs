@@ -208,8 +208,10 @@ namespace EegReporter.Tests
 					() => Call(typeof(QuickSearchToolbar), toolbar, "DateTimeEEG_CloseUp", date, EventArgs.Empty));
 				Assert.Equal(new List<string> { "B-2", "C-3" }, listed);
 
-				// The search dialog keeps a query under a name and runs it; the next search lists it again.
+				// The search dialog keeps a query under a name and runs it; the next search lists it again, and a query
+				// saved again under that name replaces it.
 				List<string> saved = new List<string>();
+				int searches = 0;
 				InDialogs(f =>
 				{
 					if (f is FormBrowseSQL)
@@ -221,9 +223,9 @@ namespace EegReporter.Tests
 					((TabControl)Field(f, "tabControl1")).SelectedTab = (TabPage)Field(f, "tabPageSQLArchive");
 					foreach (object entry in ((ListBox)Field(f, "listBoxSQLArchive")).Items)
 						saved.Add(((QueryArchiveEntry)entry).Name);
-					if (saved.Count == 0)
+					if (++searches < 3)
 					{
-						((TextBox)Field(f, "textBoxSQLArchive")).Text = "SELECT " + m_reporter.FormSelectEEG.GetGridFields() + " FROM tblArchive WHERE LNAME='Doe'";
+						((TextBox)Field(f, "textBoxSQLArchive")).Text = "SELECT " + m_reporter.FormSelectEEG.GetGridFields() + " FROM tblArchive WHERE LNAME" + (searches == 1 ? "=" : " = ") + "'Doe'";
 						Click(f, "buttonSaveSQL");
 						Click(f, "buttonExecuteSQL");
 						listed = Listed((ListView)Field(f, "listView"));
@@ -233,9 +235,10 @@ namespace EegReporter.Tests
 				{
 					Call(typeof(EegReportControl), control, "menuItemDB_Search_Click", null, EventArgs.Empty);
 					Call(typeof(EegReportControl), control, "menuItemDB_Search_Click", null, EventArgs.Empty);
+					Call(typeof(EegReportControl), control, "menuItemDB_Search_Click", null, EventArgs.Empty);
 				});
 				Assert.Equal(new List<string> { "A-1", "E-17" }, listed);
-				Assert.Equal(new List<string> { "Does" }, saved);
+				Assert.Equal(new List<string> { "Does", "Does" }, saved);
 			}
 			finally
 			{

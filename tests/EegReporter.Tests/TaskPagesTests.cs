@@ -67,12 +67,15 @@ namespace EegReporter.Tests
 			m_Report.StartTransactionEEG( "N 3" );
 			CReadersAndInstitution readers = m_Report.EditorID.Params.ReadersAndInstitution;
 			readers.FirstReader = new CReader( m_Fixture.Reporter, 1, "Emma", "Stone", "MD", "Neurologist", null );
+			readers.SecondReader = new CReader( m_Fixture.Reporter, 2, "John", "Van Dyke", "MD", "Neurologist", null );
 			Assert.True( m_Report.TasksArray.SaveEEG( "N 3" ) );
 			m_Report.StopTransactionEEG();
 
 			CReadersAndInstitution loaded = new CReadersAndInstitution( m_Fixture.Reporter );
 			Assert.True( loaded.LoadFromArchive( "N 3" ) );
 			Assert.Equal( "Stone, Emma, MD\nNeurologist", loaded.FirstReader.FullNameLFDT );
+			Assert.Equal( "Van Dyke", loaded.SecondReader.LastName );
+			Assert.Equal( "John", loaded.SecondReader.FirstName );
 		}
 
 		[Fact]
