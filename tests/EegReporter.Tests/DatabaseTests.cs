@@ -8,7 +8,7 @@ using Xunit;
 namespace EegReporter.Tests
 {
 	/// <summary>
-	/// The report database's jobs through DatabaseImpl, on SQLite files made from 005_EEGDatabase/schema/EEGReports.sql.
+	/// The report database's jobs through DatabaseImpl, on SQLite files made from EEGDatabase/schema/EEGReports.sql.
 	/// </summary>
 	public class DatabaseTests : IDisposable
 	{

@@ -13,7 +13,7 @@ namespace EegReporter.Tests
 {
 	/// <summary>
 	/// A reporter started as the application starts it (licence check, options file, database made
-	/// from 005_EEGDatabase/schema/EEGReports.sql) and a report built on it as EegReportControl
+	/// from EEGDatabase/schema/EEGReports.sql) and a report built on it as EegReportControl
 	/// builds one, with its task editors and their forms.
 	/// </summary>
 	public class ReportTasksFixture : IDisposable

@@ -16,8 +16,8 @@ namespace EegReporter.Tests
 		{
 			string schema = null;
 			for( DirectoryInfo d = new DirectoryInfo( AppDomain.CurrentDomain.BaseDirectory ); d != null && schema == null; d = d.Parent )
-				if( File.Exists( Path.Combine( d.FullName, "005_EEGDatabase/schema/EEGReports.sql" ) ) )
-					schema = Path.Combine( d.FullName, "005_EEGDatabase/schema/EEGReports.sql" );
+				if( File.Exists( Path.Combine( d.FullName, "EEGDatabase/schema/EEGReports.sql" ) ) )
+					schema = Path.Combine( d.FullName, "EEGDatabase/schema/EEGReports.sql" );
 			File.WriteAllBytes( path, new byte[0] );
 			using( OleDbConnection c = new OleDbConnection( "Data Source=" + path ) )
 			{
