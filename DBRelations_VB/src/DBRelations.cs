@@ -91,10 +91,9 @@ namespace DBRelations_VB
             // Table and ForeignTable receive the arguments crossed relative to their names.
             rel.Table = tblForeign;
             rel.ForeignTable = tblPrimary;
-            // The value is passed through unchanged; its cascade meaning comes from DAO's relation
-            // attribute flags, and the updateRule and deleteRule arguments are never consulted on
-            // this path.
-            rel.Attributes = 4352;
+            // DAO's relation attribute flags: 256 cascades updates and 4096 cascades deletes, each
+            // set when its rule cascades.
+            rel.Attributes = (updateRule == ADOX.RuleEnum.adRICascade ? 256 : 0) | (deleteRule == ADOX.RuleEnum.adRICascade ? 4096 : 0);
             dao.Field f;
             f = rel.CreateField(colName, Missing.Value, Missing.Value);
             f.ForeignName = colName;

@@ -574,12 +574,17 @@ namespace EEGDatabase
                             idxComparison   = idxFound;
                         }
 
-                        // A row with no FINDINGS marker gets an empty Findings value and keeps its
-                        // whole text for the later passes. Dirty is not set on this path. If no
-                        // later section sets it either, none of the empty assignments in the table
-                        // reach the database.
+                        // A row with no FINDINGS marker takes the text before the first marker
+                        // found (all of it when there is none) as its Findings; the later passes
+                        // go on from that marker.
                         if( idxFindings == -1 )
-                            r["Findings"] = "";
+                        {
+                            idxFound = ( idxConclusion != -1 ) ? idxConclusion : ( idxComment != -1 ) ? idxComment
+                                : ( idxComparison != -1 ) ? idxComparison : contents.Length;
+                            r["Findings"]   = contents.Substring( 0, idxFound ).Trim( Delimiters );
+                            contents = contents.Substring( idxFound ).Trim( Delimiters );
+                            Dirty = true;
+                        }
                         else if( idxConclusion != -1 )
                         {
                             // The section runs from just after the FINDINGS word to the next
@@ -1251,8 +1256,7 @@ namespace EEGDatabase
         #region Replication
         /// <summary>
         /// The main connection is closed for the whole operation and reopened at the end, even
-        /// after an error. The one exception is a failure in MakeReplicable, which returns before
-        /// the reconnect happens.
+        /// after an error.
         /// </summary>
         public bool CreateReplica( string replicaPath
             , ReplicaTypeEnum repType, ArrayList records, out Exception exception )
@@ -1284,6 +1288,7 @@ namespace EEGDatabase
                 }
                 catch( Exception ex )
                 {
+                    OpenConnection();
                     if( ex.Message.StartsWith(
                         "You attempted to open a database that is already opened exclusively by user" ) )
                     {
@@ -1470,9 +1475,8 @@ namespace EEGDatabase
             if( !query.EOF )
             {
                 int val = 0;
-                // The row index r is never used to advance the query, so each pass reads the
-                // current row again.
-                for( int r = 0; r < query.RecordCount; r++ )
+                // RecordCount rewinds the query, so it is read once before the rows are walked.
+                for( int r = 0, count = query.RecordCount; r < count; r++, query.NextRow() )
                     for( int f = 0; f < query.FieldCount; f++ )
                         val += query.FieldInt( f );
                 
@@ -1503,7 +1507,7 @@ namespace EEGDatabase
             if( !query.EOF )
             {
                 string val = "";
-                for( int r = 0; r < query.RecordCount; r++ )
+                for( int r = 0, count = query.RecordCount; r < count; r++, query.NextRow() )
                     for( int f = 0; f < query.FieldCount; f++ )
                     {
                         if( val != "" ) val += ";";

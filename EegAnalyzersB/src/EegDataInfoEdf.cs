@@ -38,7 +38,7 @@ namespace EegAnalyzersB
 
 		public override double GetSampleRateForChannel(int srcChannelIndex)
 		{
-			return m_recordDesc.samples_num[srcChannelIndex];
+			return m_recordDesc.samples_num[srcChannelIndex]/m_fileHeader.getDataRecDurSec();
 		}
 
 		public override bool HasErrors()
@@ -143,7 +143,6 @@ namespace EegAnalyzersB
                             if(!importInfoEDF.Valid)
                                 return false;
 
-                            importInfoEDF.BeginDateTime		=EndDateTime;
                             TimeSpan	timeBreak			=importInfoEDF.BeginDateTime.Subtract(EndDateTime);
                             if(timeBreak.TotalSeconds > 0)
                             {
@@ -152,6 +151,7 @@ namespace EegAnalyzersB
                                    new ADataEvent(importInfoEDF.BeginDateTime,"TimeBreak",null,"EEG exam","Sample: "+timeBreak.TotalSeconds)
                                                 );
                             }
+                            importInfoEDF.BeginDateTime		=EndDateTime;
                             
                             Clock.MergeTimeBreaks(new ArrayList(importInfoEDF.Clock.TimeBreaks));
                             Events.AddEventRange(importInfoEDF.Events.EventList);

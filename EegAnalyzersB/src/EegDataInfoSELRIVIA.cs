@@ -108,36 +108,23 @@ namespace EegAnalyzersB
 			string line = "";
 			string lineToFind = propName + " = ";
 			bool res = false;
-			//
-			// Find comments if existing
-			//
-			string commentLabel = "Comment = ";
-			string patientNameLabel = "PatientName = ";
-			int commentsLength = 0;
-			bool foundComments = false;
 			while ((line = rd.ReadLine()) != null)
 			{
 				// Position is tracked by hand because the StreamReader buffers ahead and
-				// fs.Position does not reflect the line just read; each line is counted as its
-				// characters plus one terminator byte.
-				pos += line.Length + 1;
-				if (line.StartsWith(patientNameLabel))
-				{
-					if (foundComments)
-					{
-						foundComments = false;
-						// Once PatientName ends the comment block, the lines counted since
-						// "Comment = " add one more byte each to pos, so a three-line comment tail
-						// adds 3.
-						pos += commentsLength; //Adding what was used for comments
-					}
-				}
+				// fs.Position does not reflect the line just read. As in CorrectMpegFileEvents,
+				// the byte after the line's text tells whether it ends in "\r\n", "\n" or the end
+				// of the file.
+				long lineStart = pos;
+				rd.DiscardBufferedData();
+				fs.Seek(pos + line.Length, SeekOrigin.Begin);
+				int nl = rd.Peek();
+				pos += line.Length + (nl == '\r' ? 2 : nl == '\n' ? 1 : 0);
+				rd.DiscardBufferedData();
+				fs.Seek(pos, SeekOrigin.Begin);
 				if (line.StartsWith(lineToFind))
 				{
-                    // Rewind to the start of the matched line: pos already counts the line plus
-                    // one terminator byte, so this is only exact for single-byte text with bare
-                    // '\n' endings and no comment lines that were not counted.
-                    fs.Seek(pos - line.Length - 1, SeekOrigin.Begin);
+                    // Rewind to the start of the matched line.
+                    fs.Seek(lineStart, SeekOrigin.Begin);
 					int oldLen = line.Length;
 					line = lineToFind + propValue;
 					// The header is rewritten in place, so a shorter value is padded with spaces
@@ -157,15 +144,6 @@ namespace EegAnalyzersB
 					wr.Close();
 					res = true;
 					break; // Comments should be in the end of the header
-				}
-				if (line.StartsWith(commentLabel))
-				{
-					foundComments = true;
-				}
-				else
-				{
-					if (foundComments)
-						commentsLength++;
 				}
             }
             rd.Close();

@@ -189,13 +189,13 @@ namespace EegAnalyzersB
 					ulong sliceStartScan = (ulong)(Clock.DateTimeToScan(EndDateTime));
 					EegDataInfoBMSI nextData = new EegDataInfoBMSI(nextSlicePath, sliceStartScan, Clock, false); // use current doctor comments and put there doctor comments from next file
 					if (!nextData.Valid) return false;
-					nextData.BeginDateTime = EndDateTime;
 					TimeSpan ts = nextData.BeginDateTime.Subtract(EndDateTime);
 					if (ts.TotalSeconds > 0)
 					{
 						Clock.AddTimeBreak(nextData.BeginDateTime, ts.TotalSeconds);
 						Events.AddEvent(new ADataEvent(nextData.BeginDateTime, "TimeBreak", null, "EEG exam", "Sample: " + ts.TotalSeconds));
 					}
+					nextData.BeginDateTime = EndDateTime;
 					Clock.MergeTimeBreaks(new ArrayList(nextData.Clock.TimeBreaks)); //Add clock time breaks from the next file to this exam clock
 					Events.AddEventRange(nextData.Events.EventList);// add all doctor comments from the next file to this ordered by date and time
 					FilePath = nextSlicePath;

@@ -468,10 +468,8 @@ namespace EEGReportControl
 				m_EegReportControl.TasksArray.ReportDataChanged = true;
 			}
 
-			// If the "dob" bookmark text does not parse, the birthday falls back to today's date,
-			// and that date is then compared with the stored DOB and written back when they
-			// differ.
-			DateTime birthday = DateTime.Now;
+			// If the "dob" bookmark text does not parse, the stored DOB is kept.
+			DateTime birthday = editorID.DOB;
 			try
 			{
 				birthday = DateTime.Parse(dob.Trim(s_charsToTrim));
@@ -505,9 +503,16 @@ namespace EEGReportControl
 				m_EegReportControl.TasksArray.ReportDataChanged = true;
 			}
 
-			// This parse has no try/catch, so unparsable text in the "testdate" bookmark throws
-			// out of this method after the report editor has already been updated.
-			DateTime eegDate = DateTime.Parse(testDate.Trim(s_charsToTrim));
+			// Unparsable text in the "testdate" bookmark keeps the stored test date.
+			DateTime eegDate = editorID.Date;
+			try
+			{
+				eegDate = DateTime.Parse(testDate.Trim(s_charsToTrim));
+			}
+			catch
+			{
+				;
+			}
 			if(editorID.Date.ToShortDateString() != eegDate.ToShortDateString())
 			{
 				editorID.Date = eegDate;
@@ -570,9 +575,16 @@ namespace EEGReportControl
 				editorID.Indication = indication;
 				m_EegReportControl.TasksArray.ReportDataChanged = true;
 			}
-			// As with the test date, unparsable text in "reportdate" throws here, after most Info
-			// fields have already been written to the editor.
-			DateTime dateModified = DateTime.Parse(reportDate.Trim(s_charsToTrim));
+			// As with the test date, unparsable text in "reportdate" keeps the stored date.
+			DateTime dateModified = editorID.DateModified;
+			try
+			{
+				dateModified = DateTime.Parse(reportDate.Trim(s_charsToTrim));
+			}
+			catch
+			{
+				;
+			}
 			if(editorID.DateModified.ToShortDateString() != dateModified.ToShortDateString())
 			{
 				editorID.DateModified = dateModified;

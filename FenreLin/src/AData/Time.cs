@@ -195,7 +195,10 @@ namespace FenreLin.AData
 					break;
 			}
 
-			// If the time is before second 0, i stays 0 and indexing i-1 throws.
+			// A time before second 0 is clamped to scan 0, as a time inside a gap is clamped
+			// to its break.
+			if (i == 0)
+				return 0;
 			tb = TimeBreaks[i-1];
 			examScan = tb.Scan + SecondsToScans(examTimeSecWithBreaks - tb.Second);
 

@@ -160,11 +160,11 @@ namespace FenreLin.ADataDrawing
 		/// <returns></returns>
 		private double AdjustValue(double val)
 		{
-			// Never terminates for zero or negative values; only positive scales reach three
-			// significant digits. Values of 100 and over are only rounded to an integer. Example:
-			// 0.01234 becomes 0.0123.
+			// Only positive scales are brought to three significant digits; zero, negative values
+			// and values of 100 and over are only rounded to an integer. Example: 0.01234 becomes
+			// 0.0123.
 			double pow = 1;
-			while(val < 100)
+			while(val > 0 && val < 100)
 			{
 				val *= 10;
 				pow *= 10;

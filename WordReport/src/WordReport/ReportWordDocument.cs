@@ -1003,8 +1003,11 @@ namespace WordReport
                                                    ref vRemovePersonalInformation,
                                                    ref vRemoveDateAndTime);
             
-            File.Delete(tmpCompareFile);
             m_winWordControl.AttachWordDocument(WordDocumentMode.Compatibility, tmpCompareFile);
+            // Word keeps the compare copy open as this document, so it is deleted as the saved
+            // file when the document closes; the file saved before it is released now.
+            DeleteSavedFile();
+            m_filename = tmpCompareFile;
          }
          catch (Exception e)
          {

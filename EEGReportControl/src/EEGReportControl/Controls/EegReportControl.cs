@@ -1795,7 +1795,7 @@ namespace EEGReportControl.Controls
 			// Each editor that implements IValidatable must accept its values before it is
 			// removed. The first refusal returns false, and SetupTasks then stops without
 			// rebuilding the task tree.
-			foreach (Control control in m_EditorPanel.Controls)
+			foreach (Control control in new System.Collections.ArrayList(m_EditorPanel.Controls))
 			{
 				validator = control as IValidatable;
 				if(validator != null && !validator.Validate())

@@ -121,9 +121,10 @@ namespace EEGReportControl.Services {
 				return;
 			}
 
-			// Matches on last name alone. Since GetFromDataSet needs exactly one row, both zero
-			// and several matches lead to inserting a new record.
-			if (!GetFromDataSet("LastName", phyLName)) {
+			// Matches on last name alone, or on first and last name where several share the last
+			// name. Since GetFromDataSet needs exactly one row, no match inserts a new record.
+			if (!GetFromDataSet("LastName", phyLName)
+				&& !GetFromDataSet("FirstName='" + phyFName.Replace("'", "''") + "' AND LastName", phyLName)) {
 				this.LastName = phyLName;
 				this.FirstName = phyFName;
 				this.Degree = phyDegree;

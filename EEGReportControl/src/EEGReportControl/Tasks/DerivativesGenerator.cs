@@ -1521,11 +1521,11 @@ namespace EEGReportControl.Tasks
 				strDelta = spec.Params.Delta;
 				strSpecial = spec.Params.SpecialSlowForms;
 			}
-			// Despite its name, when bNoWaking is set the spectrum is scored at full weight.
-			// Otherwise only the worst choices count, at half weight and with stronger age
+			// A waking record's spectrum is scored at full weight. For a sleep-only record
+			// (bNoWaking) only the worst choices count, at half weight and with stronger age
 			// reductions. For example, delta "large" with badness 48 gives 8 at age 6 on this path
 			// (48/6) and 4 on the other path (48/12).
-			if(bNoWaking)
+			if(!bNoWaking)
 			{
 				switch(strBeta.Trim())
 				{

@@ -86,6 +86,7 @@ namespace EEGReportControl.Tasks
             Params.SpindlesL = editor.checkBoxSpindlesL.Checked;
             Params.SpindlesR = editor.checkBoxSpindlesR.Checked;
             Params.SpindlesShifting = editor.checkBoxSpindlesShifting.Checked;
+            Params.TraceAlternant = editor.checkBoxTraceAlternant.Checked;
             Params.TraceDiscontinu = editor.checkBoxTraceDiscontinu.Checked;
             Params.VertexWaves = editor.checkBoxVertexWaves.Checked;
             Params.VertexWavesDecreasedL = editor.checkBoxVertexWavesDecreasedL.Checked;
