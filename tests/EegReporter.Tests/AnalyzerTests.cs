@@ -76,6 +76,9 @@ namespace EegReporter.Tests
 			Assert.Equal(0.5, info.UvPerBit[1]);
 			Assert.Equal(Begin.AddSeconds(1), Array.Find(info.Events.Events, e => e.text == "Photic on").DateTime);
 			AssertComment(info, "Eyes closed", Begin.AddSeconds(2));
+			// the header's lines end in "\r\n": a patient field is rewritten in its own place
+			Assert.True(info.ReplacePatientInfo("PatientId", "P-8"));
+			Assert.Contains("\r\nPatientId = P-8 \r\nSex = F\r\n", File.ReadAllText(PathOf("exam.selrivia")));
 		}
 
 		[Fact]
@@ -156,6 +159,13 @@ namespace EegReporter.Tests
 			Assert.Equal(new string[] { "O1", "O2" }, info.Labels);
 			Assert.Equal(128, info.Rate);
 			AssertComment(info, "Eyes closed", Begin.AddSeconds(2));
+			// a next slice that starts 10 s later: the gap is a time break
+			tags.SetLength(0);
+			tag(262, Ascii("03/05/2024", 12)); tag(263, Ascii("10:20:40", 12)); tag(269, BitConverter.GetBytes((short)2)); tag(270, BitConverter.GetBytes((short)128)); tag(264, protocol.ToArray());
+			File.WriteAllBytes(PathOf("exam.001.tag"), tags.ToArray());
+			File.WriteAllBytes(PathOf("exam.001"), new byte[41 * 2]);
+			Assert.True(info.SwitchToNextSlice());
+			Assert.Equal(Begin.AddSeconds(10), info.Clock.TimeBreaks[1].DateTime);
 		}
 
 		[Fact]
@@ -202,6 +212,18 @@ namespace EegReporter.Tests
 			for (int i = 0; i < points.Length; i++) points[i] = info.ReadDataPoint();
 			info.DataReader.Close();
 			Assert.Equal(new ushort[] { 100, 65535, 101, 65535, 102, 65534 }, points);
+			Assert.Equal(128, info.GetSampleRateForChannel(1));
+			// a next slice that starts 10 s later: the gap is a time break
+			Encoding.ASCII.GetBytes("10.20.40").CopyTo(file, 176);
+			File.WriteAllBytes(PathOf("exam.001"), file);
+			Assert.True(info.SwitchToNextSlice());
+			Assert.Equal(Begin.AddSeconds(10), info.Clock.TimeBreaks[1].DateTime);
+			// records of 2 s: a channel's rate is its samples per second
+			Encoding.ASCII.GetBytes("2").CopyTo(file, 244);
+			File.WriteAllBytes(PathOf("two.edf"), file);
+			info = Read(PathOf("two.edf"), typeof(EegDataInfoEDF));
+			Assert.Equal(128, info.Rate);
+			Assert.Equal(64, info.GetSampleRateForChannel(1));
 		}
 
 		[Fact]

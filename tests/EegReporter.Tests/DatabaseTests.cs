@@ -106,13 +106,24 @@ namespace EegReporter.Tests
 		[Fact]
 		public void UpgradeRebuildsTheRelationsAndStampsTheVersion()
 		{
-			DatabaseImpl db = OpenDatabase( NewDatabaseFile() );
+			string path = NewDatabaseFile();
+			DatabaseImpl db = OpenDatabase( path );
 			Exec( db, "UPDATE tblDefaults SET DatabaseVersion='3.0'" );
 			AddReport( db, "E1", "Doe^Jane" );
+			// an old report memo whose text starts without a FINDINGS heading
+			Exec( db, "ALTER TABLE tblArchive ADD memEEGReport NTEXT" );
+			Exec( db, "UPDATE tblArchive SET memEEGReport='Normal waking record.\r\nCONCLUSION: Normal EEG'" );
 			Assert.Equal( "OK", db.UpgradeDatabaseVersion() );
 			Assert.Equal( db.Version, db.CheckDatabaseVersion() );
+			Assert.Equal( "Normal waking record.|Normal EEG", Value( db, "SELECT Findings || '|' || Conclusion FROM tblArchive" ) );
 			Assert.True( DatabaseUtil.DeleteFromTable( db, "tblArchive", "EEG='E1'" ) );
 			Assert.Equal( "0", Value( db, "SELECT count(*) FROM tblAlpha" ) );
+
+			// a relation made with rules that do not cascade
+			Exec( db, "CREATE TABLE tblP (EEG VARCHAR(50) PRIMARY KEY)" );
+			Exec( db, "CREATE TABLE tblC (EEG VARCHAR(50))" );
+			Assert.Null( new DBRelations_VB.DBRelations().DAOCreateRelationship( path, "tblPtblC", "tblC", "tblP", "EEG", 0, 0 ) );
+			Assert.EndsWith( "REFERENCES tblP (EEG))", Value( db, "SELECT sql FROM sqlite_master WHERE name='tblC'" ) );
 			db.CloseConnection();
 		}
 
@@ -192,6 +203,8 @@ namespace EegReporter.Tests
 
 			Assert.Equal( 4, db.DLookup( "ReaderNumber", "tblReaders", "ReaderLastName='R4'" ) );
 			Assert.Equal( 0, db.DLookup( "ReaderNumber", "tblReaders", "ReaderLastName='none'" ) );
+			Assert.Equal( 7, db.DLookup( "ReaderNumber", "tblReaders", null ) );
+			Assert.Equal( "1;2;4", db.DLookupStr( "ReaderNumber", "tblReaders", "ReaderNumber>0 ORDER BY ReaderNumber" ) );
 			Assert.Equal( -1, db.DLookup( "SecondReaderNumberDefault", "tblDefaults", null ) );
 			db.CloseConnection();
 		}
@@ -236,13 +249,23 @@ namespace EegReporter.Tests
 		[Fact]
 		public void PartialReplicaKeepsTheChosenReports()
 		{
-			DatabaseImpl db = OpenDatabase( NewDatabaseFile() );
+			string path = NewDatabaseFile();
+			DatabaseImpl db = OpenDatabase( path );
 			AddReport( db, "E1", "Doe^Jane" );
 			AddReport( db, "O'Neil", "O'Neil^Pat" );
 			string replicaPath = TempPath();
 			ArrayList chosen = new ArrayList();
 			chosen.Add( new CEEGRecord( "O'Neil", "O'Neil^Pat", "", "", DateTime.Now, DateTime.Now ) );
 			Exception ex;
+
+			// while another user writes, the database cannot be made replicable; it stays connected
+			OleDbConnection other = new OleDbConnection( "Data Source=" + path );
+			other.Open();
+			new OleDbCommand( "BEGIN", other ).ExecuteNonQuery();
+			new OleDbCommand( "UPDATE tblDefaults SET DatabaseVersion='3.1'", other ).ExecuteNonQuery();
+			Assert.False( db.CreateReplica( replicaPath, ReplicaTypeEnum.Full, null, out ex ) );
+			other.Close();
+			Assert.Equal( "2", Value( db, "SELECT count(*) FROM tblArchive" ) );
 			Assert.True( db.CreateReplica( replicaPath, ReplicaTypeEnum.Partial, chosen, out ex ), "" + ex );
 
 			DatabaseImpl replica = OpenDatabase( replicaPath );

@@ -110,6 +110,7 @@ namespace EegReporter.Tests
 			ADataClock clock = new ADataClock(Start, 100);
 			clock.AddTimeBreak(1000, 60.0);
 			Assert.Equal(1000UL, clock.GetExamScan(30.0));
+			Assert.Equal(0UL, clock.GetExamScan(Start.AddSeconds(-1)));
 			Assert.Equal(ulong.MaxValue, clock.GetExamScan(double.MaxValue));
 			Assert.Equal(double.MaxValue, clock.GetElapsedSecondsWithBreaks(ulong.MaxValue));
 		}
@@ -292,6 +293,9 @@ namespace EegReporter.Tests
 				Assert.All(RowsOf(graph, x, graph.Channels[0].ChannelInfo.Color), y => Assert.InRange(y, r.Top, r.Top + r.Height / 2));
 				Assert.All(RowsOf(graph, x, graph.Channels[1].ChannelInfo.Color), y => Assert.InRange(y, r.Top + r.Height / 2, r.Bottom));
 				Assert.NotEmpty(RowsOf(graph, x, graph.Channels[1].ChannelInfo.Color));
+				// a channel scaled to zero still gets its axis
+				graph.Channels[0].ChannelInfo.Scale.ScaleValue = 0;
+				graph.DrawData();
 			}
 		}
 

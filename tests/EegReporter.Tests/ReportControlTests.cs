@@ -170,6 +170,25 @@ namespace EegReporter.Tests
 		}
 
 		[Fact]
+		public void SpectrumSlowingWeighsHalfInARecordWithNoWakingEeg()
+		{
+			using (OleDbConnection c = new OleDbConnection("Data Source=" + m_db))
+			{
+				c.Open();
+				new OleDbCommand("INSERT INTO tblCombo (FrmName, ComboName, Item, Badness) VALUES ('frmSpectrum', 'cboSpectrumDelta', 'small', 4)", c).ExecuteNonQuery();
+			}
+			Start();
+			TasksArray tasks = m_control.EegReport.TasksArray;
+			((EditorSpectrum)tasks.EditorByType(typeof(EditorSpectrum), NodeType.Leaf, 1, false)).Params.Delta = "small";
+			DerivativesGenerator generator = m_control.EegReport.DerivativesGenerator;
+			Assert.True(generator.GenerateConclusion());
+			int waking = generator.m_Badness;
+			((EditorBackground)tasks.EditorByType(typeof(EditorBackground), NodeType.Leaf, 1, false)).Params.NoWakingEEG = true;
+			Assert.True(generator.GenerateConclusion());
+			Assert.Equal(2, waking - generator.m_Badness);
+		}
+
+		[Fact]
 		public void ArchivedReportOpensAgainFromTheDatabase()
 		{
 			Start();

@@ -79,6 +79,41 @@ namespace EegReporter.Tests
 		}
 
 		[Fact]
+		public void TheSleepPagesTraceAlternantIsTakenFromItsBox()
+		{
+			EditorSleep sleep = (EditorSleep)m_Report.TasksArray.EditorByType( typeof(EditorSleep), NodeType.Leaf, 1, false );
+			((FormSleep)sleep.EditorForm).checkBoxTraceAlternant.Checked = true;
+			Assert.True( sleep.Params.TraceAlternant );
+		}
+
+		[Fact]
+		public void AReferringPhysicianSharingALastNameIsFoundByTheFirstName()
+		{
+			EEGReportControl.EegReporter reporter = m_Fixture.Reporter;
+			foreach( string first in new string[] { "Jane", "John" } )
+			{
+				CPhysician stored = new CPhysician( reporter );
+				stored.ID = reporter.Database.GetFirstUnusedID( "tblPhysicians", "PhysicianKey" );
+				stored.FirstName = first;
+				stored.LastName = "Smith";
+				Assert.True( stored.DBInsert() );
+			}
+			int john = new CPhysician( reporter, "John Smith", "", false ).ID;
+			Assert.Equal( john, new CPhysician( reporter, "John Smith", "", false ).ID );
+			Assert.Equal( 2, reporter.TransactionPhysicians.SelectRecords( "LastName='Smith'" ) );
+		}
+
+		[Fact]
+		public void PagesShownOneAfterAnotherAreAllClearedFromTheEditorPanel()
+		{
+			Panel panel = m_Report.EegReportControl.EditorPanel;
+			panel.Controls.Add( new Label() );
+			panel.Controls.Add( new Label() );
+			Assert.True( m_Report.EegReportControl.ClearEditorPanel() );
+			Assert.Empty( panel.Controls );
+		}
+
+		[Fact]
 		public void AnInstitutionRenamedInItsDialogKeepsOneRowUnderTheNewName()
 		{
 			Assert.True( m_Fixture.Reporter.InstitutionsArray.Add( new CInstitution( m_Fixture.Reporter, "Old Clinic" ) ) );

@@ -205,6 +205,9 @@ namespace EegReporter.Tests
 			Document.do_SetTextToBookmark("conclusion", "Normal EEG.");
 			Click("Compare");
 			Assert.Equal(1, Word.Revisions.Count);
+			// the compare copy Word holds open is deleted when the document closes
+			string compareCopy = Document.Filename;
+			Assert.True(File.Exists(compareCopy));
 			Click("Accept Changes");
 			Assert.Equal(0, Word.Revisions.Count);
 			Assert.False(m_engine.WbWordReportControl.AcceptButton.Enabled);
@@ -225,6 +228,8 @@ namespace EegReporter.Tests
 
 			Click("Back to Forms");
 			Assert.True(m_backToForms);
+			Document.do_CloseDocument(false);
+			Assert.False(File.Exists(compareCopy));
 		}
 
 		[Fact]
