@@ -265,6 +265,7 @@ namespace EegReporter.Tests
 			new OleDbCommand( "UPDATE tblDefaults SET DatabaseVersion='3.1'", other ).ExecuteNonQuery();
 			Assert.False( db.CreateReplica( replicaPath, ReplicaTypeEnum.Full, null, out ex ) );
 			other.Close();
+			Assert.Equal( System.Data.ConnectionState.Open, db.Connection.State );
 			Assert.Equal( "2", Value( db, "SELECT count(*) FROM tblArchive" ) );
 			Assert.True( db.CreateReplica( replicaPath, ReplicaTypeEnum.Partial, chosen, out ex ), "" + ex );
 

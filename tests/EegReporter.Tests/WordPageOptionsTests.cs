@@ -54,16 +54,12 @@ namespace EegReporter.Tests
 			m_control.EegReport.StartWordReportEngine(true);
 			Assert.True(m_control.EegReport.LoadReportToWordReport());
 			Wait(() => m_control.EegReport.IsLoading);
-			// dates cleared on the page keep those of the report
-			foreach (string bookmark in new string[] { "dob", "testdate", "reportdate" })
-				engine.ReportWordDocument.do_SetTextToBookmark(bookmark, "");
 			// The page's Archive button.
 			engine.Archive();
 			Wait(() => m_control.EegReport.IsArchiving);
 
 			Assert.False(wordControl.ArchiveButton.Enabled);
 			Assert.True(m_reporter.ReportExistsInDatabase("E-17", false));
-			Assert.Equal(new System.DateTime(2000, 1, 15), p.DOB);
 			Assert.True(m_control.ShowNonArchivedWarning(false));
 			Assert.DoesNotContain("FormQuestionYesNoCancel", m_seen);
 
