@@ -186,7 +186,7 @@ namespace WordReport
          m_winWordControl.CloseDocument(saveToFile);
 
          // The document is closed before its files are deleted. Only the file made by
-         // do_SaveToFile and a template loaded with deleteTemplate are removed.
+         // do_SaveToFile or by a compare and a template loaded with deleteTemplate are removed.
          DeleteSavedFile();
          DeleteTemplateFile();
 
@@ -406,8 +406,8 @@ namespace WordReport
          {
             return;
          }
-         // Filename is null unless the reference document went through do_SaveToFile, and a null
-         // name is skipped silently in compareWithFile.
+         // Filename is null unless the reference document went through do_SaveToFile or a compare,
+         // and a null name is skipped silently in compareWithFile.
          compareWithFile(referenceReportWordDocument.Filename);
       }
 
