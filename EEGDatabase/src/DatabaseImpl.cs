@@ -233,9 +233,10 @@ namespace EEGDatabase
             if( !qry.EOF )
             {
                 string szDBVersion = qry.FieldByName( "DatabaseVersion" );
-                // System.Version throws on an empty or badly formed string, and this path does not
-                // catch it.
-                OldVers = new System.Version( szDBVersion );				
+                // An empty version, as a failed stamping leaves it, reports 1.0. System.Version
+                // throws on a badly formed string, and this path does not catch it.
+                if( szDBVersion != "" )
+                    OldVers = new System.Version( szDBVersion );				
             }
             qry.Close();
             

@@ -100,6 +100,9 @@ namespace EegReporter.Tests
 			Exec( db, "ALTER TABLE tblDefaults DROP COLUMN DatabaseVersion" );
 			Assert.Equal( new Version( 1, 0 ), db.CheckDatabaseVersion() );
 			Assert.Equal( "1.0", Value( db, "SELECT DatabaseVersion FROM tblDefaults" ) );
+			// a version column left empty
+			Exec( db, "UPDATE tblDefaults SET DatabaseVersion=NULL" );
+			Assert.Equal( new Version( 1, 0 ), db.CheckDatabaseVersion() );
 			db.CloseConnection();
 		}
 

@@ -1258,7 +1258,7 @@ namespace EEGReportControl.Tasks
 			switch(strAmplitude)
 			{
 				// If no background editor exists, the values stay empty and the default branches
-				// would read bkg.Params on a null reference.
+				// add nothing.
 				case "flat amplitude":
 				{
 					diffuseBadness += bkg.Params.AmplitudeParam.Badness;
@@ -1298,7 +1298,7 @@ namespace EEGReportControl.Tasks
 				// non-zero, and it is then named in the conclusion as written.
 				default:
 				{
-					nTemp = bkg.Params.AmplitudeParam.Badness;
+					nTemp = (bkg != null) ? bkg.Params.AmplitudeParam.Badness : 0;
 					if(nTemp != 0)
 					{
 						diffuseBadness += nTemp;
@@ -1334,7 +1334,7 @@ namespace EEGReportControl.Tasks
 				case "asymmetry because of breach rhythm, higher on the right": break;
 				default:
 				{
-					nTemp = bkg.Params.SymmetryParam.Badness;
+					nTemp = (bkg != null) ? bkg.Params.SymmetryParam.Badness : 0;
 					if(nTemp != 0)
 					{
 						diffuseBadness += nTemp;
@@ -1369,7 +1369,7 @@ namespace EEGReportControl.Tasks
 				}
 				default:	//!trivial options
 				{
-					nTemp = bkg.Params.ContinuityParam.Badness;
+					nTemp = (bkg != null) ? bkg.Params.ContinuityParam.Badness : 0;
 					if(nTemp != 0)
 					{
 						diffuseBadness += nTemp;
@@ -1483,7 +1483,7 @@ namespace EEGReportControl.Tasks
 				}
 				default:
 				{
-					nTemp = alph.Params.FrequencyParam.Badness;
+					nTemp = (alph != null && alph.Params != null) ? alph.Params.FrequencyParam.Badness : 0;
 					if(nTemp != 0)
 						nFrequencyBadness += nTemp;
 					break;
@@ -1539,7 +1539,7 @@ namespace EEGReportControl.Tasks
 					}
 					default:
 					{
-						nTemp = spec.Params.BetaParam.Badness;
+						nTemp = (spec != null) ? spec.Params.BetaParam.Badness : 0;
 						if(nTemp > 0)
 							nBetaBadness += nTemp;
 						break;
@@ -1559,7 +1559,7 @@ namespace EEGReportControl.Tasks
 					}
 					default:
 					{
-						nTemp = spec.Params.ThetaParam.Badness;
+						nTemp = (spec != null) ? spec.Params.ThetaParam.Badness : 0;
 						if(nTemp != 0)
 							nThetaBadness += nTemp;
 						break;
@@ -1602,7 +1602,7 @@ namespace EEGReportControl.Tasks
 					}
 					default:
 					{
-						nTemp = spec.Params.DeltaParam.Badness;
+						nTemp = (spec != null) ? spec.Params.DeltaParam.Badness : 0;
 						if(nTemp != 0)
 							nDeltaBadness += nTemp;
 						break;
